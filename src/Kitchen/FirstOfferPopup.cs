@@ -1,0 +1,20 @@
+using app;
+using Engine;
+using event_strings;
+using Models;
+using utils;
+using Window = Engine.Window;
+
+namespace Kitchen
+{
+    /// <summary>
+    /// Window shell for the first-offer popup; the usings add no behaviour.
+    /// </summary>
+    public class FirstOfferPopup : Window
+    {
+        public FirstOfferPopup(Engine.IWindowModel model, Engine.IWindowView view, Engine.IWindowPresenter presenter) :
+            base(model, view, presenter)
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace Kitchen
+{
+	/// <summary>
+	/// Agreement popup with links to the privacy and terms documents.
+	/// </summary>
+	public interface IAgreementPopupModel : Engine.IWindowModel, Engine.IObservable
+	{
+		void close();
+		void showPrivacy();
+		void showTerms();
+	}
+}

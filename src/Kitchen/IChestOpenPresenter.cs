@@ -1,0 +1,11 @@
+using itemsLib;
+namespace Kitchen
+{
+	/// <summary>
+	/// Only the close action is forwarded.
+	/// </summary>
+	public interface IChestOpenPresenter : Engine.IWindowPresenter
+	{
+		void closePressed();
+	}
+}

@@ -1,0 +1,10 @@
+namespace Kitchen
+{
+	/// <summary>
+	/// Forwards the close press.
+	/// </summary>
+	public interface IErrorPopupPresenter : Engine.IWindowPresenter
+	{
+		void closePressed();
+	}
+}

@@ -1,0 +1,10 @@
+namespace Kitchen
+{
+	/// <summary>
+	/// Forwards the close press.
+	/// </summary>
+	public interface IFBConnectDiscconectPresenter : Engine.IWindowPresenter
+	{
+		void closePressed();
+	}
+}

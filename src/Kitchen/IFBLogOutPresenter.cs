@@ -1,0 +1,10 @@
+namespace Kitchen
+{
+	/// <summary>
+	/// Forwards the close press.
+	/// </summary>
+	public interface IFBLogOutPresenter : Engine.IWindowPresenter
+	{
+		void closePressed();
+	}
+}

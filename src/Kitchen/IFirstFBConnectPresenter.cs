@@ -1,0 +1,10 @@
+namespace Kitchen
+{
+	/// <summary>
+	/// Forwards the close press.
+	/// </summary>
+	public interface IFirstFBConnectPresenter : Engine.IWindowPresenter
+	{
+		void closePressed();
+	}
+}

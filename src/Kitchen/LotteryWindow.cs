@@ -1,0 +1,14 @@
+using Kitchen.Lotteries;
+
+namespace Kitchen
+{
+    /// <summary>
+    /// Lottery window shell; behaviour lives in its model, view and presenter.
+    /// </summary>
+    public class LotteryWindow : Engine.Window
+    {
+        public LotteryWindow(Engine.IWindowModel model, Engine.IWindowView view, Engine.IWindowPresenter presenter) : base(model, view, presenter)
+        {
+        }
+    }
+}

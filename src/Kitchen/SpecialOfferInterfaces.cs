@@ -1,0 +1,16 @@
+using System;
+using Engine;
+
+namespace Kitchen
+{
+	public interface ISpecialOfferModel: IWindowModel, IObservable
+	{
+		void close (bool isCanceled);
+	}
+
+	public interface ISpecialOfferPresenter: IWindowPresenter
+	{
+		void closePressed ();
+		void buyPressed ();
+	}
+}

@@ -1,0 +1,9 @@
+namespace Server
+{
+    /// <summary>
+    /// Empty implementation of ISUnlockRequest.
+    /// </summary>
+    public class SBaseUnlockRequest : ISUnlockRequest
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace app
+{
+	/// <summary>
+	/// Implemented by objects that refresh their text when the language changes.
+	/// </summary>
+	public interface IDynamicLanguage
+	{
+		void changeLanguage ();
+	}
+}

@@ -1,0 +1,21 @@
+using System;
+using Engine.Facades;
+using Engine.Utils;
+using Engine.Net;
+using UnityEngine;
+using extensions;
+
+namespace app
+{
+    /// <summary>
+    /// createObject only accepts UnityEngine.Object types.
+    /// </summary>
+    public interface ILibrary
+    {
+        bool isPathAvailable(string name);
+
+        Transform createMovieClip(string name);
+
+        T createObject<T>(string name)  where T : UnityEngine.Object;
+    }
+}

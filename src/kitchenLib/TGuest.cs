@@ -1,0 +1,1691 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Xml;
+using Engine;
+using Engine.Time;
+using app;
+using itemsLib;
+using Kitchen;
+using kitchenLib.uiLib;
+using mapLib;
+using rewardLib;
+using sound;
+using tutorialLib;
+using UnityEngine;
+using utils;
+using Zenject;
+
+namespace kitchenLib
+{
+	public class TGuest : TInteractiveObject
+	{
+		private readonly DiContainer _container;
+		private readonly ILibrary _library;
+		private readonly ITimersManager _timersManager;
+		private readonly TSounds _tSounds;
+		private readonly ILog _log;
+		private readonly IUIManager _uiManager;
+		private readonly IRandom _random;
+		private readonly mwUtils _mwutils;
+		private readonly ICoroutineHost _coroutineHost;
+		private readonly Tutorial _tutorial;
+
+		private MainGameView _kitchenView;
+        public const int MAX_HP = 5;
+        public const int HAPPY_GUEST = 6;
+        public const int TUXEDO_TIPS_MULTIPLIER = 5;
+        public const int JAPANESE_TIPS_MULTIPLIER = 10;
+        public const int CHIEF_TIPS_MULTIPLIER = 3;
+        public const int UNKNOWN_TIPS_MULTIPLIER = 5;
+        public const float LOVE_AND_SPECIAL_MULTIPLIER = 1.5f;
+        public static Action onComplete;
+        public static TGuest[] placesMask;
+        public static List<TGuest> guestsNow = new List<TGuest>();
+        public static int newGuestHP = 0;
+        public TReward reward;
+        public static List<TRewardChest> rewardChests = new List<TRewardChest>();
+        public TRewardChest rewardChest;
+        public static XmlNode mansXML;
+        private static bool _pause = false;
+        private Coroutine tween;
+        private Sprite itemRecepies;
+        private int hpTime;
+        private XmlNode _xml = null;
+        private List<XmlNode> _xmlClientSound = null;
+        private List<XmlNode> itemXML = new List<XmlNode>();
+        private Timer timer;
+        private Timer unknownRecipeTimer;
+        private ClientProgress needResipies;
+        private ClientWords clientWords;
+        private int _recipeButtonState = -1;
+        private bool showBingo;
+        private int place;
+        private Transform _clientContainer;
+        private GuestView _clientClip;
+        private bool _lovedMode;
+        private List<int> neededDishId = new List<int>();
+        private SpecialGuestInfo _specialGuest;
+        private int _payment;
+        private int recipeState = -1;
+        private List<itemsLib.TItem> _items = new List<itemsLib.TItem>();
+        private static int _count = 0;
+        private int _id;
+        public static bool withoutOldJapanese;
+        public static bool gloomMode;
+        public static bool showUnknownRecipe;
+        private const float GLOOM_MODE_DECREMENT = 4f;
+        private const float PATIENT_GUESTS_MULTIPLIER = 1.25f;
+        private float guestOneHeartTimeout;
+        private float guestOneHeartTimeoutFast;
+
+        private class SpecialGuestInfo
+        {
+            public XmlNode guestXML;
+            public bool isUnknown;
+            public int unknownIndex;
+            public bool unknownShowFirst;
+            public bool isMonster;
+            public int monsterIndex;
+        }
+
+        public TGuest(
+            DiContainer container)
+        {
+            this._container = container;
+            this._log = this._container.Resolve<ILog>();
+            this._tSounds = this._container.Resolve<TSounds>();
+            this._library = this._container.Resolve<ILibrary>();
+            this._timersManager = this._container.Resolve<ITimersManager>();
+            this._uiManager = this._container.Resolve<IUIManager>();
+            this._random = this._container.Resolve<IRandom>();
+            this._mwutils = this._container.Resolve<mwUtils>();
+            this._coroutineHost = this._container.Resolve<ICoroutineHost>();
+            this._tutorial = this._container.Resolve<Tutorial>();
+        }
+
+        public GuestView View
+		{
+			get
+			{
+				return this._clientClip;
+			}
+		}
+		
+		public override Transform movieClip
+		{
+			get
+			{
+				return this._clientContainer;
+			}
+		}
+		
+		public void init(MainGameView kitchenView, XmlNode xml, Action<object> onPress = null, List<XmlNode> xmlSound = null)
+		{
+			this._kitchenView = kitchenView;
+
+			_count++;
+			_id = _count;
+			this._xml = xml;
+			this._xmlClientSound = xmlSound;
+			this._onPress = onPress;
+			this._lovedMode = TKitchen.instance.lovedYou;
+			if (mansXML == null)
+			{
+				// Locations with more than 4 guests use the "mans_5" seat layout. It is cached
+				// statically until something resets mansXML.
+				mansXML = XmlDataAdapter.attrAsInt(TKitchen.instance.locXML["mans"], "count") > 4
+					? Game.instance.gameXML["mans_5"].Clone()
+					: Game.instance.gameXML["mans"].Clone();
+			}
+			if (placesMask == null)
+			{
+				// The array length of 5 leaves index 0 unused. Seats are 1 to 4, taken from the
+				// "placeNX" attributes.
+				placesMask = new TGuest[TGuest.JAPANESE_TIPS_MULTIPLIER];
+			}
+			this._specialGuest = this.checkSpecialGuestAtThisId();
+			if (this._specialGuest.isMonster)
+			{
+				this._clientClip = this._library.createMovieClip("Client11").GetComponent<GuestView>();
+                guestOneHeartTimeout = XmlDataAdapter.attrAsInt(this._specialGuest.guestXML, "timeout");
+			}
+			else if (this._specialGuest.isUnknown)
+			{
+				this._clientClip = (this._library.isPathAvailable("Client" + XmlDataAdapter.attrAsString(this._specialGuest.guestXML, "pic")) ? this._library.createMovieClip("Client" + XmlDataAdapter.attrAsString(this._specialGuest.guestXML, "pic")).GetComponent<GuestView>() : this.getRandomClientView(0, 4));
+                guestOneHeartTimeout = XmlDataAdapter.attrAsInt(this._specialGuest.guestXML, "timeout");
+            }
+			else
+			{
+				this._clientClip = (this._library.isPathAvailable("Client" + XmlDataAdapter.attrAsString(this._xml, "pic")) ? this._library.createMovieClip("Client" + XmlDataAdapter.attrAsString(this._xml, "pic")).GetComponent<GuestView>() : this.getRandomClientView(0, 4));
+                guestOneHeartTimeout = XmlDataAdapter.attrAsFloat(this._xml, "timeout");
+			}
+			this.gotoAnimation(5, true);
+			GameObject gameObject = new GameObject("client");
+			this._clientContainer = gameObject.transform;
+			UnityAdapter.addChild(this._clientContainer, this._clientClip.transform, false);
+			this.init(this._clientContainer, onPress);
+			this._clientClip.connect(this);
+			this._checkShift = new Vector2(0f, -10f);
+			this.place = -1;
+
+            // This takes the first free seat that has coordinates. With none free, place stays -1
+            // and the guest is never put on the layer.
+            for (int i = 1; i < TGuest.JAPANESE_TIPS_MULTIPLIER; i++)
+			{
+				if (mansXML != null && XmlDataAdapter.hasOwnProperty(mansXML, "place" + i + "X"))
+				{
+					if (TGuest.placesMask[i] == null)
+					{
+						this.place = i;
+						TGuest.placesMask[this.place] = this;
+						break;
+					}
+				}
+			}
+			if (this.place > 0)
+			{
+				if (TKitchen.instance != null)
+				{
+					UnityAdapter.addChild(this._kitchenView.guestsLayer, this.movieClip, false);
+				}
+				this.position = new Vector2(XmlDataAdapter.attrAsFloat(mansXML, "place" + this.place + "X"), FlashCoordinatesAdapter.yToUnity(XmlDataAdapter.attrAsFloat(mansXML, "place" + this.place + "Y")));
+			}
+			// Seats are re-added in the order 5, 3, 1, 2, 4. Each addChild moves the seat to the
+			// top, so this fixes the overlap order every time a guest arrives.
+			if (TGuest.placesMask[5] != null && TGuest.placesMask[5].movieClip != null)
+			{
+				UnityAdapter.addChild(this._kitchenView.guestsLayer, TGuest.placesMask[5].movieClip, false);
+			}
+			if (TGuest.placesMask[3] != null && TGuest.placesMask[3].movieClip != null)
+			{
+				UnityAdapter.addChild(this._kitchenView.guestsLayer, TGuest.placesMask[3].movieClip, false);
+			}
+			if (TGuest.placesMask[1] != null && TGuest.placesMask[1].movieClip != null)
+			{
+				UnityAdapter.addChild(this._kitchenView.guestsLayer, TGuest.placesMask[1].movieClip, false);
+			}
+			if (TGuest.placesMask[2] != null && TGuest.placesMask[2].movieClip != null)
+			{
+				UnityAdapter.addChild(this._kitchenView.guestsLayer, TGuest.placesMask[2].movieClip, false);
+			}
+			if (TGuest.placesMask[4] != null && TGuest.placesMask[4].movieClip != null)
+			{
+				UnityAdapter.addChild(this._kitchenView.guestsLayer, TGuest.placesMask[4].movieClip, false);
+			}
+			this.needResipies = this._library.createMovieClip("PicGuestNeed").GetComponent<ClientProgress>();
+			this.needResipies.onClick += this.showNeedResipies;
+			UnityAdapter.visible(this.needResipies.lovedMode, false);
+			this.showRecipePanel(0);
+			UnityAdapter.addChild(this._clientContainer, this.needResipies.transform, false);
+			this.needResipies.transform.position = this._clientClip.getRecipePoint();
+			this.clientWords = this._library.createMovieClip("guestWords").GetComponent<ClientWords>();
+			UnityAdapter.addChild(this._clientContainer, this.clientWords.transform, false);
+			this.clientWords.transform.position = this._clientClip.getRecipePoint();
+			this.clientWords.gameObject.SetActive(false);
+			this.showBingo = false;
+			if (TKitchen.instance.patientGuestsMode)
+			{
+                guestOneHeartTimeout *= PATIENT_GUESTS_MULTIPLIER;
+				this.needResipies.hpClip = this.needResipies.boosterHearts;
+			}
+			else
+			{
+				this.needResipies.hpClip = this.needResipies.usualHearts;
+			}
+            guestOneHeartTimeoutFast = this.guestOneHeartTimeout;
+			UnityAdapter.visible(this.needResipies.hpClip, false);
+			this.needResipies.hp_mc_gotoAndStop(5);
+			// The first guest after a counter reset comes in after 1 s. The others wait for their
+			// own "starttime" in seconds, turned into ms.
+			int num = (int)(1000f * ((this._id == 1) ? 1f : XmlDataAdapter.attrAsFloat(this._xml, "starttime")));
+			this.timer = _timersManager.createTimer(num);
+			this.timer.onTimer += this.show;
+			if (!_pause)
+			{
+				this.timer.start();
+			}
+			this.enabledClient = false;
+			UnityAdapter.visible(this.needResipies.gameObject, false);
+			this._clientClip.gameObject.SetActive(false);
+			this._clientClip.setAlpha(0f);
+			TGuest.guestsNow.Add(this);
+			// Special guests order only their own dish. The "add" and "multiple" extras apply to
+			// ordinary guests alone.
+			if (this._specialGuest.isMonster)
+			{
+				this.neededDishId.Add(XmlDataAdapter.attrAsInt(this._specialGuest.guestXML, "id"));
+				return;
+			}
+			if (this._specialGuest.isUnknown)
+			{
+				this.neededDishId.Add(XmlDataAdapter.attrAsInt(this._specialGuest.guestXML, "id"));
+				return;
+			}
+			int num2 = XmlDataAdapter.attrAsInt(this._xml, "id");
+			this.neededDishId.Add(num2);
+			int item = XmlDataAdapter.attrAsInt(this._xml, "add");
+			if (item > 0)
+			{
+				this.neededDishId.Add(item);
+			}
+			// "multiple" N means N copies of the dish in total: one was added above and N-1 more
+			// are added here.
+			int num3 = XmlDataAdapter.attrAsInt(this._xml, "multiple");
+			if (num3 > 0)
+			{
+				for (int i = 1; i < num3; i++)
+				{
+					this.neededDishId.Add(num2);
+				}
+			}
+		}
+		
+		private GuestView getRandomClientView(int min, int max)
+		{
+			return this._library.createMovieClip("Client" + UnityEngine.Random.Range(min, max)).GetComponent<GuestView>();
+		}
+		
+		protected override void OnSelect(bool selected)
+		{
+			if (this.movieClip == null)
+			{
+				return;
+			}
+			if (this._checkMark == null)
+			{
+				this._checkMark = _library.createMovieClip("checkmark");
+				UnityAdapter.addChild(this.movieClip, this._checkMark, true);
+			}
+			this._checkMark.gameObject.SetActive(selected);
+		}
+		
+		public static void clearPlacesMask()
+		{
+			int num = (TGuest.placesMask != null) ? TGuest.placesMask.Length : 0;
+			for (int i = 0; i < num; i++)
+			{
+				TGuest.placesMask[i] = null;
+			}
+		}
+		
+		public override void free(object e = null)
+		{
+			if (this.tween != null)
+			{
+				this._coroutineHost.StopCoroutine(this.tween);
+				this.tween = null;
+			}
+			if (this.timer != null)
+			{
+				this.timer.stop();
+			}
+			if (this.unknownRecipeTimer != null)
+			{
+				this.unknownRecipeTimer.stop();
+			}
+			TGuest.guestsNow.Remove(this);
+			// Clearing the seat before calling showGuestsList lets the refill reuse it.
+			if (this.place >= 0)
+			{
+				TGuest.placesMask[this.place] = null;
+			}
+			if (TKitchen.instance != null && TKitchen.instance.myPers != null && !TKitchen.instance.trainingRecipe)
+			{
+				XmlElement xmlElement = TKitchen.instance.locXML["mans"];
+				// If the first man has pic -1, this switches on withoutOldJapanese, which makes
+				// later slot-0 spawns use the next man instead.
+				if (XmlDataAdapter.attrAsInt(XmlDataAdapter.getChildrenOfType(xmlElement, "man")[0], "pic") == -1)
+				{
+					TGuest.withoutOldJapanese = true;
+				}
+				TGuest.showGuestsList(this._kitchenView, TKitchen.instance.locXML["mans"], this._onPress, false, "TGuest.free", _container);
+			}
+			bool flag = e != null && e is bool && (bool)e;
+			if (!flag && this.reward != null)
+			{
+				this.reward.free(null);
+			}
+			this._onPress = null;
+			UnityEngine.Object.Destroy(this._clientContainer.gameObject);
+			base.free(null);
+		}
+		
+		public GuestView clientClip
+		{
+			get
+			{
+				return this._clientClip;
+			}
+		}
+		
+		public void showNeedResipies()
+		{
+			if (this._specialGuest.isUnknown)
+			{
+				return;
+			}
+			if (this.neededDishId != null && this.neededDishId.Count > 0)
+			{
+				TKitchen.instance.currentFood = Game.instance.gameXML.getItem(this.neededDishId[0]).Clone();
+				TKitchen.instance.clip.recipePanel.show();
+			}
+			this._recipeButtonState = 1;
+		}
+		
+		public void pause(bool paused)
+		{
+			TGuest._pause = paused;
+			this.startAndStopAnimation(!paused);
+			if (paused)
+			{
+				// While the tutorial is shown during a fade, the timer keeps running.
+				if (this.tween != null && this._tutorial.Visible)
+				{
+					return;
+				}
+				if (this.timer != null)
+				{
+					this.timer.pause();
+					return;
+				}
+			}
+			else
+			{
+				if (this.timer != null)
+				{
+					if (this.timer.isPaused)
+					{
+						this.timer.resume();
+						return;
+					}
+					if (!this.timer.isStarted)
+					{
+						this.timer.start();
+					}
+				}
+			}
+		}
+		
+		public int recipeButtonState
+		{
+			get
+			{
+				return this._recipeButtonState;
+			}
+		}
+		
+		private void stop(Timer.OnTimerEvent timerHandler)
+		{
+			if (this.timer != null)
+			{
+				this.timer.onTimer = null;
+				this.timer.stop();
+			}
+		}
+		
+		public void show(TimerEvent timerEvent)
+		{
+			this.stop(new Timer.OnTimerEvent(this.show));
+			// The guest shows only while a timer window is running, on a location without a time
+			// limit, or in training. Otherwise it counts as a lost guest right away.
+			if ((TTimeCounter.win != null && !TTimeCounter.win.finished) || XmlDataAdapter.attrAsInt(TKitchen.instance.loc.location.xml, "time") == 0 || TKitchen.instance.trainingRecipe)
+			{
+                this.checkGloomMode(true, this);
+                this.tween = this._coroutineHost.StartCoroutine(this.simpleTween(0f, 1f, 0.5f, delegate (float progress)
+				{
+					this._clientClip.setAlpha(progress);
+					if (!this._clientClip.gameObject.activeSelf)
+					{
+						this._clientClip.gameObject.SetActive(true);
+					}
+				}, delegate
+				{
+					this._clientClip.setAlpha(1f);
+					UnityAdapter.visible(this.needResipies.gameObject, true);
+					this.tween = null;
+					this.enabledClient = true;
+					// If newGuestHP is above 0, the order shows at once. Otherwise the guest waits
+					// "time" seconds first.
+					int delay = (int)(1000f * ((newGuestHP > 0) ? 0f : XmlDataAdapter.attrAsFloat(this._xml, "time")));
+					this.timer.setDelay(delay);
+					this.timer.onTimer += this.showRecepies;
+					this.timer.start();
+				}));
+				this.checkGuestsSound("soundApp");
+				return;
+			}
+			this.hideGuest(null);
+		}
+		
+		public void showRecepies(TimerEvent evt = TimerEvent.TIMER)
+		{
+			if (TKitchen.instance == null)
+			{
+				return;
+			}
+			this.stop(new Timer.OnTimerEvent(this.showRecepies));
+			if (TGuest.gloomMode)
+			{
+                this.joiningIntoGloomMode(this);
+			}
+			this._lovedMode = TKitchen.instance.lovedYou;
+			this.showRecipePanel(1);
+			UnityAdapter.visible(this.needResipies.hpClip, true);
+			if (XmlDataAdapter.attrAsInt(this._xml, "add") > 0 && !this._specialGuest.isMonster && !this._specialGuest.isUnknown)
+			{
+				this.needResipies.plus_text = "+";
+			}
+			if (XmlDataAdapter.attrAsInt(this._xml, "multiple") > 0 && !this._specialGuest.isMonster && !this._specialGuest.isUnknown)
+			{
+				this.needResipies.multiple_text = "x" + XmlDataAdapter.attrAsString(this._xml, "multiple");
+			}
+			List<XmlNode> itemsOfType = Game.instance.gameXML.getItemsOfType("prod", true);
+			for (int i = 0; i < this.neededDishId.Count; i++)
+			{
+				// This throws if a needed id has no "prod" item. The Clone on the Find result
+				// needs a match.
+				XmlNode xmlNode = itemsOfType.Find((XmlNode x) => XmlDataAdapter.attrAsInt(x, "id") == this.neededDishId[i]).Clone();
+				this.itemXML.Add(xmlNode);
+				if (this._specialGuest.isUnknown)
+				{
+					if (this._specialGuest.unknownShowFirst && !TGuest.showUnknownRecipe)
+					{
+						this.itemRecepies = ItemIcon.getIcon(this._library.createObject<Sprite>(XmlDataAdapter.attrAsString(xmlNode, "pic")));
+						TGuest.showUnknownRecipe = true;
+						this.unknownRecipeTimer = this._timersManager.createTimer(1000);
+						this.unknownRecipeTimer.onTimer += this.changeToUnknownRecipe;
+						this.unknownRecipeTimer.start();
+					}
+					else
+					{
+						this.itemRecepies = ItemIcon.getIcon(this._library.createObject<Sprite>("unknown"));
+					}
+					this.needResipies.setItemImage(this.itemRecepies);
+					// Unknown guests show one icon, their real dish only once per session through
+					// the shared showUnknownRecipe flag, and it switches to "unknown" after 1 s.
+					break;
+				}
+				if (this.neededDishId.Count > 1 && XmlDataAdapter.attrAsInt(this._xml, "add") > 0)
+				{
+					this.itemRecepies = ItemIcon.getIcon(this._library.createObject<Sprite>(XmlDataAdapter.attrAsString(xmlNode, "pic")));
+					this.needResipies.setItemImage(i, this.itemRecepies);
+				}
+				else
+				{
+					this.itemRecepies = ItemIcon.getIcon(this._library.createObject<Sprite>(XmlDataAdapter.attrAsString(xmlNode, "pic")));
+					this.needResipies.setItemImage(this.itemRecepies);
+					break;
+				}
+				this.itemRecepies.name = XmlDataAdapter.attrAsString(xmlNode, "id");
+			}
+			if (!this._specialGuest.isUnknown && this.neededDishId.Count > 0)
+			{
+				TKitchen.instance.currentFood = itemsOfType.Find((XmlNode x) => XmlDataAdapter.attrAsInt(x, "id") == this.neededDishId[0]).Clone();
+				TKitchen.instance.clip.recipePanel.show();
+			}
+			// hpTime starts from the shared newGuestHP, so a guest can start with hearts already
+			// missing.
+			this.hpTime = TGuest.newGuestHP;
+			this.showHPTime(TimerEvent.TIMER);
+			this._recipeButtonState = 0;
+		}
+		
+		public void loveYou()
+		{
+			this._lovedMode = true;
+			this.hpTime = 0;
+			this.needResipies.hp_mc_gotoAndStop(5);
+			this.gotoAnimation(5, true);
+			if (UnityAdapter.isVisible(this.needResipies.state[2]) && this._lovedMode)
+			{
+				this.showRecipePanel(1);
+			}
+			if (UnityAdapter.isVisible(this.needResipies.state[1]))
+			{
+				UnityAdapter.visible(this.needResipies.lovedMode, TKitchen.instance.lovedYou);
+			}
+			if (this.enabledClient)
+			{
+				TAddAnimation.addAnimations(this._mwutils, "picHeartGuest", TKitchen.instance.clip.heart_progress_mc_heart, this.needResipies.hpClip.transform, 5, TKitchen.instance.clip.UI, null);
+			}
+			this.salvationWithBoost();
+		}
+		
+		public bool IsVisible
+		{
+			get
+			{
+				return !(this._clientClip == null) && this._clientClip.color.a == 1f;
+			}
+		}
+		
+		public bool activeClient
+		{
+			get
+			{
+				return this.enabledClient;
+			}
+		}
+		
+		private void showRecipePanel(int state)
+		{
+			this.recipeState = state;
+			for (int i = 0; i < 3; i++)
+			{
+				bool flag = state == i;
+				bool flag2 = TGuest.gloomMode && state == i;
+				if (XmlDataAdapter.attrAsInt(this._xml, "pic") == 25)
+				{
+					flag2 = false;
+				}
+				UnityAdapter.visible(this.needResipies.state[i], flag);
+				UnityAdapter.visible(this.needResipies.color[i], flag2);
+			}
+			if (state == 1)
+			{
+				UnityAdapter.visible(this.needResipies.lovedMode, TKitchen.instance.lovedYou);
+			}
+		}
+		
+		public int getRecipeState
+		{
+			get
+			{
+				return this.recipeState;
+			}
+		}
+		
+		private void showHPTime(TimerEvent e = TimerEvent.TIMER)
+		{
+			// While the tutorial is shown, hearts never drain. The timer only re-arms itself and
+			// redraws.
+			if (this._tutorial.Visible)
+			{
+				int delay = (int)(1000f * this.guestOneHeartTimeout);
+				if (this.timer != null && this.timer.isStarted)
+				{
+					this.timer.onTimer = null;
+					this.timer.stop();
+				}
+				this.timer.setDelay(delay);
+				this.timer.onTimer += this.showHPTime;
+				this.timer.start();
+				if (TGuest.newGuestHP > 0)
+				{
+					this.needResipies.hp_mc_gotoAndStop(5 - this.hpTime);
+					this.gotoAnimation((5 - this.hpTime + 1 > 5) ? 5 : (5 - this.hpTime + 1), true);
+				}
+				return;
+			}
+			this.stop(new Timer.OnTimerEvent(this.showHPTime));
+			if (this._lovedMode)
+			{
+				return;
+			}
+			if (this.needResipies != null)
+			{
+				this.needResipies.hp_mc_gotoAndStop(5 - this.hpTime);
+			}
+			// hpTime counts lost hearts. The sixth tick, with hpTime above 5, sends the guest away
+			// as a loser, and the fifth turns the panel to its angry state.
+			this.hpTime++;
+			if (this.hpTime > 5)
+			{
+				this.hideGuest(null);
+				this.checkMonster();
+				TKitchen.progress.loserClients++;
+				return;
+			}
+			this._tSounds.PlaySound(SoundConstants.STIRRING, 0, true, 1f);
+			if (this.hpTime > 4)
+			{
+				this.showRecipePanel(2);
+			}
+			this.gotoAnimation(5 - this.hpTime + 1, true);
+			// Gloom uses this guest's shorter timeout, which joiningIntoGloomMode sets.
+			int delay2 = (int)(1000f * (TGuest.gloomMode ? this.guestOneHeartTimeoutFast : this.guestOneHeartTimeout));
+			this.timer.setDelay(delay2);
+			this.timer.onTimer += this.showHPTime;
+			this.timer.start();
+		}
+		
+		private void checkMonster()
+		{
+			if (!this._specialGuest.isMonster)
+			{
+				return;
+			}
+			// When the scheduled monster leaves unserved, it chases away one other active
+			// non-monster guest. The flag is then cleared either way so this happens at most once.
+			if (this._id == TKitchen.instance.monsterAt[this._specialGuest.monsterIndex])
+			{
+				for (int i = 0; i < TGuest.guestsNow.Count; i++)
+				{
+					TGuest tguest = TGuest.guestsNow[i];
+					if (tguest != null && tguest.activeClient && tguest != this)
+					{
+						if (!this.isMonster(tguest._id))
+						{
+							tguest.hideWithMonster();
+							this._specialGuest.isMonster = false;
+							break;
+						}
+					}
+				}
+				if (this._specialGuest.isMonster)
+				{
+					this._specialGuest.isMonster = false;
+				}
+			}
+		}
+		
+		private void gotoAnimation(int clipId, bool animationStart = true)
+		{
+			this._clientClip.gotoAndStop(clipId, null);
+			this.startAndStopAnimation(animationStart);
+		}
+		
+		private void hideMan(Action tweenHandler = null)
+		{
+			this.enabledClient = false;
+			// On locations without a time limit, the guest counter goes down as each guest leaves.
+			// The counter animation plays for a served guest when losing is off, and for an
+			// unserved guest when losing is on.
+			if (TKitchen.instance != null && XmlDataAdapter.attrAsInt(TKitchen.instance.loc.location.xml, "time") == 0)
+			{
+				TKitchen.instance.mansCount--;
+				if (TKitchen.instance.possibleToLose == 0 && this.neededDishId.Count <= 0)
+				{
+					TKitchen.instance.startMenCounterAnimation();
+				}
+				else if (TKitchen.instance.possibleToLose != 0 && this.neededDishId.Count > 0)
+				{
+					TKitchen.instance.startMenCounterAnimation();
+				}
+			}
+			// Reaching exactly the allowed number of lost visitors opens the continue window,
+			// except in stay mode.
+			if (TKitchen.instance != null && TKitchen.instance.possibleToLose != 0 && TKitchen.instance.visitorsLost == TKitchen.instance.possibleToLose && !TKitchen.instance.stay)
+			{
+				Window window = this._uiManager.showWindow(typeof(TContinuationWindow));
+				((ITContinuationModel)window.model).setData(false);
+			}
+			this.checkGloomMode(false, this, (this.neededDishId.Count <= 0));
+			this.stop(new Timer.OnTimerEvent(this.showHPTime));
+			this.needResipies.gameObject.SetActive(false);
+			// An unserved guest just fades out. Only a fully served guest plays the leave pose,
+			// with the thank-you words shown when 3 or more hearts were left or on bingo.
+			if (this.neededDishId.Count > 0)
+			{
+				this.tween = this._coroutineHost.StartCoroutine(this.simpleTween(1f, 0f, 0.5f, delegate (float progress)
+				{
+					this._clientClip.setAlpha(progress);
+				}, delegate
+				{
+					if (this._clientClip != null)
+					{
+						this._clientClip.gameObject.SetActive(false);
+					}
+					if (tweenHandler != null)
+					{
+						tweenHandler();
+					}
+				}));
+				return;
+			}
+			if (this.hpTime < 3 || this.showBingo)
+			{
+				this.clientWords.gameObject.SetActive(true);
+				this.clientWords.Init(this.showBingo);
+			}
+			this._clientClip.gotoAndStop(6, delegate
+			{
+				this.tween = this._coroutineHost.StartCoroutine(this.simpleTween(1f, 0f, 0.5f, delegate (float progress)
+				{
+					this._clientClip.setAlpha(progress);
+					if (this.clientWords != null)
+					{
+						this.clientWords.SetAlpha(progress);
+					}
+				}, delegate
+				{
+					if (this._clientClip != null)
+					{
+						this._clientClip.gameObject.SetActive(false);
+					}
+					if (tweenHandler != null)
+					{
+						tweenHandler();
+					}
+				}));
+			});
+		}
+		
+		public bool enabledClient
+		{
+			get
+			{
+				return !(!this._clientClip) && this._clientClip.mouseEnabled;
+			}
+			set
+			{
+				this._clientClip.mouseEnabled = value;
+			}
+		}
+		
+		private void hide(object e = null)
+		{
+			this.enabledClient = false;
+			this.hideMan(delegate
+			{
+				this.free(null);
+			});
+		}
+		
+		private void hideGuest(object e = null)
+		{
+			this.enabledClient = false;
+			// visitorsLost is capped at possibleToLose, so with 0 allowed it never grows here.
+			if (TKitchen.instance != null && TKitchen.instance.visitorsLost < TKitchen.instance.possibleToLose)
+			{
+				TKitchen.instance.visitorsLost++;
+			}
+			this.itemRecepies = null;
+			this.showRecipePanel(2);
+			this.checkGuestsSound("soundBad");
+			this.gotoAnimation(1, true);
+			this.hide(null);
+		}
+		
+		private bool compareItemIds(int itemId)
+		{
+			if (this._specialGuest.isMonster)
+			{
+				return itemId == XmlDataAdapter.attrAsInt(this._specialGuest.guestXML, "id");
+			}
+			if (XmlDataAdapter.attrAsInt(this._xml, "add") > 0)
+			{
+				return this.neededDishId.IndexOf(itemId) != -1;
+			}
+			return itemId == XmlDataAdapter.attrAsInt(this._xml, "id");
+		}
+
+        public bool getRecepies(itemsLib.TItem item)
+        {
+            // Recovery items are accepted by any guest, even a disabled one or one that has not
+            // ordered yet. They restore hearts instead of serving.
+            if (!this.enabledClient || item == null || itemRecepies == null || !this.compareItemIds(item.itemId))
+            {
+                if (item != null && XmlDataAdapter.attrAsInt(item.itemXML, "recovery") > 0)
+                {
+                    this.heartsRecovery(item);
+                    return true;
+                }
+                else if (item != null && !compareItemIds(item.itemId) && _specialGuest.isUnknown)
+                { //an unknown guest also accepts other items
+                    if (XmlDataAdapter.attrAsInt(item.itemXML, "ingame") == 0)
+                    {
+                        if (item.itemXML["recipes"] == null || item.itemXML["recipes"].ChildNodes.Count == 0)
+                        {
+                            return false;
+                        }
+                    }
+                    if (item.itsDish() && XmlDataAdapter.attrAsInt(item.itemXML, "gold") == 0)
+                    {
+                        return false;
+                    }
+                }
+                else
+                {
+                    return false;
+                }
+            }
+            // Every path that reaches this line serves the guest, including unknown guests given
+            // another item.
+            this.serveGuest(item);
+            return true;
+        }
+
+        private void serveGuest(itemsLib.TItem item)
+		{
+            this._tSounds.PlaySound(SoundConstants.SERVE, 0, true, 1f);
+            gotoAnimation(5, true);
+			if (TKitchen.instance.trainingRecipe)
+			{
+				TKitchen.trainingComplete.Add(TKitchen.instance.trainingRecipeId);
+				this.hide(null);
+				this._uiManager.showWindow(typeof(TutorialCompleteWindow), -1, delegate(Window sender, object res)
+				{
+					TutorialCompleteModel.Result result = (TutorialCompleteModel.Result)res;
+					string type = result.type;
+					if (type != null)
+					{
+						if (!(type == "RESULT_CANCEL"))
+						{
+							if (type == "RESULT_RETRY")
+							{
+								WindowModelHelper.safeCall(Game.instance.OnChanged, "RETRY_RECIPE", null, null);
+								TKitchen.instance.restartTrainingRecipe();
+							}
+						}
+						else
+						{
+							this._kitchenView.kitchenFinished(new KitchenResult
+							{
+								type = "RESULT_EXIT"
+							});
+						}
+					}
+				}).setData(new object[]
+				{
+					item
+				});
+				return;
+			}
+
+			int num = (XmlDataAdapter.attrAsInt(item.itemXML, "ingame") > 0) ? XmlDataAdapter.attrAsInt(item.itemXML, "ingame") : XmlDataAdapter.attrAsInt(item.itemXML, "gold");
+			// A served dish that matches a shown icon by id name dims that icon and the plus sign
+			// to 0.2 alpha. The icon name is set in showRecepies, and only for two-dish orders.
+			if (this.needResipies.itemHasImage(0) && this.needResipies.getItemName(0) == XmlDataAdapter.attrAsString(item.itemXML, "id"))
+			{
+				UnityAdapter.setAlpha(this.needResipies.items[0], 0.2f);
+				UnityAdapter.setAlpha(this.needResipies.plus, 0.2f);
+			}
+			if (this.needResipies.itemHasImage(1) && this.needResipies.getItemName(1) == XmlDataAdapter.attrAsString(item.itemXML, "id"))
+			{
+				UnityAdapter.setAlpha(this.needResipies.items[1], 0.2f);
+				UnityAdapter.setAlpha(this.needResipies.plus, 0.2f);
+			}
+			// List.Remove drops only the first match, so a "multiple" order needs one serve per
+			// copy.
+			this.neededDishId.Remove(XmlDataAdapter.attrAsInt(item.itemXML, "id"));
+			this._items.Add(item);
+			if (XmlDataAdapter.attrAsInt(this._xml, "multiple") > 0)
+			{
+				this.needResipies.multiple_text = "x" + this.neededDishId.Count;
+			}
+			if (item.itemId == TKitchen.instance.essentialDishId)
+			{
+				TKitchen.instance.essentialDishCount++;
+			}
+			// With dishes still owed, this item's price is banked in _payment and one heart comes
+			// back through item 10043. The whole bill is paid only on the last dish.
+			if (this.neededDishId.Count > 0 && !this._specialGuest.isUnknown)
+			{
+				this._payment += num;
+				this.heartsRecovery(this.newTItem(10043));
+				this.showNeedResipies();
+				return;
+			}
+			// Tips depend on the hearts left. hpTime counts lost hearts and can exceed 5 before
+			// the guest leaves, so the result is clamped at zero.
+			int num2 = 5 - this.hpTime;
+			if (num2 < 0)
+			{
+				num2 = 0;
+			}
+			int hpCount = TKitchen.instance.hpCount;
+			// Hearts left are added to the kitchen-wide counter. hpMax is only called when the
+			// counter was at most max before this serve, so it fires once per fill, not on every
+			// later serve.
+			TKitchen.instance.hpCount += num2;
+			if (TKitchen.instance.hpCount >= TKitchen.instance.maxHpCount)
+			{
+				TKitchen.instance.hpCount = TKitchen.instance.maxHpCount;
+				if (hpCount <= TKitchen.instance.maxHpCount)
+				{
+					TKitchen.instance.hpMax(this);
+				}
+			}
+			else if (XmlDataAdapter.attrAsInt(this._xml, "pic") == 6 && !this._specialGuest.isUnknown && !this._specialGuest.isMonster)
+			{
+				TKitchen.instance.hpMaxMagician(num2, this);
+			}
+			// In loved mode every guest pays as if all 5 hearts were kept. Special-tips guests
+			// then gain one heart, but never above 5.
+			num2 = (TKitchen.instance.lovedYou ? 5 : num2);
+			if (((XmlDataAdapter.attrAsFloat(this._xml, "specialTips") > 0f && !this._specialGuest.isMonster) || (this._specialGuest.isUnknown && XmlDataAdapter.attrAsFloat(this._specialGuest.guestXML, "specialTips") > 0f)) && num2 < 5)
+			{
+				num2++;
+			}
+
+            // Integer division runs before the rounding: (num + _payment) * num2 * 5 / 100 is
+            // already truncated, so RoundToInt never changes it. Example: 30 gold with 3 hearts
+            // gives 30*3*5/100 = 450/100 = 4 tips; 10 gold with 1 heart gives 50/100 = 0.
+            int num3 = Mathf.RoundToInt((float)((num + this._payment) * num2 * 5 / 100));
+            if (this._specialGuest.isUnknown)
+            {
+                if (XmlDataAdapter.attrAsFloat(this._specialGuest.guestXML, "specialTips") > 0f)
+                {
+                    num3 = (int)((float)num3 * XmlDataAdapter.attrAsFloat(this._specialGuest.guestXML, "specialTips"));
+                }
+                if (item.itemId == XmlDataAdapter.attrAsInt(this._specialGuest.guestXML, "id"))
+                {
+                    this.showBingo = true;
+                    num3 *= 5;
+                }
+            }
+            else if (XmlDataAdapter.attrAsFloat(this._xml, "specialTips") > 0f && !this._specialGuest.isMonster)
+                {
+                    num3 = (int)(num3 * XmlDataAdapter.attrAsFloat(this._xml, "specialTips"));
+                }
+				else
+				{
+					int num4 = XmlDataAdapter.attrAsInt(this._xml, "pic");
+					if (num4 == 7)
+					{
+						num3 *= 5;
+					}
+					if (num4 == -1)
+					{
+						num3 *= JAPANESE_TIPS_MULTIPLIER;
+					}
+					if (num4 == -1)
+					{
+						num3 *= CHIEF_TIPS_MULTIPLIER;
+					}
+				}
+
+			this.hideMan(null);
+
+			if (TKitchen.instance.lovedYou)
+			{
+				// This writes the raised gold value into the served items' XML nodes, scaled by
+				// 1.5. Any later reader of those nodes, such as the reward, sees the raised price.
+				if (XmlDataAdapter.attrAsFloat(this._xml, "specialTips") > 0f && !this._specialGuest.isMonster || (this._specialGuest.isUnknown && XmlDataAdapter.attrAsFloat(this._specialGuest.guestXML, "specialTips") > 0f))
+				{
+					for (int j = 0; j < this._items.Count; j++)
+					{
+						XmlNode itemXml = this._items[j].itemXML;
+						int num5 = (int)(XmlDataAdapter.attrAsInt(itemXml, "gold") * LOVE_AND_SPECIAL_MULTIPLIER);
+						itemXml.Attributes["gold"].Value = num5.ToString();
+					}
+				}
+			}
+			string itemGraphic = string.Empty;
+			// The lottery fish is given only when the heart display still shows a full 5.
+			if (this.needResipies.countHeart == 5 && Game.instance.user.lotteryModel.active)
+			{
+				itemGraphic = "picLotteryFish";
+				Game.instance.user.lotteryModel.currentFish++;
+				TKitchen.instance.lotteryFish++;
+			}
+			// The reward owns the items. free(true) tells free() not to free the reward, because
+			// the reward's own completion is what calls it.
+			this.reward = new TReward(this._items, num3, delegate(TReward.CompleteResult res)
+			{
+				this.free(true);
+			}, this._container, itemGraphic);
+			UnityAdapter.addChild(TKitchen.instance.clip.rewardLayer, this.reward.movieClip, false);
+			this.reward.movieClip.position = this._clientClip.bottomMarker.position;
+			// Its own Canvas with overrideSorting on the "Kitchen" layer draws the reward above
+			// the guests, and the GraphicRaycaster lets it take clicks.
+			Canvas target = this.reward.movieClip.gameObject.AddComponent<Canvas>();
+			target.overrideSorting = true;
+			target.sortingLayerName = "Kitchen";
+			target.sortingOrder = 1;
+			target.gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>();
+			this.checkTouristBonus();
+			if (num2 > 0)
+			{
+				TAddAnimation.addAnimations(this._mwutils, "picHeartGuest", this._clientClip.transform, TKitchen.instance.clip.heart_progress_mc_heart, 5, TKitchen.instance.clip.UI, null);
+			}
+			this.checkGuestsSound("soundHappy");
+		}
+		
+		public static int showGuestsList(MainGameView kitchenView, XmlNode xml, Action<object> onClickGuest = null, bool addMaxClient = false, string value = "", DiContainer container = null)
+		{
+			int num = 0;
+			int num2 = 1;
+			if (TKitchen.instance == null)
+			{
+				return num;
+			}
+			List<XmlNode> childrenOfType = XmlDataAdapter.getChildrenOfType(Game.instance.gameXML["clientsSound"], "client");
+			if (TTimeCounter.win == null || !TTimeCounter.win.finished)
+			{
+				if (XmlDataAdapter.attrAsInt(TKitchen.instance.loc.location.xml, "time") != 0 || TKitchen.instance.currentClient < TKitchen.instance.xmlClientCount)
+				{
+					// This counts the seats defined in the layout, starting from 1.
+					while (XmlDataAdapter.hasOwnProperty(TGuest.mansXML, "place" + (num2 + 1) + "X"))
+					{
+						num2++;
+					}
+					// With a location "count", the first fill (or addMaxClient) spawns up to count
+					// guests and later refills spawn one. Without it, every free seat is filled.
+					if (XmlDataAdapter.attrAsInt(xml, "count") > 0)
+					{
+						if (TKitchen.instance.currentClient == 0 || addMaxClient)
+						{
+							num2 = Mathf.Min(num2, XmlDataAdapter.attrAsInt(xml, "count"));
+						}
+						else
+						{
+							num2 = 1;
+						}
+					}
+					else
+					{
+						for (int i = 0; i < TGuest.placesMask.Length; i++)
+						{
+							TGuest tguest = TGuest.placesMask[i];
+							if (tguest != null)
+							{
+								num2--;
+							}
+						}
+					}
+					if (TKitchen.instance.askAdd3Clients)
+					{
+						num2 = 3;
+					}
+					for (int j = TKitchen.instance.currentClient; j < TKitchen.instance.currentClient + num2; j++)
+					{
+						int num3 = j;
+						// The client index wraps over the XML list so guests repeat in a cycle.
+						if (j >= TKitchen.instance.xmlClientCount)
+						{
+							num3 = j % TKitchen.instance.xmlClientCount;
+						}
+						if (TKitchen.instance.stay && XmlDataAdapter.getChildrenOfType(xml, "man").Count <= num3)
+						{
+							num3 = TKitchen.instance.xmlClientCount - j;
+						}
+						if (XmlDataAdapter.getChildrenOfType(xml, "man").Count <= 3 && TKitchen.instance.askAdd3Clients)
+						{
+							num3 = 0;
+						}
+						TGuest tguest2;
+						if (TGuest.withoutOldJapanese && num3 == 0)
+						{
+							tguest2 = container.Resolve<TGuest>();
+							tguest2.init(kitchenView, XmlDataAdapter.getChildrenOfType(xml, "man")[num3 + 1], onClickGuest, childrenOfType);
+						}
+						else
+						{
+							XmlNode xmlNode = TGuest.checkBlondesPosition(num3, container.Resolve<IRandom>());
+							xmlNode = (xmlNode ?? XmlDataAdapter.getChildrenOfType(xml, "man")[num3]);
+							tguest2 = container.Resolve<TGuest>();
+							tguest2.init(kitchenView, xmlNode, onClickGuest, childrenOfType);
+						}
+						if (tguest2.movieClip != null && tguest2.movieClip.parent != null)
+						{
+							num++;
+						}
+					}
+					TKitchen.instance.currentClient += num2;
+				}
+			}
+			// onComplete fires when no guests are left, or in stay mode once all allowed losses
+			// are used on a lost-clients door.
+			if (TGuest.onComplete != null && (TGuest.guestsNow.Count < 1 || (TKitchen.instance.stay && TKitchen.instance.loc.doorType == DoorType.lostClients && TKitchen.instance.possibleToLose == TKitchen.instance.visitorsLost)))
+			{
+				TGuest.onComplete();
+			}
+			return num;
+		}
+		
+		public static void allGuestsPause(bool paused)
+		{
+			if (TGuest.guestsNow != null)
+			{
+				for (int i = 0; i < TGuest.guestsNow.Count; i++)
+				{
+					TGuest tguest = TGuest.guestsNow[i];
+					tguest.pause(paused);
+				}
+			}
+		}
+		
+		public void resetLovedMode()
+		{
+            this.checkGloomMode(true, this);
+			this._lovedMode = false;
+			UnityAdapter.visible(this.needResipies.lovedMode, false);
+			this.showHPTime(TimerEvent.TIMER);
+		}
+		
+		public static void resetGuestsCounter()
+		{
+			TGuest._count = 0;
+		}
+		
+		private void heartsRecovery(itemsLib.TItem item)
+		{
+			this.stop(new Timer.OnTimerEvent(this.showHPTime));
+			this.hpTime -= XmlDataAdapter.attrAsInt(item.itemXML, "recovery");
+			if (this.hpTime < 0)
+			{
+				this.hpTime = 0;
+			}
+			this.showRecipePanel(1);
+			this.showHPTime(TimerEvent.TIMER);
+		}
+		
+		public void autoServe()
+		{
+			if (!this.enabledClient)
+			{
+				return;
+			}
+			bool paused;
+			// autoServe unpauses the game, turns instant dishes off and re-enables item clicks
+			// before serving each remaining dish. Serving iterates over a copy because serveGuest
+			// removes ids from neededDishId.
+			TKitchen.instance.paused = (paused = false);
+			app.Game.instance.paused = paused;
+			TKitchen.instance.instantDish = paused;
+			for (int i = 0; i < this._kitchenView.itemsCount(); i++)
+			{
+				ItemView itemView = ((Component)_kitchenView.items_getChild(i)).GetComponent<ItemView>();
+				if (itemView != null)
+				{
+					itemView.mouseEnabled = true;
+				}
+				else
+				{
+					ItemDeviceView _toolView = ((Component)_kitchenView.items_getChild(i)).GetComponent<ItemDeviceView>();
+					_toolView.mouseEnabled = true;
+				}
+			}
+			for (int j = 0; j < TGuest.placesMask.Length; j++)
+			{
+				TGuest tguest = TGuest.placesMask[j];
+				if (tguest != null)
+				{
+					tguest.resetMovieClipFilters();
+				}
+			}
+			int[] array = this.neededDishId.ToArray();
+			for (int k = 0; k < array.Length; k++)
+			{
+				itemsLib.TItem item = this._container.Resolve<itemsLib.TItem>();
+				item.init(array[k], null, null, 0);
+				this.serveGuest(item);
+				item.free(null);
+			}
+		}
+		
+		private void resetMovieClipFilters()
+		{
+			this._log.logWarning("NOT IMPLEMENTED");
+		}
+		
+		/// <summary>
+		/// Guest ids are matched against the kitchen's 1-based special lists. The unknown list is
+		/// checked first and wins over the monster list. The index found selects the matching
+		/// &lt;unknown&gt; or &lt;monster&gt; node by order.
+		/// </summary>
+		private SpecialGuestInfo checkSpecialGuestAtThisId()
+		{
+			SpecialGuestInfo result = new SpecialGuestInfo
+			{
+				isUnknown = false,
+				isMonster = false,
+				guestXML = null
+			};
+			List<XmlNode> childrenOfType = XmlDataAdapter.getChildrenOfType(TKitchen.instance.locXML["mans"], "unknown");
+			List<XmlNode> childrenOfType2 = XmlDataAdapter.getChildrenOfType(TKitchen.instance.locXML["mans"], "monster");
+			for (int i = 0; i < TKitchen.instance.unknownAt.Count; i++)
+			{
+				if (this._id == TKitchen.instance.unknownAt[i])
+				{
+					result.isUnknown = true;
+					result.unknownIndex = i;
+					result.guestXML = childrenOfType[i];
+					result.unknownShowFirst = (XmlDataAdapter.attrAsString(childrenOfType[i], "showFirst") == "true");
+					return result;
+				}
+			}
+			for (int j = 0; j < TKitchen.instance.monsterAt.Count; j++)
+			{
+				if (this._id == TKitchen.instance.monsterAt[j])
+				{
+					result.isMonster = true;
+					result.monsterIndex = j;
+					result.guestXML = childrenOfType2[j];
+					break;
+				}
+			}
+			return result;
+		}
+		
+		private bool isMonster(int guestId)
+		{
+			for (int i = 0; i < TKitchen.instance.monsterAt.Count; i++)
+			{
+				if (guestId == TKitchen.instance.monsterAt[i])
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+		
+		private void hideWithMonster()
+		{
+			// This counts a lost visitor without the cap that hideGuest applies.
+			TKitchen.instance.visitorsLost++;
+			this.itemRecepies = null;
+			this.showRecipePanel(2);
+			this._tSounds.PlaySound(SoundConstants.TIMER_CLOSE, 0, true, 1f);
+			this.gotoAnimation(1, true);
+			if (XmlDataAdapter.attrAsInt(TKitchen.instance.loc.location.xml, "time") == 0)
+			{
+				TKitchen.instance.mansCount--;
+			}
+			this.stop(new Timer.OnTimerEvent(this.showHPTime));
+			this.enabledClient = false;
+			this.needResipies.gameObject.SetActive(false);
+			if (TKitchen.instance != null && TKitchen.instance.possibleToLose != 0 && TKitchen.instance.visitorsLost == TKitchen.instance.possibleToLose && !TKitchen.instance.stay)
+			{
+				Window window = this._uiManager.showWindow(typeof(TContinuationWindow));
+				((ITContinuationModel)window.model).setData(false);
+			}
+			this.checkGloomMode(false, this, false);
+			this._log.logWarning("NOT IMPLEMENTED");
+			// The 1.5 s delay lets the sad pose show before the guest slides down and is freed.
+			this.timer.setDelay(1500);
+			this.timer.onTimer += this.hideWithMonsterAnimation;
+			this.timer.start();
+		}
+		
+		private void hideWithMonsterAnimation(TimerEvent evt)
+		{
+			this.stop(new Timer.OnTimerEvent(this.hideWithMonsterAnimation));
+			this.tween = this._coroutineHost.StartCoroutine(this.simpleTween(this._clientClip.transform.localPosition.y, -550f, 0.4f, delegate(float progress)
+			{
+				Vector3 localPosition = this._clientClip.transform.localPosition;
+				localPosition.y = progress;
+				this._clientClip.transform.localPosition = localPosition;
+			}, delegate
+			{
+				this.free(null);
+			}));
+		}
+		
+		private IEnumerator simpleTween(float from, float to, float duration, Action<float> progress, Action completed = null)
+		{
+			float time = 0f;
+			// Paused time does not advance the tween. Time is clamped so the last step lands
+			// exactly on "to".
+			while (time < duration)
+			{
+				yield return null;
+				if (!TGuest._pause)
+				{
+					time += Time.deltaTime;
+					if (time > duration)
+					{
+						time = duration;
+					}
+					float num = time / duration;
+					float obj = Mathf.Lerp(from, to, num);
+					progress(obj);
+				}
+			}
+			if (completed != null)
+			{
+				completed();
+			}
+			yield break;
+		}
+
+        private void startAndStopAnimation(bool animationStart)
+        {
+            if (animationStart && Game.instance.playGameAnimations)
+            {
+                this._clientClip.play();
+                return;
+            }
+            if (this._tutorial.Visible == false)
+            {
+                this._clientClip.stop();
+            }
+        }
+		
+		public void magicianHeartsRecovery(int value)
+		{
+			if (value < 0)
+			{
+				return;
+			}
+			// A value of 0 means full recovery. Negative values are ignored. The guest also enters
+			// loved mode, so hearts stop draining until resetMagicianHearts.
+			if (value == 0)
+			{
+				value = hpTime;
+			}
+			hpTime -= value;
+			hpTime = hpTime < 0 ? 0 : hpTime;
+			_lovedMode = true;
+			// If the order is already shown, this only redraws the hearts. Otherwise it shows the
+			// order now instead of waiting.
+			if (this.recipeState > 0)
+			{
+				this.stop(new Timer.OnTimerEvent(this.showHPTime));
+				this.needResipies.hp_mc_gotoAndStop(5 - this.hpTime);
+				this.gotoAnimation(5 - this.hpTime, true);
+				this.showRecipePanel(1);
+			}
+			else
+			{
+				this.stop(new Timer.OnTimerEvent(this.showRecepies));
+				this.showRecepies(TimerEvent.TIMER);
+			}
+		}
+		
+		public void resetMagicianHearts()
+		{
+			this._lovedMode = false;
+			UnityAdapter.visible(this.needResipies.lovedMode, false);
+			this.stop(new Timer.OnTimerEvent(this.showHPTime));
+			this.showHPTime(TimerEvent.TIMER);
+		}
+		
+        public static int count
+        {
+            get
+            {
+                return TGuest._count;
+            }
+        }
+		
+		public void checkTouristBonus()
+		{
+			if (XmlDataAdapter.attrAsInt(this._xml, "addtime") <= 0 && XmlDataAdapter.attrAsInt(this._xml, "addсlients") <= 0 && XmlDataAdapter.attrAsString(this._xml, "addScroll") != "true" && !this._specialGuest.isUnknown)
+			{
+				return;
+			}
+			if (this._specialGuest.isUnknown && XmlDataAdapter.attrAsString(this._specialGuest.guestXML, "addScroll") != "true")
+			{
+				return;
+			}
+			if (this._specialGuest.isMonster)
+			{
+				return;
+			}
+			if (TKitchen.instance.stay)
+			{
+                return;
+			}
+			bool scroll = this._specialGuest.isUnknown ? XmlDataAdapter.attrAsString(this._specialGuest.guestXML, "addScroll") == "true" : XmlDataAdapter.attrAsString(this._xml, "addScroll") == "true";
+			if (XmlDataAdapter.attrAsInt(TKitchen.instance.loc.location.xml, "time") > 0)
+			{
+				// On timed locations the chest drops only after at least 30 s of the level have
+				// passed. Otherwise no chest drops.
+				int num = TTimeCounter.win.timeLeft / 1000;
+				int num2 = TTimeCounter.win.time - num;
+				if (num2 >= 30)
+				{
+					this.rewardChest = new TRewardChest(XmlDataAdapter.attrAsInt(this._xml, "addtime"), scroll ? "gold" : "time", this._container);
+                }
+                else
+                {
+                    return;
+				}
+			}
+			else
+			{
+				if (TKitchen.instance.mansCount < XmlDataAdapter.attrAsInt(TKitchen.instance.locXML["mans"], "count"))
+				{
+					int num4 = 0;
+					for (int i = 0; i < TGuest.placesMask.Length; i++)
+					{
+						TGuest tguest = TGuest.placesMask[i];
+						if (tguest != null && tguest.activeClient)
+						{
+							num4++;
+						}
+					}
+					// The chest for extra guests is held back when the remaining guests do not
+					// outnumber those already seated and active.
+					if (TKitchen.instance.mansCount <= num4)
+					{
+						return;
+					}
+				}
+				this.rewardChest = new TRewardChest(XmlDataAdapter.attrAsInt(this._xml, "addсlients"), scroll ? "gold" : "guest", this._container);
+			}
+			if (TKitchen.instance != null)
+			{
+				this.rewardChest.movieClip.SetParent(TKitchen.instance.clip.rewardLayer);
+				if (this.rewardChest.movieClip.name.IndexOf("TouristChestTime") != -1)
+				{
+					this.rewardChest.movieClip.transform.localScale = Vector3.one;
+				}
+				Vector3 localPosition = this.movieClip.localPosition;
+				localPosition.x += 30f;
+				localPosition.y -= 30f;
+				this.rewardChest.movieClip.localPosition = localPosition;
+				TGuest.rewardChests.Add(this.rewardChest);
+			}
+		}
+
+		public void checkGloomMode(bool activate, TGuest gloomMaker, bool satisfied = true)
+		{
+			// Only a guest with pic 25 switches gloom, and only when the state actually changes.
+			// Loved mode and unknown or monster guests never switch it.
+			if (XmlDataAdapter.attrAsInt(gloomMaker._xml, "pic") != 25)
+			{
+				return;
+			}
+			if (TGuest.gloomMode == activate)
+			{
+				return;
+			}
+			if (TKitchen.instance.lovedYou)
+			{
+				return;
+			}
+			if (gloomMaker._specialGuest.isUnknown || gloomMaker._specialGuest.isMonster)
+			{
+				return;
+			}
+			TGuest.gloomMode = activate;
+			// When one gloom guest leaves, gloom stays on if another plain pic-25 guest still sits
+			// at a place.
+			if (!TGuest.gloomMode)
+			{
+				for (int i = 0; i < TGuest.placesMask.Length; i++)
+				{
+					TGuest tguest = TGuest.placesMask[i];
+					if (tguest != null && tguest != gloomMaker && XmlDataAdapter.attrAsInt(tguest._xml, "pic") == 25 && !tguest._specialGuest.isUnknown && !tguest._specialGuest.isMonster)
+					{
+						TGuest.gloomMode = true;
+						return;
+					}
+				}
+			}
+			for (int j = 0; j < TGuest.placesMask.Length; j++)
+			{
+				TGuest tguest2 = TGuest.placesMask[j];
+				if (tguest2 != null && tguest2 != gloomMaker)
+				{
+					// Only active guests showing their order are sped up or healed. Guests still
+					// arriving only get the first color overlay turned on.
+					if (tguest2.activeClient && tguest2.recipeState > 0)
+					{
+						if (TGuest.gloomMode)
+						{
+							this.joiningIntoGloomMode(tguest2);
+						}
+						else
+						{
+							// Both branches use recovery dish 10043, so "satisfied" does not
+							// change the result here.
+							this.salvationFromGloomMode(tguest2, satisfied ? 10043 : 10043);
+						}
+					}
+					else
+					{
+						UnityAdapter.visible(tguest2.needResipies.color[0], true);
+					}
+				}
+			}
+		}
+		
+		public void joiningIntoGloomMode(TGuest guest)
+		{
+			if (XmlDataAdapter.attrAsInt(guest._xml, "pic") == 25 && !guest._specialGuest.isUnknown && !guest._specialGuest.isMonster)
+			{
+				return;
+			}
+			// A gloomy guest loses a heart every timeout minus 4 seconds, with a floor of 2
+			// seconds. Example: 10 s gives 6 s, and 5 s would give 1 s, which is raised to 2 s.
+			guest.guestOneHeartTimeoutFast = guest.guestOneHeartTimeout - 4f;
+			guest.guestOneHeartTimeoutFast = ((guest.guestOneHeartTimeoutFast <= 1f) ? 2f : guest.guestOneHeartTimeoutFast);
+			UnityAdapter.visible(guest.needResipies.color[0], false);
+			UnityAdapter.visible(guest.needResipies.color[1], true);
+			guest.needResipies.hp_mc_toGray();
+			// The timer and hpTime used here belong to this instance, the gloom maker, not to the
+			// guest passed in. The guest only gets the faster timeout and the grey visuals.
+			this.stop(new Timer.OnTimerEvent(this.showHPTime));
+			this.hpTime--;
+			this.hpTime = ((this.hpTime < 0) ? 0 : this.hpTime);
+			this.showHPTime(TimerEvent.TIMER);
+		}
+		
+		public void salvationFromGloomMode(TGuest guest, int recoveryDishId)
+		{
+			guest.guestOneHeartTimeoutFast = guest.guestOneHeartTimeout;
+			itemsLib.TItem titem = this._container.Resolve<itemsLib.TItem>();
+			titem.init(recoveryDishId, null, null, 0);
+			guest.heartsRecovery(titem);
+			UnityAdapter.visible(guest.needResipies.color[0], false);
+			UnityAdapter.visible(guest.needResipies.color[1], false);
+			UnityAdapter.visible(guest.needResipies.color[2], false);
+			guest.needResipies.hp_mc_resetFilter();
+		}
+		
+		public void salvationWithBoost()
+		{
+			if (!TGuest.gloomMode)
+			{
+				return;
+			}
+			// A love boost ends gloom for everyone and heals every ordering guest that is not pic
+			// 25.
+			TGuest.gloomMode = false;
+			for (int i = 0; i < TGuest.placesMask.Length; i++)
+			{
+				TGuest tguest = TGuest.placesMask[i];
+				if (tguest != null && XmlDataAdapter.attrAsInt(tguest._xml, "pic") != 25 && tguest.activeClient && tguest.recipeState > 0)
+				{
+					this.salvationFromGloomMode(tguest, 10043);
+				}
+			}
+		}
+
+		private static XmlNode checkBlondesPosition(int currentIndex, IRandom random)
+		{
+			XmlElement xmlElement = TKitchen.instance.locXML["mans"];
+			List<XmlNode> childrenOfType = XmlDataAdapter.getChildrenOfType(xmlElement, "man");
+			// The index wraps over the man list, so the client counter can run past the list
+			// length.
+			currentIndex %= childrenOfType.Count;
+			if (XmlDataAdapter.attrAsInt(childrenOfType[currentIndex], "pic") != 25)
+			{
+				return null;
+			}
+			bool flag = false;
+			if (TGuest.placesMask != null)
+			{
+				for (int i = 0; i < TGuest.placesMask.Length; i++)
+				{
+					TGuest tguest = TGuest.placesMask[i];
+					if (tguest != null && XmlDataAdapter.attrAsInt(tguest._xml, "pic") == 25 && !tguest._specialGuest.isUnknown && !tguest._specialGuest.isMonster)
+					{
+						flag = true;
+					}
+				}
+			}
+			// The specials lists hold 1-based guest ids, so index + 1 is compared against them.
+			if (TKitchen.instance.unknownAt.IndexOf(currentIndex + 1) >= 0)
+			{
+				flag = true;
+			}
+			if (TKitchen.instance.monsterAt.IndexOf(currentIndex + 1) >= 0)
+			{
+				flag = true;
+			}
+			// When a pic-25 guest is not allowed here, because another gloom guest is seated or
+			// this slot is a special, it swaps places in the location XML with the next non-25
+			// man. If none is found, it returns a copy with a random pic in 0..2. The swap changes
+			// the shared XML for later visits.
+			if (flag)
+			{
+				XmlNode xmlNode = xmlElement.ChildNodes[currentIndex].Clone();
+				for (int j = currentIndex; j < TKitchen.instance.xmlClientCount; j++)
+				{
+					if (childrenOfType.Count > j && XmlDataAdapter.attrAsInt(childrenOfType[j], "pic") != 25)
+					{
+						xmlElement.ReplaceChild(childrenOfType[j].Clone(), xmlElement.ChildNodes[currentIndex]);
+						xmlElement.ReplaceChild(xmlNode, xmlElement.ChildNodes[j]);
+						flag = false;
+						break;
+					}
+				}
+				if (flag)
+				{
+                    xmlNode.Attributes["pic"].Value = random.Range(0, 3).ToString();
+                    return xmlNode;
+				}
+			}
+			return null;
+        }
+
+        private void changeToUnknownRecipe(TimerEvent evt)
+        {
+            if (unknownRecipeTimer != null)
+            {
+                unknownRecipeTimer.stop();
+                unknownRecipeTimer.onTimer -= this.changeToUnknownRecipe;
+                unknownRecipeTimer = null;
+            }
+            itemRecepies = ItemIcon.getIcon(_library.createObject<Sprite>("unknown"));
+            needResipies.setItemImage(itemRecepies);
+        }
+
+        public List<int> getDishId
+        {
+            get
+            {
+                return this.neededDishId;
+            }
+        }
+
+        public GameObject NeedResipies
+        {
+            get
+            {
+                return this.needResipies.gameObject;
+            }
+        }
+
+        private void checkGuestsSound(string soundName)
+        {
+            int id = XmlDataAdapter.attrAsInt(this._xml, "pic");
+            id = (this._specialGuest.isMonster ? 11 : id);
+            id = (this._specialGuest.isUnknown ? XmlDataAdapter.attrAsInt(this._specialGuest.guestXML, "pic") : id);
+            for (int i = 0; i < this._xmlClientSound.Count; i++)
+            {
+                XmlNode xmlNode = this._xmlClientSound[i];
+                if (id != XmlDataAdapter.attrAsInt(xmlNode, "id"))
+                {
+                    continue;
+                }
+                string text = XmlDataAdapter.attrAsString(xmlNode, soundName);
+                _tSounds.PlaySound(text, 0, true, 1f);
+            }
+        }
+
+        public itemsLib.TItem newTItem(int itemId)
+        {
+            itemsLib.TItem titem = this._container.Resolve<itemsLib.TItem>();
+            titem.init(itemId, null, null, 0);
+            return titem;
+        }
+    }
+}

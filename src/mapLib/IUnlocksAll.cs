@@ -1,0 +1,37 @@
+using Engine.Net;
+using Commands;
+using LitJson;
+using Server;
+using System.Xml;
+using Engine.Facades;
+using UI.Components;
+
+namespace mapLib
+{
+	/// <summary>
+	/// Map unlock points read from XML. updateUnlocks takes the user's level. checkBtnBlocked reads
+	/// JsonData.
+	/// </summary>
+	public interface IUnlocksAll
+    {
+		XmlNode xml { get; set; }
+
+		int xmlUnlocksCount { get; }
+
+		XmlNode getUnlockXml (int unlock);
+
+		UnlockLocation activedUnlock { get; }
+
+		void updateUnlocks (int userLevel);
+
+		void checkDataOpensUnlock(int idLevel, int value);
+
+		string giveAvatarLink (string value);
+
+		UnlockLocation addUnlock (int value);
+
+		void updateAvatar(int idUnlock);
+
+		bool checkBtnBlocked(JsonData value);
+    }
+}

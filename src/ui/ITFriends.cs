@@ -1,0 +1,21 @@
+using RSG;
+using app;
+using Commands;
+using Engine.Facades;
+using Engine.UI;
+using Facebook.Unity;
+using TMPro;
+using UnityEngine;
+using System;
+
+namespace ui
+{
+	/// <summary>
+	/// OnChanged is a settable Action, so assigning to it replaces earlier handlers. Use += to add
+	/// one.
+	/// </summary>
+	public interface ITFriends
+	{
+		Action<string, System.Object, System.Object> OnChanged { get; set; }
+	}
+}
