@@ -1,4 +1,3 @@
-using kitchenLib.settings;
 using UnityEngine;
 using UnityEngine.UI;
 

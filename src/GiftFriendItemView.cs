@@ -2,8 +2,6 @@ using System;
 using analytics;
 using app;
 using Engine;
-using Engine.Impl.MVCS;
-using Engine.Impl.UI.Controllers;
 using externalLib;
 using kitchenLib;
 using Net;

@@ -5,8 +5,6 @@ using Engine.Bindings;
 using UnityEngine.Networking;
 using Server;
 using Zenject;
-using Server.Response;
-using ServerResponse;
 using Kitchen;
 using Net;
 using Models;

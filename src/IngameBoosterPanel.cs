@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using Testframe;
 using Models;
 using Net;
 using Engine;

@@ -7,7 +7,6 @@ using Models;
 using app;
 using Zenject;
 using mapLib;
-using mapUtils;
 using LitJson;
 using Server;
 using System.Collections.Generic;

@@ -18,7 +18,6 @@ using LogSupport.Logs;
 using itemsLib;
 using kitchenLib;
 using Kitchen;
-using Kitchen.progress;
 using LitJson;
 using mapLib;
 using Models;

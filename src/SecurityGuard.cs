@@ -5,10 +5,8 @@ using Models;
 using Zenject;
 using Engine.Localization;
 using Engine;
-using Resources;
 using Kitchen;
 using Engine.Bindings;
-using gsp.maptask;
 
 /// <summary>
 /// Guard that blocks a map path. While its Post is active it shows the unlock price and opens the

@@ -3,8 +3,6 @@ using Engine.Time;
 using mapLib;
 using kitchenLib;
 using ModestTree;
-using Scripts.View;
-using Scripts.Windows;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

@@ -19,14 +19,9 @@ using Social;
 using analytics;
 using advertising;
 using app;
-using Engine.Invoke;
-using goLib;
 using mapLib;
-using mwAPI;
-using mwAssetbundle;
 using utils;
 using DevToDev;
-using VSocial;
 
 public class TUpPanel : MonoBehaviour, IObservable
 {

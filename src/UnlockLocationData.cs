@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using utils;
 using System;
 using System.Collections;
-using app.data.windows;
 using LitJson;
 
 /// <summary>

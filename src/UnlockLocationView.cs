@@ -1,7 +1,6 @@
 using UnityEngine;
 using utils;
 using app;
-using app.data.windows;
 using Engine;
 using Zenject;
 using mapLib;

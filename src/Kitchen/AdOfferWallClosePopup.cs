@@ -1,6 +1,5 @@
 using System;
 using Engine;
-using Engine.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using utils;
@@ -11,7 +10,7 @@ namespace Kitchen
     /// <summary>
     /// The close popup on the free-reward wall has no state. Its model only closes the window.
     /// </summary>
-    public interface IAdOfferWallClosePopupModel : IWindowModel
+    public partial interface IAdOfferWallClosePopupModel : IWindowModel
     {
 
     }

@@ -1,6 +1,5 @@
 using System;
 using Engine;
-using Engine.UI;
 using Engine.Localization;
 using Server;
 using UnityEngine;
@@ -13,7 +12,7 @@ namespace Kitchen
     /// The agreement popup opens the privacy and terms pages in the active language and reports an
     /// error through OnChanged.
     /// </summary>
-    public interface IAgreementPopupModel : IWindowModel
+    public partial interface IAgreementPopupModel : IWindowModel
     {
         string error { get; }
 

@@ -14,14 +14,6 @@ using Xmls;
 
 namespace Kitchen
 {
-    public interface IBankModel : IWindowModel
-    {
-        bool isGold { get; }
-
-        void close(bool isCanceled);
-
-        void buyItem(XmlNode data);
-    }
 
     /// <summary>
     /// Bank model for the plain shop. It runs the purchase, then the payment-lottery check, then

@@ -1,10 +1,8 @@
 using System.Collections;
-using Tutorial;
 using UnityEngine;
 using UnityEngine.UI;
 using app;
 using Engine;
-using Engine.Enums;
 using Engine.Localization;
 
 namespace Kitchen

@@ -7,16 +7,6 @@ using UnityEngine;
 
 namespace Kitchen
 {
-	/// <summary>
-	/// Data for the bonus reward popup: the bought item, its multiplier and the payment count it
-	/// was won on.
-	/// </summary>
-	public interface IBankNPayModel:IWindowModel{
-		XmlNode buyItem { get; }
-		int factor { get; }
-		int nAmount { get; }
-		void close();
-	}
 
 	public class BankNPayModel : IBankNPayModel
 	{

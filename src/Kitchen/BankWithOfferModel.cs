@@ -9,14 +9,6 @@ using Xmls;
 
 namespace Kitchen
 {
-    public interface IBankWithOfferModel : IWindowModel
-    {
-        bool isGold { get; }
-
-        void close(bool isCanceled);
-
-        void buyItem(XmlNode data);
-    }
 
     /// <summary>
     /// Shop model for the repeat-buy offer window. A successful purchase closes the window and

@@ -7,21 +7,12 @@ using UnityEngine.UI;
 using System.Xml;
 
 using Engine;
-using Engine.Commands;
-using Engine.Impl.MVCS;
-using Engine.Impl.UI.Controllers;
-using Engine.Impl.UI.Services.Settings;
-using Framework;
 using Models;
-using strange.extensions.dispatcher.eventdispatcher.api;
 
-using models.events;
 using utils;
 using buy;
 using externalLib;
-using externalLib.littleEngine_3_0;
 using itemsLib;
-using services.config;
 
 namespace Kitchen
 {

@@ -1,5 +1,4 @@
 using Engine;
-using Xmls;
 using Kitchen;
 using utils;
 

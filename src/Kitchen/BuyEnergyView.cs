@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Engine;
-using XmlReader;
 using utils;
 using Zenject;
-using external;
 using System.Xml;
 using Social;
 using app;

@@ -4,7 +4,6 @@ using Models;
 using utils;
 using app;
 using UnityEngine;
-using Scripts.View;
 using Kitchen;
 
 namespace Kitchen

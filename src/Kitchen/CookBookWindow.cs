@@ -5,7 +5,6 @@ using Models;
 using utils;
 using app;
 using UnityEngine;
-using Scripts.View;
 using Kitchen;
 using mapLib;
 using Zenject;

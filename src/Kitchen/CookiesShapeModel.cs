@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using Engine;
-using kitchenLib.service;
 using UnityEngine;
 
 namespace Kitchen

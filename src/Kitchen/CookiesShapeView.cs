@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml;
 using Engine;
 using kitchenLib;
-using kitchenLib.shell;
 using sound;
 using UnityEngine;
 using utils;

@@ -7,18 +7,9 @@ using Zenject;
 using UnityEngine.UI;
 
 using Engine;
-using Engine.Commands;
-using Engine.Impl.MVCS;
-using Engine.Impl.UI.Controllers;
-using Engine.Impl.UI.Services.Settings;
-using Engine.Impl.UI.Services.Settings.Controls;
-using Framework;
 using Models;
-using strange.extensions.dispatcher.eventdispatcher.api;
-using externalLib.littleEngine_3_0;
 using kitchenLib.uiLib;
 
-using models.events;
 
 namespace Kitchen
 {

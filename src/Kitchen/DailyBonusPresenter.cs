@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Engine;
 using app;
 using kitchenLib;
-using kitchenLib.service;
 using LitJson;
 using UnityEngine;
 

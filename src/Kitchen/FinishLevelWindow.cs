@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Xml;
 using app;
-using mainServices;
 using mapLib;
 using Models;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Engine;
-using Engine.Impl.MVCS;
 using externalLib;
 using kitchenLib;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using app;
 using Engine;
-using event_strings;
 using Models;
 using utils;
 using Window = Engine.Window;

@@ -3,7 +3,6 @@ using advertising;
 using Engine;
 using Engine.Localization;
 using Kitchen;
-using TestsSideload;
 using Xmls;
 using ILog = Engine.ILog;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml;
 using Kitchen;
 using LitJson;
-using Xmls;
 using utils;
 
 namespace Kitchen

@@ -2,17 +2,14 @@ using System;
 
 using utils;
 using kitchenLib;
-using models.user;
 using UnityEngine;
 
 using Zenject;
 using UnityEngine.UI;
 using System.Collections;
 
-using Framework;
 using Models;
 using LitJson;
-using strange.extensions.signal.impl;
 using Social;
 using Engine;
 

@@ -1,19 +1,13 @@
 using utils;
 using Engine;
-using Engine.Impl.UI.Controllers;
 using kitchenLib;
 using UnityEngine;
 
 using UnityEngine.UI;
 
-using Engine.Impl.UI.Services.Settings;
-using models;
 using System.Xml;
-using core.user;
-using externalLib.littleEngine_3_0;
 using kitchenLib.uiLib;
 using Models;
-using Framework;
 
 namespace Kitchen
 {

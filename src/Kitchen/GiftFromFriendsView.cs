@@ -2,11 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Kitchen;
 using System.Collections.Generic;
-using kitchenLib.iconLib;
 using Models;
 using Engine;
 using Zenject;
-using Engine.Sound;
 using System.Xml;
 using kitchenLib.uiLib;
 

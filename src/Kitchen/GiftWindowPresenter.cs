@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using app;
 using Engine;
-using Gifts;
 using Models;
-using network;
 using ILog = Engine.ILog;
 using Zenject;
 

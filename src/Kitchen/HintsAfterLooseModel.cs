@@ -1,6 +1,5 @@
 using System;
 using Engine;
-using Engine.Impl.UI.Controllers;
 using utils;
 using Zenject;
 

@@ -5,10 +5,8 @@ namespace Kitchen
 	/// <summary>
 	/// Agreement popup with links to the privacy and terms documents.
 	/// </summary>
-	public interface IAgreementPopupModel : Engine.IWindowModel, Engine.IObservable
+	public partial interface IAgreementPopupModel : Engine.IWindowModel, Engine.IObservable
 	{
 		void close();
-		void showPrivacy();
-		void showTerms();
 	}
 }

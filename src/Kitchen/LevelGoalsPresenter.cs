@@ -1,5 +1,4 @@
 using Engine;
-using uiLib;
 using app;
 
 namespace Kitchen

@@ -1,7 +1,6 @@
 using System.Collections;
 using Engine;
 using Engine.Localization;
-using ConverterLib;
 using UnityEngine;
 using UnityEngine.UI;
 using Xml = utils.XmlDataAdapter;

@@ -1,4 +1,3 @@
-using Kitchen.Lotteries;
 
 namespace Kitchen
 {

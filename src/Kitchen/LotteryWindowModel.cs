@@ -1,5 +1,4 @@
 using System;
-using Kitchen.Lotteries;
 using Net;
 
 namespace Kitchen

@@ -1,6 +1,4 @@
-using Kitchen.Lotteries;
 using Engine;
-using utility;
 
 namespace Kitchen
 {

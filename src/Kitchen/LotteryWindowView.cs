@@ -1,5 +1,4 @@
 using UnityEngine;
-using Kitchen.Lotteries;
 using Zenject;
 
 namespace Kitchen

@@ -1,8 +1,5 @@
 using System;
 using Engine.Bindings;
-using Engine.Commands;
-using Engine.Logics.FontTools;
-using Kitchen.Logics.FontTools;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

@@ -1,6 +1,5 @@
 using Engine;
 using Facebook.Unity;
-using Kitchen.firebase.remote_config.client;
 using Social;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using System;
-using Engine.Commands;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

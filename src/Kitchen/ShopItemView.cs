@@ -1,6 +1,5 @@
 using System;
 using Engine.Bindings;
-using Engine.Commands;
 using UnityEngine.UI;
 using Zenject;
 using System.Xml;

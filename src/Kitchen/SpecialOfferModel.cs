@@ -2,7 +2,6 @@ using app;
 using Engine;
 using LitJson;
 using System;
-using Engine.Localization.Exceptions;
 using externalLib;
 using kitchenLib;
 using Models;

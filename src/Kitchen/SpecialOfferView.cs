@@ -2,8 +2,6 @@ using app;
 using Engine;
 using externalLib;
 using Facebook.Unity;
-using firebase;
-using Kitchen.firebase.remote_config.client;
 using LitJson;
 using Models;
 using sound;

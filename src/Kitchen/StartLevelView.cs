@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Xml;
 using app;
-using app.features;
 using DigitalRuby.Tween;
 using Engine;
 using Engine.Bindings;

@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using app.features;
 using Engine;
 using Engine.Localization;
 using LitJson;

@@ -1,6 +1,5 @@
 using System.Xml;
 using app;
-using app.features;
 using Engine;
 
 namespace Kitchen {

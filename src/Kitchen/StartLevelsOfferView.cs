@@ -1,10 +1,7 @@
 using System.Xml;
 using app;
-using app.features;
-using app.ui.effects;
 using Engine;
 using Engine.Time;
-using Engine.Utils;
 using Net;
 using Purchases;
 using sound;

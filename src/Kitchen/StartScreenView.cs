@@ -1,9 +1,6 @@
 using app;
 using Engine;
 using Engine.Localization;
-using Engine.UI.Background;
-using Engine.UI.CurrencyBar;
-using Localization;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

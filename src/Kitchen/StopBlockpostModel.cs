@@ -2,7 +2,6 @@ using System;
 using buy;
 using Engine;
 using mapLib;
-using Xmls;
 
 namespace Kitchen
 {

@@ -2,16 +2,13 @@ using System;
 using System.Collections.Generic;
 using app;
 using buy;
-using Core;
 using Engine;
-using Engine.Utils;
 using itemsLib;
 using Kitchen;
 using LitJson;
 using Models;
 using Social;
 using utils;
-using Xmls;
 using SocialNetworkType = Social.SocialNetworkType;
 
 namespace Kitchen

@@ -3,7 +3,6 @@ using analytics;
 using app;
 using Engine;
 using Engine.Localization;
-using Engine.UI.Widgets.Cloud;
 using itemsLib;
 using Kitchen;
 using Models;
@@ -11,8 +10,6 @@ using Net;
 using Social;
 using UnityEngine;
 using UnityEngine.UI;
-using Xmls;
-using Localization;
 using Zenject;
 
 namespace Kitchen

@@ -2,7 +2,6 @@ using Engine;
 using UnityEngine;
 using Zenject;
 using Social;
-using Xmls;
 using utils;
 using Purchases;
 

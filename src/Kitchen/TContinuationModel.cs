@@ -1,5 +1,4 @@
 using System;
-using Api;
 using Engine;
 using kitchenLib;
 using UnityEngine;

@@ -3,7 +3,6 @@ using kitchenLib;
 using UnityEngine;
 using Zenject;
 using utils;
-using Api;
 
 namespace Kitchen {
     /// <summary>

@@ -5,7 +5,6 @@ using Engine.Localization;
 using Server;
 using Social;
 using app;
-using Server.Api;
 using utils;
 
 namespace Kitchen

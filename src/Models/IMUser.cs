@@ -4,9 +4,7 @@ using Engine;
 using LitJson;
 using Kitchen;
 using kitchenLib;
-using heroLib;
 using utils;
-using Game.Utils;
 namespace Models
 {
 	/// <summary>

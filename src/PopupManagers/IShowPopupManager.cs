@@ -1,21 +1,12 @@
 using Zenject;
-using Engine.Facades;
-using Engine.Utils;
-using Localization;
 using System;
 using UnityEngine;
 using Server;
-using Controls;
 using Net;
-using Tooltips;
-using Shop;
-using Task;
-using extensions;
 using mapLib;
 using Kitchen;
 using Xmls;
 using Purchases;
-using Utils;
 
 
 namespace PopupManagers

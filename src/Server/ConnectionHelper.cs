@@ -1,7 +1,6 @@
 using System;
 using LitJson;
 using Engine.Net;
-using Engine.Facades;
 using Social;
 
 namespace Server

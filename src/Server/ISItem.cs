@@ -1,6 +1,5 @@
 using LitJson;
 using Engine.Net;
-using Engine.Facades;
 
 namespace Server
 {

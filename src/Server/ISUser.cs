@@ -1,7 +1,6 @@
 using System;
 using LitJson;
 using System.Xml;
-using Engine.Facades;
 
 
 namespace Server

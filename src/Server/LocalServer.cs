@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Engine.Net;
 using Engine.Time;
-using Engine.Utils;
-using Event;
 using externalLib;
 using LitJson;
 using Social;

@@ -1,4 +1,3 @@
-using Engine.Data.Base;
 using LitJson;
 
 namespace Server {

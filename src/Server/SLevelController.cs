@@ -1,17 +1,8 @@
 using System;
 using System.Collections.Generic;
-using engine.net;
 using utils;
-using utils.events;
-using Engine.Utils;
 using externalLib;
 using LitJson;
-using mr.kernel;
-using mr.model;
-using strange.extensions.context.api;
-using strange.extensions.context.impl;
-using strange.extensions.injector.impl;
-using strange.unittests;
 using Engine.Net;
 using Server;
 

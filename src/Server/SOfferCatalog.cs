@@ -4,13 +4,10 @@ using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 using Engine.Net;
-using Engine.Utils;
 using System.Xml;
 using utils;
 using externalLib;
 using LitJson;
-using mr.model;
-using mr.kernel;
 using Server;
 
 namespace Server

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Engine.Net;
-using Engine.Facades;
 using LitJson;
-using Tutorial;
 
 namespace Server
 {

@@ -2,7 +2,7 @@ using app;
 using Engine;
 using Engine.Net;
 using LitJson;
-using Server.Net;
+using Net;
 using Social;
 using System;
 using UnityEngine;

@@ -14,7 +14,6 @@ namespace Social
         FB = 2
     }
 
-    public delegate void SocialManagerEventHandler ();
 
     /// <summary>
     /// One social-network backend. Most calls report results through callbacks rather than return

@@ -10,7 +10,6 @@ using Xmls;
 using Zenject;
 using System.Collections;
 using app;
-using Engine.Patterns;
 using Logger = utils.Logger;
 
 namespace advertising

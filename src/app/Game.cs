@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using analytics;
-using DataManager;
 using Engine;
 using Engine.DataUpdater;
 using Engine.Localization;

@@ -1,16 +1,8 @@
 using System.Collections.Generic;
 using Engine.Net;
-using Engine.Facades;
-using Engine.Utils;
-using Engine.Tasks;
-using extensions;
-using mainGame;
-using Localization;
-using Commands;
 using mapLib;
 using Zenject;
 using Net;
-using UI.Components;
 using kitchenLib;
 using PopupManagers;
 using System.Xml;

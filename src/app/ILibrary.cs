@@ -1,9 +1,6 @@
 using System;
-using Engine.Facades;
-using Engine.Utils;
 using Engine.Net;
 using UnityEngine;
-using extensions;
 
 namespace app
 {

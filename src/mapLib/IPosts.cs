@@ -1,10 +1,7 @@
 using Engine.Net;
-using Commands;
 using LitJson;
 using Server;
 using System.Xml;
-using Engine.Facades;
-using UI.Components;
 
 namespace mapLib
 {

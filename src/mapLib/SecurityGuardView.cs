@@ -4,7 +4,6 @@ using DigitalRuby.Tween;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using tweenAnim;
 
 namespace mapLib
 {

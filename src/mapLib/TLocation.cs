@@ -1,7 +1,6 @@
 using Models;
 using Zenject;
 using System;
-using Settings;
 using Engine.Time;
 using UnityEngine;
 using LitJson;

@@ -7,9 +7,7 @@ using System.Xml;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Settings;
 using System;
-using Services;
 using utils;
 using app;
 

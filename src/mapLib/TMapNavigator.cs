@@ -1,18 +1,12 @@
 using Zenject;
 using System;
-using Settings;
 using System.Collections.Generic;
 using Engine;
 using UnityEngine;
-using Services;
 using app;
 using Kitchen;
-using Gui.Map;
 using Models;
 using Xmls;
-using animations;
-using Engine.Utils;
-using mainMenuLib;
 using UnityEngine.SceneManagement;
 using utils;
 using Hashtable = Engine.Utils.Hashtable;

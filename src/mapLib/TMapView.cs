@@ -1,13 +1,9 @@
 using System;
 using app;
 using Engine;
-using mapLib.util;
-using mapLib.utils;
 using UnityEngine;
 using Models;
 using Zenject;
-using Velrerel.Analytics;
-using Service;
 using UnityEngine.Analytics;
 using I2.Loc;
 

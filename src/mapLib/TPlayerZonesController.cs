@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using app;
 using Engine;
-using mapLib.utils;
 using Models;
 using UnityEngine;
 using Zenject;

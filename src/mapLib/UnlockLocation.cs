@@ -6,7 +6,6 @@ using Zenject;
 using UnityEngine;
 using app;
 using LitJson;
-using mapLib.utils;
 
 namespace mapLib
 {

@@ -1,6 +1,5 @@
 using System.Xml;
 using kitchenLib;
-using networkLib;
 using ui;
 using Engine.Time;
 using utils;

@@ -10,8 +10,6 @@ namespace shop
     using kitchenLib.uiLib;
     using Models;
     using Engine;
-    using Engine.UI;
-    using Native;
     using Net;
     using Server;
     using Social;

@@ -2,8 +2,6 @@ namespace shop
 {
     using kitchenLib.uiLib;
     using Engine;
-    using Engine.UI;
-    using shop.mediators;
     using System;
     using System.Collections.Generic;
     using System.Xml;

@@ -1,5 +1,3 @@
-using Engine.Facades;
-using Engine.Utils;
 
 namespace sound
 {

@@ -1,8 +1,5 @@
 using RSG;
 using app;
-using Commands;
-using Engine.Facades;
-using Engine.UI;
 using Facebook.Unity;
 using TMPro;
 using UnityEngine;
