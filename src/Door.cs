@@ -1,6 +1,5 @@
 using mapLib;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
 using Zenject;
 using sound;

@@ -2,7 +2,6 @@ using UnityEngine;
 using Engine;
 using Engine.Localization;
 using Engine.Bindings;
-using UnityEngine.Networking;
 using Server;
 using Zenject;
 using Kitchen;

@@ -12,7 +12,6 @@ using Purchases;
 using Server;
 using Social;
 using UnityEngine;
-using UnityEngine.Analytics;
 using UnityEngine.Purchasing;
 using externalLib;
 

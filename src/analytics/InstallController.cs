@@ -4,7 +4,6 @@ using Net;
 using Server;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using utils;
 
 namespace analytics

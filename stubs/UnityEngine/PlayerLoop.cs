@@ -122,6 +122,7 @@ namespace UnityEngine
             _toDestroy.Clear();
             _nextFrame.Clear();
             Time.reset();
+            Random.InitState(Random.StartSeed);
         }
 
         /// <summary>Runs an engine action at the start of the next frame (scene loads).</summary>

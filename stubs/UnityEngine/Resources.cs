@@ -20,6 +20,9 @@ namespace UnityEngine
         private static Dictionary<string, List<Type>> _behaviourTypes;
         private const int MaxPlaceholderDepth = 6;
 
+        /// <summary>How many placeholders an array or list field of engine objects gets.</summary>
+        public const int PlaceholderArrayLength = 5;
+
         /// <summary>The folder of the game's data files.</summary>
         public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
@@ -135,32 +138,46 @@ namespace UnityEngine
             if (_behaviourTypes == null)
             {
                 _behaviourTypes = new Dictionary<string, List<Type>>();
-                foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                foreach (Type t in allTypes())
                 {
-                    Type[] types;
-                    try
-                    {
-                        types = a.GetTypes();
-                    }
-                    catch (ReflectionTypeLoadException e)
-                    {
-                        types = e.Types.Where(t => t != null).ToArray();
-                    }
-                    foreach (Type t in types)
-                    {
-                        if (!typeof(MonoBehaviour).IsAssignableFrom(t) || t.IsAbstract || t.IsGenericTypeDefinition)
-                            continue;
-                        string k = t.Name.ToLowerInvariant();
-                        if (!_behaviourTypes.ContainsKey(k))
-                            _behaviourTypes[k] = new List<Type>();
-                        _behaviourTypes[k].Add(t);
-                    }
+                    if (!typeof(MonoBehaviour).IsAssignableFrom(t) || t.IsAbstract || t.IsGenericTypeDefinition)
+                        continue;
+                    string k = t.Name.ToLowerInvariant();
+                    if (!_behaviourTypes.ContainsKey(k))
+                        _behaviourTypes[k] = new List<Type>();
+                    _behaviourTypes[k].Add(t);
                 }
             }
             List<Type> list;
             if (!_behaviourTypes.TryGetValue(name.ToLowerInvariant(), out list))
                 return null;
             return list.FirstOrDefault(t => t.Name == name) ?? list[0];
+        }
+
+        /// <summary>For an abstract component field (a Graphic...), the nearest concrete subclass, by name.</summary>
+        private static Type concreteFor(Type abstractType)
+        {
+            return allTypes().Where(t => abstractType.IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition)
+                .OrderBy(t => { int d = 0; for (Type b = t; b != abstractType; b = b.BaseType) d++; return d; })
+                .ThenBy(t => t.Name, StringComparer.Ordinal).FirstOrDefault();
+        }
+
+        private static IEnumerable<Type> allTypes()
+        {
+            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] types;
+                try
+                {
+                    types = a.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = e.Types.Where(t => t != null).ToArray();
+                }
+                foreach (Type t in types)
+                    yield return t;
+            }
         }
 
         private static Object blank(Type type, string name)
@@ -201,15 +218,33 @@ namespace UnityEngine
         {
             if (type == typeof(string))
                 return "";
-            if (type.IsArray)
-                return Array.CreateInstance(type.GetElementType(), 0);
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-                return Activator.CreateInstance(type);
+            Type element = type.IsArray ? type.GetElementType()
+                : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+            if (element != null)
+            {
+                var items = new List<object>();
+                if (typeof(GameObject) == element || typeof(Component).IsAssignableFrom(element))
+                    for (int i = 0; i < PlaceholderArrayLength; i++)
+                        items.Add(placeholderFor(element, name + i, owner, depth));
+                if (items.Contains(null))
+                    items.Clear();
+                IList list = type.IsArray ? (IList)Array.CreateInstance(element, items.Count) : (IList)Activator.CreateInstance(type);
+                for (int i = 0; i < items.Count; i++)
+                {
+                    if (type.IsArray)
+                        list[i] = items[i];
+                    else
+                        list.Add(items[i]);
+                }
+                return list;
+            }
             if (typeof(Object).IsAssignableFrom(type))
             {
                 if (typeof(GameObject) == type || typeof(Component).IsAssignableFrom(type))
                 {
-                    if (depth >= MaxPlaceholderDepth || type.IsAbstract)
+                    if (type.IsAbstract)
+                        type = concreteFor(type);
+                    if (depth >= MaxPlaceholderDepth || type == null)
                         return null;
                     var child = new GameObject(name, owner.isAsset) { isPlaceholder = true };
                     child.transform.SetParent(owner.transform, false);

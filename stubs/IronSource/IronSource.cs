@@ -1,0 +1,179 @@
+// Stands in for the ironSource ads SDK (IronSource.Agent, IronSourceEvents, IronSourceConfig,
+// IronSourceAdUnits, IronSourcePlacement, IronSourceError). Initialization works, but there is
+// never an ad to show: nothing is available, and a show call answers its show-failed event.
+using System;
+using System.Collections.Generic;
+
+public class IronSource
+{
+    private static readonly IronSource _agent = new IronSource();
+
+    public static IronSource Agent
+    {
+        get { return _agent; }
+    }
+
+    public string appKey { get; private set; }
+
+    public static string unityVersion()
+    {
+        return "stand-in";
+    }
+
+    public void reportAppStarted()
+    {
+    }
+
+    public string getAdvertiserId()
+    {
+        return "";
+    }
+
+    public void validateIntegration()
+    {
+    }
+
+    public void init(string appKey, params string[] adUnits)
+    {
+        this.appKey = appKey;
+    }
+
+    public void onApplicationPause(bool isPaused)
+    {
+    }
+
+    public bool isRewardedVideoAvailable()
+    {
+        return false;
+    }
+
+    public bool isRewardedVideoPlacementCapped(string placementName)
+    {
+        return false;
+    }
+
+    public void showRewardedVideo()
+    {
+        IronSourceEvents.rewardedVideoShowFailed();
+    }
+
+    public void showRewardedVideo(string placementName)
+    {
+        showRewardedVideo();
+    }
+
+    public bool isOfferwallAvailable()
+    {
+        return false;
+    }
+
+    public void showOfferwall()
+    {
+        IronSourceEvents.offerwallShowFailed();
+    }
+
+    public void getOfferwallCredits()
+    {
+        IronSourceEvents.offerwallCreditsFailed();
+    }
+}
+
+public static class IronSourceEvents
+{
+    public static event Action onRewardedVideoAdOpenedEvent;
+    public static event Action onRewardedVideoAdClosedEvent;
+    public static event Action<bool> onRewardedVideoAvailabilityChangedEvent;
+    public static event Action onRewardedVideoAdStartedEvent;
+    public static event Action onRewardedVideoAdEndedEvent;
+    public static event Action<IronSourcePlacement> onRewardedVideoAdRewardedEvent;
+    public static event Action<IronSourceError> onRewardedVideoAdShowFailedEvent;
+    public static event Action<IronSourcePlacement> onRewardedVideoAdClickedEvent;
+    public static event Action onOfferwallClosedEvent;
+    public static event Action onOfferwallOpenedEvent;
+    public static event Action<IronSourceError> onOfferwallShowFailedEvent;
+    public static event Action<Dictionary<string, object>> onOfferwallAdCreditedEvent;
+    public static event Action<IronSourceError> onGetOfferwallCreditsFailedEvent;
+    public static event Action<bool> onOfferwallAvailableEvent;
+
+    private static IronSourceError noAds()
+    {
+        return new IronSourceError(509, "No ads to show");
+    }
+
+    internal static void rewardedVideoShowFailed()
+    {
+        onRewardedVideoAdShowFailedEvent?.Invoke(noAds());
+    }
+
+    internal static void offerwallShowFailed()
+    {
+        onOfferwallShowFailedEvent?.Invoke(noAds());
+    }
+
+    internal static void offerwallCreditsFailed()
+    {
+        onGetOfferwallCreditsFailedEvent?.Invoke(noAds());
+    }
+}
+
+public sealed class IronSourceConfig
+{
+    public static readonly IronSourceConfig Instance = new IronSourceConfig();
+
+    public bool clientSideCallbacks { get; private set; }
+
+    public void setClientSideCallbacks(bool status)
+    {
+        clientSideCallbacks = status;
+    }
+}
+
+public static class IronSourceAdUnits
+{
+    public const string REWARDED_VIDEO = "rewardedvideo";
+    public const string OFFERWALL = "offerwall";
+}
+
+public sealed class IronSourcePlacement
+{
+    private readonly string _rewardName;
+    private readonly int _rewardAmount;
+
+    public IronSourcePlacement(string rewardName, int rewardAmount)
+    {
+        _rewardName = rewardName;
+        _rewardAmount = rewardAmount;
+    }
+
+    public string getRewardName()
+    {
+        return _rewardName;
+    }
+
+    public int getRewardAmount()
+    {
+        return _rewardAmount;
+    }
+}
+
+public sealed class IronSourceError
+{
+    private readonly int _code;
+    private readonly string _description;
+
+    public IronSourceError(int code, string description)
+    {
+        _code = code;
+        _description = description;
+    }
+
+    public int getCode()
+    {
+        return _code;
+    }
+
+    public string getDescription()
+    {
+        return _description;
+    }
+}
