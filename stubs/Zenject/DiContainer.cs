@@ -166,7 +166,7 @@ namespace Zenject
 
         private string chain()
         {
-            return _building.Count == 0 ? "" : " while building " + string.Join(" > ", _building.Select(t => t.Name));
+            return _building.Count == 0 ? "" : " (object graph: " + string.Join(" > ", _building.Select(t => t.Name)) + ")";
         }
 
         /// <summary>The instance for a binding, by its scope. A single is stored once constructed and
@@ -303,7 +303,7 @@ namespace Zenject
                 Exception inner = e.InnerException ?? e;
                 if (inner is ZenjectException)
                     ExceptionDispatchInfo.Capture(inner).Throw();
-                throw new ZenjectException("Error while building '" + type.FullName + "'" + chain() + ": " + inner.Message, inner);
+                throw new ZenjectException("Exception while building '" + type.FullName + "': " + inner.Message + chain(), inner);
             }
         }
 
