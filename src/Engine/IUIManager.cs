@@ -17,6 +17,14 @@ namespace Engine
 		/// </summary>
 		Window showWindow(Type windowType, int layer, Action<Window, object> onClosed = null);
 
+		/// <summary>
+		/// A modal window (the default) goes on the layer the priority names; UIModality.NONE puts it
+		/// on the base layer 0. The callback is the onClosed continuation.
+		/// </summary>
+		Window showWindow(Type windowType, UIPriority priority = UIPriority.DEFAULT, Action<Window, object> callback = null, UIModality modal = UIModality.BACK_BLOCK);
+
+		T showWindow<T>() where T : Window;
+
 		void closeWindow(Window window, object windowResult = null);
 
 		/// <summary>

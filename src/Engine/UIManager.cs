@@ -72,6 +72,18 @@ namespace Engine
 			
 			return window;
 		} //showWindow
+
+
+		public Window showWindow(Type windowType, UIPriority priority = UIPriority.DEFAULT, Action<Window, object> callback = null, UIModality modal = UIModality.BACK_BLOCK)
+		{
+			return showWindow(windowType, modal == UIModality.NONE ? 0 : (int)priority, callback);
+		}
+
+
+		public T showWindow<T>() where T : Window
+		{
+			return (T)showWindow(typeof(T));
+		}
 		
 		
 		public void closeWindow(Window window, object windowResult=null)

@@ -20,7 +20,7 @@ namespace Engine
 		/// <summary>
 		/// Field-change notification: field name, previous value, current value.
 		/// </summary>
-		public static void safeCall(this Action<string, object, object> handler, string field, object prev, object curr)
+		public static void safeCall(this Action<string, object, object> handler, string field, object prev = null, object curr = null)
 		{
 			if ( handler != null)
 				handler(field, prev, curr);

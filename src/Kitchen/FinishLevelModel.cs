@@ -127,10 +127,10 @@ namespace Kitchen
             // i-- keeps the index on the element that shifted into place.
             for (int i = 0; i < popupItems.Count; i++)
             {
-                MItem item = Game.instance.user.items.find(XmlDataAdapter.attrAsInt(popupItems[i], "@id"));
+                MItem item = Game.instance.user.items.find(XmlDataAdapter.attrAsInt(popupItems[i], "id"));
                 foreach (var itemNod in items)
                 {
-                    MItem item1 = Game.instance.user.items.find(XmlDataAdapter.attrAsInt(itemNod, "@id"));
+                    MItem item1 = Game.instance.user.items.find(XmlDataAdapter.attrAsInt(itemNod, "id"));
                     if (item1.count > 0 && item1.type == item.type && item1.code > item.code)
                     {
                         popupItems.Remove(popupItems[i]);

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using LitJson;
 using utils;
-using WindowsLootboxData = Models.WindowsLootboxData;
 
 namespace Kitchen
 {

@@ -7,6 +7,7 @@ using Engine;
 using Zenject;
 using System.Xml;
 using kitchenLib.uiLib;
+using utils;
 
 namespace Kitchen
 {

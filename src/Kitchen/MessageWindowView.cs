@@ -415,7 +415,7 @@ namespace Kitchen
             for (int i = 0; i < _user.unlocks.Length; i++)
             {
                 JsonData temp = _user.unlocks[i];
-                System.Collections.ICollection col = temp.Keys;
+                System.Collections.ICollection col = ((System.Collections.IDictionary)temp).Keys;
                 foreach (string id in col)
                 {
                     JsonData keys = temp[id];

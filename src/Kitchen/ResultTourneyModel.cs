@@ -7,6 +7,7 @@ using LitJson;
 using Models;
 using utils;
 using System.Linq;
+using app;
 
 namespace Kitchen
 {

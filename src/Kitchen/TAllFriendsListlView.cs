@@ -11,6 +11,7 @@ using Social;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
+using utils;
 
 namespace Kitchen
 {

@@ -119,7 +119,7 @@ namespace Models
 		/// mapProgres may be left out; it defaults to null.
 		/// </summary>
 		void initialization (JsonData friendData, JsonData mapProgres = null);
-		int getLocationScore(string locId,bool isBonus);
+		int getLocationScore(string locId,bool isBonus = false);
 		JsonData getBonusLevelData (int id);
 		void update (JsonData serverObj);
 		void openUnlock ();

@@ -1048,7 +1048,7 @@ namespace Models {
 
         private void onProgressUiUpdate(ProgressUpdateType type) {
             switch (type) {
-                case ProgressUpdateType.Items: {
+                case ProgressUpdateType.WithoutUi: {
                     updateItemsProgress();
                     break;
                 }

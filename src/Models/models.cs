@@ -144,6 +144,13 @@ namespace Models {
 
         public void checkState() {
         }
+
+        /// <summary>
+        /// This build has no quiz window, so there is nothing to open.
+        /// </summary>
+        public void openQuizInterface() {
+            _log.logWarning("NOT IMPLEMENTED");
+        }
     }
 
     public class RewardDataVO {
@@ -603,7 +610,7 @@ namespace Models {
             }
         }
 
-        public int getLocationScore(string locIdTxt, bool isBonus) {
+        public int getLocationScore(string locIdTxt, bool isBonus = false) {
             var levelNum = int.Parse(locIdTxt);
 
             if (isBonus) {

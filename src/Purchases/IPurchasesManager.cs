@@ -15,7 +15,7 @@ namespace Purchases
 
 		Product GetProduct (string productID);
 
-		string GetProductPrice (XmlNode model, string defaultPrice);
+		string GetProductPrice (XmlNode model, string defaultPrice = "");
 
 		string GetOldProductPrice (XmlNode model, string defaultPrice);
 

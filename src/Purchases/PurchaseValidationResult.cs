@@ -6,10 +6,10 @@ namespace Purchases
     /// </summary>
     public class PurchaseValidationResult
     {
-        public const int SUCCESS = 0;
-        public const int CLOSED = 1;
-        public const int FAILED = 2;
-        public const int ERROR = 3;
+        public const int RESULT_VALID_PURCHASE = 0;
+        public const int RESULT_ALREADY_PROCESSED = 1;
+        public const int RESULT_INVALID_PURCHASE = 2;
+        public const int RESULT_TEST = 3;
 
         public readonly int type;
         public readonly string error;

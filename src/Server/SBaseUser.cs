@@ -68,6 +68,14 @@ namespace Server
 
 		protected const string KEY_LOTTERY = "l";
 
+		/// <summary>
+		/// Parent keys of the stored login data for asyncDataUpdate and getDataByKey: empty, so
+		/// the lottery, viral quest and active actions sit at the top of "response", where the
+		/// login answer has them.
+		/// </summary>
+		protected const string DB_UD = "";
+		protected const string DB_USER = "";
+
     protected const string KEY_BENEFIT_NEXT_PAYMENT = "o";
 
     public static int FIELD_VIRAL_STATUS_START = 0;

@@ -1244,7 +1244,7 @@ namespace app
                         }
                         else
                         {
-                            popupResult = new StartLevelModel.Result(StartLevelModel.Result.RESULT_CANCEL);
+                            popupResult = new StartLevelModel.Result(StartLevelModel.Result.CANCEL);
                         }
                     }
                 );
@@ -1269,11 +1269,11 @@ namespace app
 
             switch (popupResult.type)
             {
-                case StartLevelModel.Result.RESULT_CANCEL:
+                case StartLevelModel.Result.CANCEL:
                     break;
 
-                case StartLevelModel.Result.RESULT_PLAY:
-                case StartLevelModel.Result.RESULT_TRY_RECIPE:
+                case StartLevelModel.Result.PLAY:
+                case StartLevelModel.Result.TRY_RECIPE:
 
                     startKitchenData.tryRecipe = popupResult.item;
                     startKitchenData.boosters = popupResult.boosters;
@@ -1281,11 +1281,11 @@ namespace app
                     addCommand(new StartGameData { startKitchenData = startKitchenData });
                     break;
 
-                case StartLevelModel.Result.RESULT_BUY_PREMIUM:
+                case StartLevelModel.Result.BUY_PREMIUM:
                     _log.logWarning("NOT IMPLEMENTED");
                     break;
 
-                case StartLevelModel.Result.RESULT_CHALLANGE:
+                case StartLevelModel.Result.CHALLANGE:
                     OnlineChecker.checkOnline(() =>
                     {
                         StartLevelModel startLevelModel = wnd.model as StartLevelModel;
@@ -1296,7 +1296,7 @@ namespace app
                     });
                     break;
 
-                case StartLevelModel.Result.RESULT_SHOP:
+                case StartLevelModel.Result.SHOP:
                     startKitchenData.isShop = true;
                     startKitchenData.mapId = startKitchenData.map.id;
                     // A bonus level's shop uses the level given by its openingLevel attribute.
@@ -1307,7 +1307,7 @@ namespace app
                     addCommand(new StartShopData() { startKitchenData = startKitchenData });
                     break;
 
-                case StartLevelModel.Result.RESULT_INVITE:
+                case StartLevelModel.Result.INVITE:
                     _log.logWarning("NOT IMPLEMENTED");
                     break;
             }
@@ -1382,29 +1382,29 @@ namespace app
 
             model.setLevelData(kData, winData.kitchenResult);
             yield return finishLevelWnd;
-            string type = popupResult != null ? popupResult.type : FinishLevelModel.Result.RESULT_CANCEL;
+            string type = popupResult != null ? popupResult.type : FinishLevelModel.Result.CANCEL;
             switch (type) 
             {
-                case FinishLevelModel.Result.RESULT_CANCEL:
+                case FinishLevelModel.Result.CANCEL:
                     break;
-                case FinishLevelModel.Result.RESULT_NEXT:
+                case FinishLevelModel.Result.NEXT:
                     if (!kData.location.isBonusLevel)
                     {
                         checkWallPosts(kData.map);
                     }
                     break;
 
-                case FinishLevelModel.Result.RESULT_SHOP:
+                case FinishLevelModel.Result.SHOP:
                     {
                         kData.map.playerZone.setStartPlayerPosition(kData.map.getLevel(_user.level));
                         startShop(popupResult.afterLocId);
                         break;
                     }
-                case FinishLevelModel.Result.RESULT_INVITE:
+                case FinishLevelModel.Result.INVITE:
                     _log.logWarning("NOT IMPLEMENTED");
                     break;
 
-                case FinishLevelModel.Result.RESULT_CHALLANGE:
+                case FinishLevelModel.Result.CHALLANGE:
                     OnlineChecker.checkOnline(() =>
                     {
                         string[] socialIds = new[] {model.challengeUid};
@@ -1524,21 +1524,21 @@ namespace app
             };
             switch (popupResult.type)
             {
-                case FailLevelModel.Result.RESULT_CANCEL:
+                case FailLevelModel.Result.CANCEL:
                     data.replay = false;
                     addCommand(data);
                     break;
 
-                case FailLevelModel.Result.RESULT_REPLAY:
+                case FailLevelModel.Result.REPLAY:
                     data.replay = true;
                     addCommand(data);
                     break;
 
-                case FailLevelModel.Result.RESULT_TRY_RECIPE:
+                case FailLevelModel.Result.TRY_RECIPE:
                     _log.logWarning("NOT IMPLEMENTED");
                     break;
 
-                case FailLevelModel.Result.RESULT_CHALLANGE:
+                case FailLevelModel.Result.CHALLANGE:
                     OnlineChecker.checkOnline(() =>
                     {
                         string[] socialIds = new[] {model.challengeUid};
@@ -1548,11 +1548,11 @@ namespace app
                     });
                     break;
 
-                case FailLevelModel.Result.RESULT_SHOP:
+                case FailLevelModel.Result.SHOP:
                     _log.logWarning("NOT IMPLEMENTED");
                     break;
                 
-                case FailLevelModel.Result.RESULT_INVITE:
+                case FailLevelModel.Result.INVITE:
                     _log.logWarning("NOT IMPLEMENTED");
                     break;
             }

@@ -46,7 +46,7 @@ namespace buy
         /// Returns at once; success or canceled fire later from the coroutine, and neither fires on
         /// the not-enough-money path.
         /// </summary>
-        public void item(itemsLib.ItemData needItemData, Action success, Action canceled, bool buyInLevel = false, bool premium = false) {
+        public void item(itemsLib.ItemData needItemData, Action success = null, Action canceled = null, bool buyInLevel = false, bool premium = false) {
             _coroutineHost.StartCoroutine(processBuy(needItemData, success, canceled, buyInLevel, premium));
         }
 

@@ -61,7 +61,7 @@ namespace externalLib
 			}
 		}
 
-		public static T ToObject<T>(string json)
+		public static T ToObject<T>(this string json)
 		{
 			return JsonMapper.ToObject<T>(json);
 		}

@@ -10,13 +10,13 @@ namespace kitchenLib
     /// </summary>
     public class KitchenResult
     {
-        public const String	WIN = 				"RESULT_WIN";
-        public const String	LOSE = 				"RESULT_LOSE";
-        public const String	EXIT = 				"RESULT_EXIT";
-        public const String	REPLAY = 			"RESULT_REPLAY";
-        public const String NEED_ITEM =         "RESULT_NEED_ITEM";
+        public const String	RESULT_WIN = 				"RESULT_WIN";
+        public const String	RESULT_LOSE = 				"RESULT_LOSE";
+        public const String	RESULT_EXIT = 				"RESULT_EXIT";
+        public const String	RESULT_REPLAY = 			"RESULT_REPLAY";
+        public const String RESULT_NEED_ITEM =         "RESULT_NEED_ITEM";
 
-        public const String WIN_AND_GO =        "RESULT_WIN_AND_GO_TO_NEXT";
+        public const String RESULT_WIN_AND_GO_TO_NEXT =        "RESULT_WIN_AND_GO_TO_NEXT";
 
         public const String EXIT_FROM_LEVEL =	"EXIT_FROM_LEVEL";
 

@@ -344,7 +344,7 @@ namespace kitchenLib
 			bool flag = e != null && e is bool && (bool)e;
 			if (!flag && this.reward != null)
 			{
-				this.reward.free(null);
+				this.reward.free();
 			}
 			this._onPress = null;
 			UnityEngine.Object.Destroy(this._clientContainer.gameObject);

@@ -117,7 +117,7 @@ namespace mapLib
 		/// bubble. If the bubble is already hidden, the callback runs at once instead of waiting
 		/// for an animation event that will not come.
 		/// </summary>
-		public void HideBubble(Action hidecallback)
+		public void HideBubble(Action hidecallback = null)
 		{
 			CancelInvoke("ShowSign");
 			CancelInvoke("ShowRevertSign");

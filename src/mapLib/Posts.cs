@@ -7,7 +7,7 @@ using Models;
 using UnityEngine;
 using Zenject;
 using utils;
-using IPosts = Models.IPosts;
+using IPosts = mapLib.IPosts;
 using IUser = Models.IMUser;
 
 namespace mapLib

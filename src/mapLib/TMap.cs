@@ -2,7 +2,7 @@ using Engine;
 using mapLib;
 using UnityEngine;
 using Zenject;
-using IPosts = Models.IPosts;
+using IPosts = mapLib.IPosts;
 using IUser = Models.IMUser;
 
 namespace mapLib

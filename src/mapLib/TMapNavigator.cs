@@ -9,7 +9,6 @@ using Models;
 using Xmls;
 using UnityEngine.SceneManagement;
 using utils;
-using Hashtable = Engine.Utils.Hashtable;
 
 namespace mapLib
 {

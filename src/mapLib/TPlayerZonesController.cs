@@ -5,6 +5,7 @@ using Engine;
 using Models;
 using UnityEngine;
 using Zenject;
+using utils;
 
 namespace mapLib
 {

@@ -6,6 +6,7 @@ using Zenject;
 using UnityEngine;
 using app;
 using LitJson;
+using utils;
 
 namespace mapLib
 {

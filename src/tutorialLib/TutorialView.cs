@@ -213,12 +213,12 @@ namespace tutorialLib
         private Color32 outlineColor;
 
         /// <summary>
-        /// The click type's enum name becomes the message the mask sends to the target. None sends
-        /// no message.
+        /// The click type's enum name becomes the message the mask sends to the target.
+        /// NoneClick sends no message.
         /// </summary>
         public void SetMask(TutorialClickTypes clickType, bool circle, Vector2 pos, int width, int height, bool worldPos = false)
         {
-            _tutorMask.OnClickMethodName = clickType == TutorialClickTypes.None ? null : clickType.ToString();
+            _tutorMask.OnClickMethodName = clickType == TutorialClickTypes.NoneClick ? null : clickType.ToString();
             _tutorMask.Mask.overrideSprite = circle ? circleMask : rectMask;
             _tutorMask.Outline.overrideSprite = circle ? circleOutline : rectOutline;
             _tutorMask.Outline.color = outlineColor;

@@ -83,6 +83,18 @@ namespace DigitalRuby.Tween
             }
         }
 
+        public void Pause()
+        {
+            if (State == TweenState.Running)
+                State = TweenState.Paused;
+        }
+
+        public void Resume()
+        {
+            if (State == TweenState.Paused)
+                State = TweenState.Running;
+        }
+
         public void Stop(TweenStopBehavior stopBehavior)
         {
             if (State == TweenState.Stopped)

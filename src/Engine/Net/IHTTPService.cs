@@ -7,7 +7,7 @@ namespace Engine.Net
 		/// <summary>
 		/// Sets the session and the number of attempts used for later requests.
 		/// </summary>
-		void init(string session, int requestAttempts);
+		void init(string session, int requestAttempts = 1);
 
 		/// <summary>
 		/// Add an URLLoader request to a queue. For POST request content-type is urlencoded

@@ -1,0 +1,14 @@
+using LitJson;
+
+namespace Server
+{
+    /// <summary>
+    /// Storage of the player's tasks on the local server.
+    /// </summary>
+    public interface ISTask
+    {
+        JsonData getTasks();
+
+        void setTasks(JsonData tasks);
+    }
+}
