@@ -5,7 +5,8 @@ using Kitchen;
 
 /// <summary>
 /// Runs an action that needs the game server only while the game is online; otherwise it shows
-/// the no-connection window, which tells an unreachable server (device online) from no network.
+/// the no-connection window (unless told not to), which tells an unreachable server (device
+/// online) from no network, and runs onOffline.
 /// </summary>
 public static class OnlineChecker
 {
@@ -18,13 +19,16 @@ public static class OnlineChecker
         _reachability = reachability;
     }
 
-    public static void checkOnline(Action action)
+    public static void checkOnline(Action action, bool showNoConnectionWindow = true, Action onOffline = null)
     {
         if (app.Game.instance.isOnline)
         {
             action();
             return;
         }
-        _uiManager.showWindow(typeof(NoConnectionWindow), UIManager.TOP_LAYER).setData(_reachability.isOnline());
+        if (showNoConnectionWindow)
+            _uiManager.showWindow(typeof(NoConnectionWindow), UIManager.TOP_LAYER).setData(_reachability.isOnline());
+        if (onOffline != null)
+            onOffline();
     }
 }

@@ -1,5 +1,4 @@
 using app;
-using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

@@ -6,7 +6,6 @@ using System.Xml;
 using Engine;
 using Kitchen;
 using LitJson;
-using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
 using utils;

@@ -1,6 +1,5 @@
 using Engine;
 using Engine.Localization;
-using RSG;
 using System;
 
 namespace Kitchen

@@ -10,7 +10,6 @@ using app;
 using analytics;
 using utils;
 using externalLib;
-using RSG;
 using DigitalRuby.Tween;
 using Social;
 using Models;

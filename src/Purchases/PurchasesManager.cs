@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Xml;
 using UnityEngine.Events;
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.MiniJSON;
 using UnityEngine.Purchasing.Security;
 using UnityEngine.Serialization;
 using Zenject;

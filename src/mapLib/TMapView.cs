@@ -4,7 +4,6 @@ using Engine;
 using UnityEngine;
 using Models;
 using Zenject;
-using I2.Loc;
 
 namespace mapLib
 {

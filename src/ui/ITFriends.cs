@@ -1,7 +1,5 @@
-using RSG;
 using app;
 using Facebook.Unity;
-using TMPro;
 using UnityEngine;
 using System;
 
