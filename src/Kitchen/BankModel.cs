@@ -55,7 +55,7 @@ namespace Kitchen
         /// Picks which shop window to open. While the lottery offer is active, its data is
         /// refreshed from the server first, and the shop opens whether that succeeds or fails.
         /// </summary>
-        public static void show(bool gold, IUIManager uiManager, int layer, IServerFacade serverFacade, Action<Window, object> onClosed = null)
+        public static void show(bool gold, IUIManager uiManager, int layer = UIManager.FREE_LAYER, IServerFacade serverFacade = null, Action<Window, object> onClosed = null)
         {
             if (app.Game.instance.user.nPayOfferModel.active())
             {

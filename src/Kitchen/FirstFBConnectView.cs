@@ -1,4 +1,5 @@
 using app;
+using Engine;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

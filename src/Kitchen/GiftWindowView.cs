@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using utils;
 using Zenject;
-using Client = network.Client;
 
 namespace Kitchen
 {

@@ -2,7 +2,6 @@ using System;
 using analytics;
 using Engine;
 using UnityEngine;
-using HttpPacketSender = network.HttpPacketSender;
 
 namespace Kitchen
 {

@@ -1,6 +1,7 @@
 using System.Xml;
 using app;
 using Engine;
+using LitJson;
 using Engine.Time;
 using Net;
 using Purchases;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using analytics;
 using app;
 using Engine;
+using LitJson;
 using Engine.Localization;
 using itemsLib;
 using Kitchen;

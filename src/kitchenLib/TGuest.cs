@@ -1315,7 +1315,7 @@ namespace kitchenLib
 				yield return null;
 				if (!TGuest._pause)
 				{
-					time += Time.deltaTime;
+					time += UnityEngine.Time.deltaTime;
 					if (time > duration)
 					{
 						time = duration;
