@@ -235,7 +235,7 @@ public class IngameBoosterPanel : MonoBehaviour, IObservable, ISourceProvider
 		int count = kitchenLib.TKitchen.instance.clip.itemsCount();
 		for (int i = 0; i < count; i++) 
 		{
-			ItemView item1 = clip.items_getChild(i).GetComponent<ItemView> ();
+			itemsLib.ItemView item1 = clip.items_getChild(i).GetComponent<itemsLib.ItemView> ();
 			if (item1 != null) {
 				item1.mouseEnabled = status;
 			} else {

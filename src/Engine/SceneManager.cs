@@ -10,18 +10,15 @@ namespace Engine
 	{
 		private readonly Dictionary<string, string> _scenes;
 		private readonly ISceneLoader _sceneLoader;
-		private readonly ILog _log;
 
-		public SceneManager(string configName, IResourceManager resourceManager, ISceneLoader sceneLoader, ILog log)
+		public SceneManager(string configName, IResourceManager resourceManager, ISceneLoader sceneLoader)
 		{
 			_scenes = Utils.loadObjectFromJson<Dictionary<string, string>>(configName, resourceManager);
 			_sceneLoader = sceneLoader;
-			_log = log;
 		}
 
 		public AsyncProcess loadScene(string name, LoadSceneMode mode = LoadSceneMode.Single)
 		{
-			_log.logFormat("loadScene: {0}", name);
 			return _sceneLoader.loadScene(_scenes[name], mode);
 		}
 	}

@@ -143,6 +143,39 @@ namespace UnityEngine
             request.setDone();
             return request;
         }
+
+        /// <summary>There are no asset files: a bundle's asset is what Resources gives for its path.</summary>
+        public Object LoadAsset(string name)
+        {
+            return Resources.Load(name);
+        }
+
+        public T LoadAsset<T>(string name) where T : Object
+        {
+            return Resources.Load<T>(name);
+        }
+
+        public AssetBundleRequest LoadAssetAsync(string name)
+        {
+            var request = new AssetBundleRequest(LoadAsset(name));
+            request.setDone();
+            return request;
+        }
+    }
+
+    public class AssetBundleRequest : AsyncOperation
+    {
+        private readonly Object _asset;
+
+        internal AssetBundleRequest(Object asset)
+        {
+            _asset = asset;
+        }
+
+        public Object asset
+        {
+            get { return _asset; }
+        }
     }
 
     public class AssetBundleCreateRequest : AsyncOperation

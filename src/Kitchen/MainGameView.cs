@@ -1,0 +1,149 @@
+using Engine;
+using kitchenLib;
+using shop;
+using UnityEngine;
+using UnityEngine.UI;
+using utils;
+using Zenject;
+
+namespace Kitchen
+{
+	/// <summary>
+	/// The kitchen screen. It runs the kitchen of its start data (or the shop, which shows the same
+	/// kitchen) and gives the kitchen its layers, panels and the item and device clips placed under
+	/// items. The pause, back-from-shop and training buttons report through the presenter.
+	/// </summary>
+	public class MainGameView : MonoBehaviour, IMainGameView
+	{
+		[Inject]
+		private DiContainer _container;
+
+		public GameObject decor0;
+		public GameObject decor1;
+		public Text trainingText;
+		public Button trainingButton;
+		public GameObject pauseButton;
+		public GameObject boostersPanel;
+		public Transform gamePanels;
+		public Button backShopButton;
+
+		public Transform guestsLayer;
+		public Transform shadowLayer;
+		public Transform persLayer;
+		public Transform rewardLayer;
+		public Transform UI;
+
+		public Transform heart_progress_gold_mc;
+		public Transform heart_progress_mc_heart;
+		public Transform progressMarkersStartPoint;
+		public Transform progressMarkersEndPoint;
+		public Transform[] starPoints;
+
+		public RecipePanel recipePanel;
+
+		[SerializeField]
+		private Transform _items;
+
+		private IMainGamePresenter _presenter;
+
+		private void Start()
+		{
+			pauseButton.GetComponent<Button>().onClick.AddListener(() => _presenter.pausePressed());
+			backShopButton.onClick.AddListener(exitPressed);
+			trainingButton.onClick.AddListener(exitPressed);
+		}
+
+		private void OnApplicationPause(bool pause)
+		{
+			_presenter.setApplicationPause(pause);
+		}
+
+		public GameObject getGameObject()
+		{
+			return gameObject;
+		}
+
+		public void init(IWindowPresenter presenter)
+		{
+			_presenter = (IMainGamePresenter) presenter;
+		}
+
+		/// <summary>
+		/// The shop leaves after its location (shopAfterLocID); a kitchen gets its map, level,
+		/// premium items, boosters, the training recipe id when there is one, and the callback for
+		/// its requests.
+		/// </summary>
+		public void showKitchen(StartKitchenData modelStartData)
+		{
+			if (modelStartData.isShop)
+			{
+				TNewShop shop = _container.Resolve<TNewShop>();
+				shop.setClips(this);
+				shop.init(modelStartData.shopAfterLocID);
+			}
+			else
+			{
+				TKitchen kitchen = _container.Resolve<TKitchen>();
+				kitchen.setClips(this);
+				kitchen.init(modelStartData.map, modelStartData.location, modelStartData.premium, modelStartData.boosters,
+					modelStartData.tryRecipe != null ? modelStartData.tryRecipe.attrAsString("id") : null,
+					modelStartData.kitchenCallback);
+			}
+		}
+
+		public void kitchenFinished(KitchenResult kitchenResult)
+		{
+			_presenter.kitchenFinished(kitchenResult);
+		}
+
+		/// <summary>
+		/// Leaving the shop or a training run.
+		/// </summary>
+		private void exitPressed()
+		{
+			kitchenFinished(new KitchenResult { type = KitchenResult.RESULT_EXIT });
+		}
+
+		#region items
+		public int itemsCount()
+		{
+			return _items.childCount;
+		}
+
+		public Transform items_getChild(int index)
+		{
+			return _items.GetChild(index);
+		}
+
+		/// <summary>
+		/// The direct child of items with that name, or null.
+		/// </summary>
+		public Transform items_getChild(string name)
+		{
+			return _items.Find(name);
+		}
+
+		/// <summary>
+		/// The item clip of that name anywhere under items, or null.
+		/// </summary>
+		public Transform findItem(string name)
+		{
+			return _items.FindChildRecursive(name);
+		}
+
+		/// <summary>
+		/// The first device clip under items whose name holds the prefix (devices are named with
+		/// "_{id}_"), or null.
+		/// </summary>
+		public Transform findDevice(string prefix)
+		{
+			foreach (Transform child in _items.GetComponentsInChildren<Transform>(true))
+			{
+				if (child != _items && child.name.Contains(prefix))
+					return child;
+			}
+			return null;
+		}
+		#endregion
+	}
+}
