@@ -22,6 +22,9 @@ namespace UnityEngine
             foreach (var pair in map)
                 if (pair.Key is Component from && !(from is Transform))
                     copyFields(from, pair.Value, map);
+            foreach (var pair in map)
+                if (pair.Key is GameObject from && from != source && from.activeSelf)
+                    ((GameObject)pair.Value).SetActive(true);
 
             Transform ct = copy.transform, st = source.transform;
             ct.localPosition = st.localPosition;
@@ -41,10 +44,9 @@ namespace UnityEngine
             go.isPlaceholder = source.isPlaceholder;
             go.tag = source.tag;
             go.layer = source.layer;
-            if (isRoot)
-                go.SetActive(false);
-            else if (!source.activeSelf)
-                go.SetActive(false);
+            // Every clone sleeps until the whole hierarchy holds its fields; then the ones active in
+            // the original wake.
+            go.SetActive(false);
             map[source] = go;
             map[source.transform] = go.transform;
             copyRect(source.transform, go.transform);

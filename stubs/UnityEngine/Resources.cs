@@ -119,10 +119,13 @@ namespace UnityEngine
 
         // prefabs --------------------------------------------------------------------
 
-        /// <summary>A prefab asset holding a new component of the given class, its fields filled.</summary>
+        /// <summary>
+        /// A prefab asset holding a new component of the given class, its fields filled. It is a
+        /// placeholder too: the parts the prefab would hold are supplied when asked for.
+        /// </summary>
         public static GameObject BuildPrefab(Type componentType, string name)
         {
-            var go = new GameObject(name, true);
+            var go = new GameObject(name, true) { isPlaceholder = true };
             go.AddComponent(componentType);
             return go;
         }
