@@ -64,12 +64,19 @@ namespace KitchenHost
                     });
                     break;
                 case Scenes.menu:
-                    addSceneObject("MenuConfigurator", go => go.AddComponent<MenuConfigurator>().mainWindowType = "Kitchen.MainMenuWindow");
+                    addSceneObject("MenuConfigurator", go => configure(go.AddComponent<MenuConfigurator>(), "Kitchen.MainMenuWindow"));
                     break;
                 case Scenes.game:
-                    addSceneObject("MenuConfigurator", go => go.AddComponent<MenuConfigurator>().mainWindowType = "Kitchen.MainGameWindow");
+                    addSceneObject("MenuConfigurator", go => configure(go.AddComponent<MenuConfigurator>(), "Kitchen.MainGameWindow"));
                     break;
             }
+        }
+
+        /// <summary>The scene's main window replaces the windows of the scene before.</summary>
+        private static void configure(MenuConfigurator configurator, string mainWindowType)
+        {
+            configurator.mainWindowType = mainWindowType;
+            configurator.closeAllWindows = true;
         }
 
         /// <summary>A scene's root object, injected before it wakes, as Zenject does with scene objects.</summary>
