@@ -46,6 +46,16 @@ namespace KitchenHost
             container.Inject(installer);
             installer.InstallBindings();
             container.ResolveRoots();
+            // The context's own objects: the SDK controllers the game reaches by their static
+            // instances (set in their Start), injected before the scene and kept across scenes.
+            var sdks = new GameObject("SdkControllers");
+            sdks.SetActive(false);
+            sdks.transform.SetParent(context.transform);
+            sdks.AddComponent<advertising.MonetizedAdsController>();
+            sdks.AddComponent<analytics.DevToDevController>();
+            sdks.AddComponent<analytics.AppsFlyerController>();
+            container.InjectGameObject(sdks);
+            sdks.SetActive(true);
             SceneManager.LoadScene(Scenes.app);
             PlayerLoop.runFor(StartSeconds);
         }
@@ -65,6 +75,10 @@ namespace KitchenHost
                     break;
                 case Scenes.menu:
                     addSceneObject("MenuConfigurator", go => configure(go.AddComponent<MenuConfigurator>(), "Kitchen.MainMenuWindow"));
+                    // The developer button (objectToActivate, its press wired to showDevConsolePopup) and its activator.
+                    addSceneObject("DeveloperButtonActivator", go => go.AddComponent<DeveloperButtonActivator>().objectToActivate = new GameObject("devButton"));
+                    // The buy-again offer's timer, which the up panel and the bank reach by its static instance.
+                    addScenePrefab(typeof(TOfferBuyAgain));
                     break;
                 case Scenes.game:
                     addSceneObject("MenuConfigurator", go => configure(go.AddComponent<MenuConfigurator>(), "Kitchen.MainGameWindow"));
@@ -85,6 +99,17 @@ namespace KitchenHost
             var go = new GameObject(name);
             go.SetActive(false);
             build(go);
+            container.InjectGameObject(go);
+            go.SetActive(true);
+        }
+
+        /// <summary>A scene's root object built as its class's prefab (its serialized parts placeholders), injected before it wakes.</summary>
+        private void addScenePrefab(Type type)
+        {
+            GameObject prefab = Resources.BuildPrefab(type, type.Name);
+            prefab.SetActive(false);
+            GameObject go = Object.Instantiate(prefab);
+            go.name = type.Name;
             container.InjectGameObject(go);
             go.SetActive(true);
         }
@@ -126,9 +151,9 @@ namespace KitchenHost
         /// </summary>
         public bool click(string name)
         {
-            GameObject target = activeObjects().LastOrDefault(go => go.name == name || path(go).EndsWith("/" + name));
+            GameObject target = find(name);
             if (target == null)
-                return false;
+                return pressWired(name);
             var data = new PointerEventData(EventSystem.current);
             foreach (var h in target.GetComponents<IPointerDownHandler>())
                 h.OnPointerDown(data);
@@ -137,6 +162,43 @@ namespace KitchenHost
             foreach (var h in target.GetComponents<IPointerClickHandler>())
                 h.OnPointerClick(data);
             return true;
+        }
+
+        private static GameObject find(string name)
+        {
+            return activeObjects().LastOrDefault(go => go.name == name || path(go).EndsWith("/" + name));
+        }
+
+        /// <summary>
+        /// NAME.method or NAME.method(argument): presses a button that the prefab or scene wires to a
+        /// public method of a component on the active object NAME (Unity's persistent call, with no
+        /// argument or one fixed string, number or bool; a method taking a pointer event (bool isDown,
+        /// PointerEventData, object) is pressed and released). No prefab file holds that wiring here.
+        /// </summary>
+        private static bool pressWired(string name)
+        {
+            var m = System.Text.RegularExpressions.Regex.Match(name, @"^(.+)\.(\w+)(?:\((.*)\))?$");
+            GameObject target = m.Success ? find(m.Groups[1].Value) : null;
+            if (target == null)
+                return false;
+            foreach (MonoBehaviour mb in target.GetComponents<MonoBehaviour>())
+                foreach (var method in mb.GetType().GetMethods().Where(x => x.Name == m.Groups[2].Value && !x.IsStatic))
+                {
+                    var ps = method.GetParameters();
+                    if (!m.Groups[3].Success && ps.Length == 3 && ps[0].ParameterType == typeof(bool) && ps[1].ParameterType == typeof(PointerEventData))
+                    {
+                        var data = new PointerEventData(EventSystem.current);
+                        method.Invoke(mb, new object[] { true, data, null });
+                        method.Invoke(mb, new object[] { false, data, null });
+                        return true;
+                    }
+                    if (ps.Length == (m.Groups[3].Success ? 1 : 0))
+                    {
+                        method.Invoke(mb, ps.Length == 0 ? null : new[] { Convert.ChangeType(m.Groups[3].Value, ps[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) });
+                        return true;
+                    }
+                }
+            return false;
         }
 
         public static IEnumerable<GameObject> activeObjects()

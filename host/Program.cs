@@ -22,6 +22,7 @@ namespace KitchenHost
             while ((line = Console.In.ReadLine()) != null)
                 host.command(line);
             host.command("wait " + GameHost.ClickSeconds);
+            UnityEngine.PlayerLoop.quit();
             return 0;
         }
     }

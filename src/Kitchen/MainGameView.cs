@@ -1,9 +1,13 @@
+using System.Collections.Generic;
+using System.Xml;
 using Engine;
+using itemsLib;
 using kitchenLib;
 using shop;
 using UnityEngine;
 using UnityEngine.UI;
 using utils;
+using Xmls;
 using Zenject;
 
 namespace Kitchen
@@ -75,6 +79,7 @@ namespace Kitchen
 		/// </summary>
 		public void showKitchen(StartKitchenData modelStartData)
 		{
+			addKitchenClips();
 			if (modelStartData.isShop)
 			{
 				TNewShop shop = _container.Resolve<TNewShop>();
@@ -105,6 +110,46 @@ namespace Kitchen
 		}
 
 		#region items
+		/// <summary>
+		/// The kitchen scene's clips under items, which no scene file gives here: one "item{id}" clip
+		/// per ingredient and one "{pic}_{ids}_" clip per device type, named with every id of the
+		/// type (e.g. "pot_20001_20002_20003_20004_"), built from the game data as blank prefab parts
+		/// and injected as the prefab's own parts are. A device clip's nested prefab holds the
+		/// itemContainer and progressBar its device fills.
+		/// </summary>
+		private void addKitchenClips()
+		{
+			if (_items.childCount > 0)
+				return;
+			XmlElement items = _container.Resolve<GameXmlWrapper>()["items"];
+			foreach (XmlNode prod in items.getChildrenOfType("prod"))
+				if (prod["recipes"] == null)
+					addClip("item" + prod.attrAsString("id")).AddComponent<ItemView>();
+			var names = new Dictionary<int, string>();
+			List<XmlNode> devices = items.getChildrenOfType("item");
+			foreach (XmlNode item in devices)
+				if (item.attrAsInt("id") == item.attrAsInt("type"))
+					names[item.attrAsInt("type")] = item.attrAsString("pic") + "_";
+			foreach (XmlNode item in devices)
+				if (names.ContainsKey(item.attrAsInt("type")))
+					names[item.attrAsInt("type")] += item.attrAsString("id") + "_";
+			foreach (string name in names.Values)
+			{
+				ItemDeviceView device = addClip(name).AddComponent<ItemDeviceView>();
+				new GameObject("itemContainer").transform.SetParent(device.prefab.transform, false);
+				new GameObject("progressBar").transform.SetParent(device.prefab.transform, false);
+			}
+			_container.InjectGameObject(_items.gameObject);
+		}
+
+		private GameObject addClip(string name)
+		{
+			GameObject clip = Instantiate(Resources.Load<GameObject>("kitchen/" + name), _items);
+			clip.name = name;
+			clip.SetActive(false);
+			return clip;
+		}
+
 		public int itemsCount()
 		{
 			return _items.childCount;

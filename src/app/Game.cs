@@ -520,6 +520,7 @@ namespace app
                 _serverFacade.postOpen(result =>
                 {
                     _user.starKeys -= postData.GetPrice();
+                    _user.openPost();
                     onResultCallback(true);
                 }, error =>
                 {

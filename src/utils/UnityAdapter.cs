@@ -17,14 +17,19 @@ namespace utils {
         }
 
         /// <summary>
-        /// The first descendant of that name, searched depth first; null when there is none.
+        /// The first descendant of that name, searched depth first; else what Find gives (null, or
+        /// the part a placeholder supplies).
         /// </summary>
         public static Transform FindChildRecursive(this Transform transform, string name) {
+            return findDescendant(transform, name) ?? transform.Find(name);
+        }
+
+        private static Transform findDescendant(Transform transform, string name) {
             foreach (Transform child in transform) {
                 if (child.name == name) {
                     return child;
                 }
-                Transform found = FindChildRecursive(child, name);
+                Transform found = findDescendant(child, name);
                 if (found != null) {
                     return found;
                 }

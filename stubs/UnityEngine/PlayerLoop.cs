@@ -111,6 +111,14 @@ namespace UnityEngine
             while (Time.unscaledTime < end);
         }
 
+        /// <summary>The application quits: every active behaviour gets OnApplicationQuit.</summary>
+        public static void quit()
+        {
+            foreach (MonoBehaviour mb in _behaviours.ToArray())
+                if (mb.isActiveAndEnabled)
+                    call(mb, "OnApplicationQuit");
+        }
+
         /// <summary>Destroys every object and forgets all state: a fresh engine.</summary>
         public static void reset()
         {
@@ -121,6 +129,7 @@ namespace UnityEngine
             _invokes.Clear();
             _toDestroy.Clear();
             _nextFrame.Clear();
+            _enabledSent.Clear();
             Time.reset();
             Random.InitState(Random.StartSeed);
         }
@@ -152,7 +161,7 @@ namespace UnityEngine
             }
             if (mb.isActiveAndEnabled)
             {
-                call(mb, "OnEnable");
+                enable(mb);
                 if (!mb._started && !_toStart.Contains(mb))
                     _toStart.Add(mb);
             }
@@ -193,8 +202,24 @@ namespace UnityEngine
                     continue;
                 mb.StopAllCoroutines();
                 if (mb.enabled && mb._awoken)
-                    call(mb, "OnDisable");
+                    disable(mb);
             }
+        }
+
+        /// <summary>OnEnable and OnDisable alternate, as in Unity: a behaviour enabled twice over (its object
+        /// switched off and on again inside its Awake) gets one OnEnable.</summary>
+        private static readonly HashSet<MonoBehaviour> _enabledSent = new HashSet<MonoBehaviour>();
+
+        private static void enable(MonoBehaviour mb)
+        {
+            if (_enabledSent.Add(mb))
+                call(mb, "OnEnable");
+        }
+
+        private static void disable(MonoBehaviour mb)
+        {
+            if (_enabledSent.Remove(mb))
+                call(mb, "OnDisable");
         }
 
         internal static void enabledChanged(Behaviour b)
@@ -205,7 +230,7 @@ namespace UnityEngine
             if (mb.enabled)
                 awake(mb);
             else if (mb._awoken)
-                call(mb, "OnDisable");
+                disable(mb);
         }
 
         internal static void destroyComponent(Component c)
@@ -214,7 +239,7 @@ namespace UnityEngine
             if (mb != null)
             {
                 if (mb._awoken && mb.isActiveAndEnabled)
-                    call(mb, "OnDisable");
+                    disable(mb);
                 mb.StopAllCoroutines();
                 _invokes.RemoveAll(e => e.target == mb);
                 if (mb._awoken)

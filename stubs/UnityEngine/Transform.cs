@@ -108,7 +108,10 @@ namespace UnityEngine
             return false;
         }
 
-        /// <summary>Finds a child by name, or by a path of names separated by '/'.</summary>
+        /// <summary>
+        /// Finds a child by name, or by a path of names separated by '/'. A placeholder supplies the
+        /// named child it lacks, as it supplies components (it stands for prefab content unknown here).
+        /// </summary>
         public Transform Find(string n)
         {
             Transform current = this;
@@ -116,11 +119,20 @@ namespace UnityEngine
             {
                 if (part.Length == 0)
                     continue;
-                current = current._children.FirstOrDefault(c => c.gameObject.name == part);
+                current = current._children.FirstOrDefault(c => c.gameObject.name == part) ?? current.supplyChild(part);
                 if (current == null)
                     return null;
             }
             return current;
+        }
+
+        private Transform supplyChild(string n)
+        {
+            if (!gameObject.isPlaceholder || gameObject._destroyed)
+                return null;
+            var child = new GameObject(n, gameObject.isAsset) { isPlaceholder = true };
+            child.transform.SetParent(this, false);
+            return child.transform;
         }
 
         public Transform FindChild(string n)

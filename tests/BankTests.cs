@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using app;
+using Engine;
+using LitJson;
+using Payments;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xmls;
+using Xunit;
+
+namespace Kitchen.Tests
+{
+    /// <summary>
+    /// J8: the bank on the billing stand-in. The store answers unpaid unless a test pays; the
+    /// Android validator asks the callback server (REQUEST_URL + /mo/vp) first, which nothing
+    /// answers here, so no purchase gets past it.
+    /// </summary>
+    public class BankTests
+    {
+        private readonly List<string> _log = new List<string>();
+
+        private void onLog(string condition, string stackTrace, LogType type)
+        {
+            _log.Add(condition);
+        }
+
+        /// <summary>A Google Play receipt as Unity IAP hands it to ProcessPurchase.</summary>
+        private static string receipt(string productId)
+        {
+            var payload = new JsonData();
+            payload["json"] = "{\"orderId\":\"GPA.1\",\"productId\":\"" + productId + "\",\"purchaseToken\":\"token\",\"purchaseTime\":1}";
+            payload["signature"] = "signature";
+            var receipt = new JsonData();
+            receipt["Store"] = "GooglePlay";
+            receipt["TransactionID"] = "GPA.1";
+            receipt["Payload"] = payload.ToJson();
+            return receipt.ToJson();
+        }
+
+        [Fact]
+        public void TopPanelOpensTheBankAndABuyGivesNothing()
+        {
+            var game = new TestGame();
+            var ui = game.host.container.Resolve<IUIManager>();
+
+            game.run("click _upPanel.goldBankPressed");
+
+            Assert.NotNull(ui.findWindow(typeof(TBank)));
+            string screen = game.screen();
+            Assert.Contains("quantity \"30000\"", screen);
+            Assert.Contains("sale \"Sale 40%\"", screen);
+            Assert.Contains("time \"for 4 h\"", screen);
+            Assert.Contains("quantity \"300\"", screen);
+            Assert.Contains("price \"$0.01\"", screen);
+
+            // By now the connection check has failed: the buy shows the no-connection window.
+            game.run("click goldItems4.BuyItemPressed", "wait 2");
+
+            Assert.NotNull(ui.findWindow(typeof(NoConnectionWindow)));
+            Assert.Equal(2200, Game.instance.user.gold);
+            Assert.Equal(0, Game.instance.user.money);
+        }
+
+        [Fact]
+        public void PaidPurchaseStopsAtTheValidationServersPing()
+        {
+            var game = new TestGame();
+            var ui = game.host.container.Resolve<IUIManager>();
+            var payments = game.host.container.Resolve<PaymentsXmlWrapper>();
+            Application.logMessageReceived += onLog;
+            try
+            {
+                // Still online at the start's last instant.
+                game.host.click("_upPanel.goldBankPressed");
+                var bank = (IBankModel)ui.findWindow(typeof(TBank)).model;
+                StandInStore.payNextPurchase(receipt("kitchen.gold1"));
+                bank.buyItem(payments.getPaymentByPurchaseId("kitchen.gold1"));
+                game.run("wait 3");
+            }
+            finally
+            {
+                StandInStore.payNextPurchase(null);
+                Application.logMessageReceived -= onLog;
+            }
+
+            var result = (PurchaseResultModel)ui.findWindow(typeof(PurchaseResultWindow)).model;
+            Assert.False(result.isSuccess);
+            Assert.Equal("Purchase failed", result.title);
+            Assert.Contains(_log, l => l.StartsWith("TRANSACTION_FAILED: productId=kitchen.gold1, descr=PING: ping failed. communication error"));
+            Assert.DoesNotContain(_log, l => l.StartsWith("PurchasesManager.ProcessPurchase"));
+            Assert.Equal(2200, Game.instance.user.gold);
+            Assert.NotNull(ui.findWindow(typeof(TBank)));
+        }
+
+        [Fact]
+        public void QueuedReceiptStaysQueuedWhileTheValidatorCannotAnswer()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "kitchen-test-" + System.Guid.NewGuid().ToString("N"));
+            string queued = Path.Combine(data, "cache", "vlq", "0001");
+            Directory.CreateDirectory(Path.GetDirectoryName(queued));
+            File.WriteAllText(queued, receipt("kitchen.money10"));
+            Application.logMessageReceived += onLog;
+            TestGame game;
+            try
+            {
+                game = new TestGame(data);
+            }
+            finally
+            {
+                Application.logMessageReceived -= onLog;
+            }
+
+            Assert.Contains(_log, l => l == "Transaction=GPA.1");
+            Assert.Contains(_log, l => l.StartsWith("communication error"));
+            Assert.True(File.Exists(queued));
+            Assert.Equal(0, Game.instance.user.money);
+            Assert.Null(game.host.container.Resolve<IUIManager>().findWindow(typeof(PurchaseResultWindow)));
+        }
+
+        /// <summary>The parser a payment names in "file" ("purchase" without one) and what it gives.</summary>
+        [Theory]
+        [InlineData("kitchen.gold1", "gold 1000")]
+        [InlineData("kitchen.money8", "money 60, energy_no_limit 3600")]
+        [InlineData("kitchen.unlimited14", "energy_no_limit 1800")]
+        [InlineData("kitchen.offer1004", "energy_max max")]
+        [InlineData("kitchen.offer1010", "money 20, 30201 1")]
+        [InlineData("kitchen.chest1", "money 30, energy_no_limit 3600")]
+        public void RewardParsersReadThePaymentsRewards(string productId, string rewards)
+        {
+            var game = new TestGame();
+            var payment = game.host.container.Resolve<PaymentsXmlWrapper>().getPaymentByPurchaseId(productId);
+            string file = payment.Attributes["file"]?.Value ?? "purchase";
+
+            var parsed = game.host.container.ResolveId<RewardParser>(file).getRewards(payment);
+
+            Assert.Equal(rewards, string.Join(", ", parsed.Select(r => r.type + " " + r.count)));
+        }
+    }
+}

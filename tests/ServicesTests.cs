@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using advertising;
+using analytics;
+using Engine;
+using Firebase.Messaging;
+using LogSupport;
+using UnityEngine;
+using Xunit;
+
+namespace Kitchen.Tests
+{
+    /// <summary>J24 logs, J25 ads, J26 analytics, J27 push notifications.</summary>
+    public class ServicesTests
+    {
+        private static string logOf(string dataPath, string folder)
+        {
+            string dir = Path.Combine(dataPath, "cache", folder);
+            return File.ReadAllText(Directory.GetFiles(dir, "*.log").OrderBy(f => f).Last());
+        }
+
+        /// <summary>The SDK calls back the live controller (earlier games' controllers stay subscribed).</summary>
+        private static void raise(string sdkEvent, object arg = null)
+        {
+            var handlers = (Delegate)typeof(IronSourceEvents).GetField(sdkEvent, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            foreach (Delegate d in handlers.GetInvocationList().Where(d => d.Target == (object)MonetizedAdsController.instance))
+                d.DynamicInvoke(arg == null ? new object[0] : new[] { arg });
+        }
+
+        [Fact]
+        public void J24_TheGameWritesItsLogsAndSendsTheQueuedOneAtTheNextStart()
+        {
+            var first = new TestGame();
+            PlayerLoop.quit();
+            string full = logOf(first.dataPath, "logs");
+            Assert.Matches(@"^(\n\n)?[0-9]+\(Log\), 0ms:\nApplication:", full);
+            Assert.Contains("STACKTRACE_NEW", full);
+            Assert.Contains("User's currency  balance, money = 0, gold = 2200, keys = 0, energy = 50", logOf(first.dataPath, "resLogs"));
+            string firstLog = Directory.GetFiles(Path.Combine(first.dataPath, "cache", "logs"), "*.log").Single();
+            // an error of the session queued its log for upload
+            Assert.Contains(Path.GetFileName(firstLog), File.ReadAllText(Path.Combine(first.dataPath, "cache", "logs", "logConfig.json")));
+
+            System.Threading.Thread.Sleep(1000); // log files are named by the second
+            var messages = new List<string>();
+            Application.LogCallback collect = (text, trace, type) => messages.Add(text);
+            Application.logMessageReceived += collect;
+            try
+            {
+                new TestGame(first.dataPath);
+            }
+            finally
+            {
+                Application.logMessageReceived -= collect;
+            }
+            Assert.Contains("FILE: " + Path.GetFileName(firstLog), messages);
+            Assert.Contains(messages, m => m.StartsWith("URL_REQUEST: POST ") && m.EndsWith("/mo/lo"));
+            // no server answers: the log stays queued for the next try
+            Assert.True(File.Exists(firstLog));
+        }
+
+        [Theory]
+        [InlineData(typeof(LogCodecText))]
+        [InlineData(typeof(LogCodecZ))]
+        public void J24_CodecsReadBackEveryLineAcrossFlushes(Type codecType)
+        {
+            var codec = (LogCodec)Activator.CreateInstance(codecType);
+            string file = Path.Combine(Path.GetTempPath(), "kitchen-codec-" + Guid.NewGuid().ToString("N"), "a.log");
+            codec.init(file);
+            var trace = new StacktraceWriter(file, codec);
+            var expected = new List<string>();
+            for (int i = 0; i < 130; i++)
+            {
+                codec.write(file, "line " + i);
+                expected.Add("line " + i);
+            }
+            string stack = "at Some.Method() " + Guid.NewGuid();
+            trace.writeStacktrace(stack);
+            trace.writeStacktrace(stack);
+            trace.writeStacktrace("");
+            codec.flush(file);
+            codec.flush(file);
+
+            string[] lines = codec.getContent(file).Split(Environment.NewLine);
+            // each trace is written once, then by its index
+            Assert.Equal(expected.Concat(new[] { "STACKTRACE_NEW", stack, lines[132], "STACKTRACE_EMPTY", "" }), lines);
+            Assert.Matches("^STACKTRACE_INDEX [0-9]+$", lines[132]);
+        }
+
+        [Fact]
+        public void J24_ResourceChangesBecomeOneLogLine()
+        {
+            var parser = new UserResourcesParser();
+            Assert.Equal("add gold : 50", parser.parse(50, LocalDataManager.ResourseType.GOLD, LocalDataManager.OperationType.ADD));
+            Assert.Equal("Level start id = 3", parser.parse(new Dictionary<string, object> { { "l", 3 }, { "i", string.Empty } },
+                LocalDataManager.ResourseType.NONE, LocalDataManager.OperationType.LEVEL_START));
+            Assert.Equal("Level end id = 3, earned gold = 120, status = lose, hearts count = 2", parser.parse(new Dictionary<string, object> { { "l", 3 }, { "g", 120 }, { "s", 0 }, { "h", 2 } },
+                LocalDataManager.ResourseType.NONE, LocalDataManager.OperationType.LEVEL_END));
+        }
+
+        [Fact]
+        public void J25_NoAdIsShownAndTheRewardComesOnlyOnTheRewardCallback()
+        {
+            var game = new TestGame();
+            var ui = game.host.container.Resolve<IUIManager>();
+            var ads = MonetizedAdsController.instance;
+            Assert.False(ads.isAvailable("level_complete"));
+            Assert.Contains("_upPanel", game.screen());
+            Assert.DoesNotContain("_hzAdIcon", game.screen());
+
+            ads.showIncentivizedAd("level_complete");
+            game.run("wait 1");
+            Assert.Null(ui.findWindow(typeof(ChiefRewardPopup)));
+
+            DevToDev.Analytics.events.Clear();
+            raise("onRewardedVideoAdRewardedEvent", new IronSourcePlacement("coins", 1));
+            Assert.NotNull(ui.findWindow(typeof(ChiefRewardPopup)));
+            Assert.Contains(DevToDev.Analytics.events, e => e.ToString() == "CustomEvent(Ads_Type_4, {ads_reward=1})");
+        }
+
+        [Theory]
+        [InlineData(false, "50", false)]
+        [InlineData(true, "0", false)]
+        [InlineData(true, "50", true)]
+        public void J25_OfferWallCreditsPayOnlyWhenTheWallWasOpened(bool opened, string credits, bool paid)
+        {
+            var game = new TestGame();
+            var ui = game.host.container.Resolve<IUIManager>();
+            var sounds = game.host.container.Resolve<utils.TSounds>();
+            if (opened)
+            {
+                raise("onOfferwallOpenedEvent");
+                Assert.False(sounds.soundsOn || sounds.musicOn);
+                raise("onOfferwallClosedEvent");
+                Assert.True(sounds.soundsOn && sounds.musicOn);
+            }
+            raise("onOfferwallAdCreditedEvent", new Dictionary<string, object> { { "credits", credits }, { "totalCredits", credits } });
+            Assert.Equal(paid, ui.findWindow(typeof(ChiefRewardPopup)) != null);
+        }
+
+        [Fact]
+        public void J26_TheStartReachesTheAnalyticsStandIns()
+        {
+            DevToDev.Analytics.events.Clear();
+            var game = new TestGame();
+            var names = DevToDev.Analytics.events.Select(e => e.ToString()).ToList();
+            Assert.Equal(new[] { "Initialize(YOUR_DEVTODEV_APP_ID)", "StartSession()" }, names.Where(n => n.StartsWith("Initialize") || n.StartsWith("StartSession")));
+            Assert.Contains("CurrentLevel(1)", names);
+            Assert.Equal("YOUR_APPSFLYER_DEV_KEY", AppsFlyer.devKey);
+            FirebaseMessaging.receiveToken("token-1");
+            Assert.Equal("token-1", AppsFlyer.uninstallToken);
+        }
+
+        [Fact]
+        public void J26_AppsFlyerSendsItsOnceOnlyEventsOnce()
+        {
+            new TestGame();
+            AppsFlyer.events.Clear();
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                AppsFlyerController.inAppPurchase("kitchen.gold1", "USD", 4.99, 1);
+                AppsFlyerController.inAppPurchase("kitchen.gold2", "USD", 9.99, 1);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            AppsFlyerController.thirdLevelCompleted();
+            AppsFlyerController.thirdLevelCompleted();
+            Assert.Equal(new[] { "af_purchase", "first_payment", "af_purchase", "af_level_achieved" }, AppsFlyer.events.Select(e => e.Key));
+            Assert.Equal("4.99", AppsFlyer.events[0].Value["af_revenue"]);
+            Assert.Equal("kitchen.gold1", AppsFlyer.events[1].Value["productId"]);
+        }
+
+        [Theory]
+        [InlineData(20002, "technic")]
+        [InlineData(30201, "booster")]
+        [InlineData(4, "ingredients")]
+        public void J26_BoughtItemsGetTheirStatisticsSubtype(int itemId, string subtype)
+        {
+            var game = new TestGame();
+            Assert.Equal(subtype, game.host.container.Resolve<stat.StatisticsManagerBriviRio>().checkItemSubtype(itemId));
+        }
+
+        [Fact]
+        public void J27_TheStartSchedulesTheComeBackRemindersAndNotificationTestReplacesOrClearsThem()
+        {
+            var game = new TestGame();
+            var scheduled = NotificationController.scheduled;
+            Assert.Equal(new long[] { 86400000, 259200000, 604800000 }, new[] { 1, 2, 3 }.Select(id => scheduled.Single(n => n.id == id).delayMs));
+            Assert.All(scheduled, n => Assert.Equal("Kitchen", n.title));
+            Assert.Contains(scheduled.Single(n => n.id == 1).message, new[] { "Your kitchen misses you! Come back and cook.", "Guests are waiting for you in the kitchen." });
+
+            var test = new GameObject("NotificationTest").AddComponent<NotificationTest>();
+            game.host.container.Inject(test);
+            test.oneDayTestNotif();
+            test.productsRestoredTestNotif();
+            var oneDay = scheduled.Single(n => n.id == 1);
+            Assert.Equal(1000, oneDay.delayMs);
+            Assert.StartsWith("test:", oneDay.message);
+            Assert.Equal(1000, scheduled.Single(n => n.id == 7).delayMs);
+            test.clearAllNotifications();
+            Assert.Empty(scheduled);
+        }
+
+        [Fact]
+        public void J27_AReturningUserWithADailyBonusTakenGetsItsReminder()
+        {
+            var first = new TestGame();
+            Assert.DoesNotContain(NotificationController.scheduled, n => n.id == 4);
+            new TestGame(first.dataPath);
+            Assert.Contains(NotificationController.scheduled, n => n.id == 4);
+        }
+    }
+}
