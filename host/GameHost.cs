@@ -82,8 +82,24 @@ namespace KitchenHost
                     break;
                 case Scenes.game:
                     addSceneObject("MenuConfigurator", go => configure(go.AddComponent<MenuConfigurator>(), "Kitchen.MainGameWindow"));
+                    chefAnimators();
                     break;
             }
+        }
+
+        /// <summary>
+        /// The chef's prefab (library "Girl") holds one animator per animation TMyPers plays: standing
+        /// (idle0) and walking in eight facings (0..7), each with 0, 1 or 2 items carried, the idle
+        /// variants and the happy ones. No clip plays here, so no animation event ends them.
+        /// </summary>
+        private static void chefAnimators()
+        {
+            var chef = Resources.Load<GameObject>("kitchen/GirlView").GetComponent<kitchenLib.GirlView>();
+            var names = new List<string> { "idle1_0", "idle2_0", "idle3_0", "happy", "happy_2", "happy_3", "happy_4" };
+            foreach (string pose in new[] { "idle0", "0", "1", "2", "3", "4", "5", "6", "7" })
+                for (int items = 0; items < 3; items++)
+                    names.Add(pose + "_" + items);
+            chef.Animators = names.Select(n => new Animations.AnimatorInfo { name = n, animator = chef.transform.Find(n).GetComponent<Animator>() }).ToArray();
         }
 
         /// <summary>The scene's main window replaces the windows of the scene before.</summary>
@@ -128,7 +144,17 @@ namespace KitchenHost
             switch (verb)
             {
                 case "click":
-                    if (!click(arg))
+                    bool pressed = true;
+                    try
+                    {
+                        pressed = click(arg);
+                    }
+                    catch (Exception e)
+                    {
+                        // As in Unity, a handler's exception is logged and the game goes on.
+                        Debug.LogException(e is System.Reflection.TargetInvocationException ? e.InnerException : e);
+                    }
+                    if (!pressed)
                         _out.WriteLine("click: no active object named " + arg);
                     PlayerLoop.runFor(ClickSeconds);
                     break;

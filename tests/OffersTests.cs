@@ -10,31 +10,16 @@ namespace Kitchen.Tests
 {
     public class OffersTests
     {
-        private class W { public void WriteLine(string s) { System.IO.File.AppendAllText("/tmp/offers/probe.txt", s + "\n"); } }
-        private readonly W _o = new W();
-
         [Fact]
         public void Probe()
         {
             var fw = new System.IO.StreamWriter("/tmp/offers/log.txt") { AutoFlush = true };
             Console.SetOut(fw);
             var game = new TestGame();
-            var user = Game.instance.user;
-            var ui = game.host.container.Resolve<IUIManager>();
-            game.run("click DeveloperButtonActivator.showDevConsolePopup", "click _tutorialToggle", "click DevConsoleView(Clone).setTutorialStatePressed", "click DevConsoleView(Clone).closePressed", "click StartScreenView(Clone).StartGame", "wait 1", "click DailyBonusView(Clone).closePressed", "click FirstOfferView(Clone).closePressed");
-            var nav = game.host.container.Resolve<mapLib.TMapNavigator>();
-            Console.WriteLine("=====START level=" + user.currentLevelId);
-            Game.instance.startGame(nav.currentMap, nav.currentMap.getLevel(2));
-            game.run("wait 1");
-            Console.WriteLine("=====PLAY");
-            game.run("click StartLevelView(Clone).playPressed", "wait 3");
-            Console.WriteLine("=====LOSE");
-            kitchenLib.TKitchen.instance.CheatLevelLose();
-            game.run("wait 3");
-            _o.WriteLine(game.screen());
-            Console.WriteLine("=====REPLAY");
-            game.run("click FailLevelView(Clone).replayPressed", "wait 3");
-            _o.WriteLine("=====AFTER REPLAY\n" + game.screen());
+            var user = (Models.MUser)Game.instance.user;
+            Console.WriteLine("=====FB " + user.activeOfferFB + " " + (user.listOfferFB == null ? "null" : string.Join(",", user.listOfferFB)));
+            var cur = user.checkCurrentFBOffer();
+            Console.WriteLine("=====CUR " + (cur == null ? "null" : string.Join(",", cur.Keys)));
         }
     }
 }

@@ -111,8 +111,10 @@ namespace Kitchen.Tests
             Assert.Contains("_upPanel", game.screen());
             Assert.DoesNotContain("_hzAdIcon", game.screen());
 
-            ads.showIncentivizedAd("level_complete");
-            game.run("wait 1");
+            // the dev console's ads tab asks for lobby_icon, then level_complete
+            game.run("click DeveloperButtonActivator.showDevConsolePopup", "click DevConsoleView(Clone).adsTabPressed",
+                "click DevConsoleView(Clone).showIncentivizedAdPressed", "click DevConsoleView(Clone).showIncentivizedAdPressed");
+            Assert.Null(ui.findWindow(typeof(FortuneWheelPopupWindow)));
             Assert.Null(ui.findWindow(typeof(ChiefRewardPopup)));
 
             DevToDev.Analytics.events.Clear();

@@ -42,6 +42,7 @@ namespace UnityEngine
         {
             var go = new GameObject(isRoot ? source.name + "(Clone)" : source.name, false);
             go.isPlaceholder = source.isPlaceholder;
+            go.isPrefabRoot = source.isPrefabRoot;
             go.tag = source.tag;
             go.layer = source.layer;
             // Every clone sleeps until the whole hierarchy holds its fields; then the ones active in

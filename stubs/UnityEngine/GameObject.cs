@@ -25,6 +25,13 @@ namespace UnityEngine
         /// <summary>A blank placeholder: supplies any component asked of it.</summary>
         public bool isPlaceholder { get; internal set; }
 
+        /// <summary>Set by the container that injected this object: a part supplied later is injected
+        /// before it wakes, as the prefab part it stands for would have been.</summary>
+        internal Action<object> injector;
+
+        /// <summary>The root of a prefab built from a class (and of its clones): placeholders nest from here.</summary>
+        internal bool isPrefabRoot;
+
         public string tag = "Untagged";
         public int layer;
 
@@ -137,7 +144,20 @@ namespace UnityEngine
         private Component supply(Type type)
         {
             if (isPlaceholder && !_destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
-                return AddComponent(type);
+            {
+                if (typeof(Transform).IsAssignableFrom(type))
+                    return _transform;
+                Component c = createComponent(type);
+                Resources.fillPlaceholders(c);
+                for (Transform t = _transform; t != null; t = t._parent)
+                    if (t.gameObject.injector != null)
+                    {
+                        t.gameObject.injector(c);
+                        break;
+                    }
+                PlayerLoop.componentAdded(c);
+                return c;
+            }
             return null;
         }
 

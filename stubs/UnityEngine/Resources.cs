@@ -125,7 +125,7 @@ namespace UnityEngine
         /// </summary>
         public static GameObject BuildPrefab(Type componentType, string name)
         {
-            var go = new GameObject(name, true) { isPlaceholder = true };
+            var go = new GameObject(name, true) { isPlaceholder = true, isPrefabRoot = true };
             go.AddComponent(componentType);
             return go;
         }
@@ -200,7 +200,7 @@ namespace UnityEngine
         internal static void fillPlaceholders(Component c)
         {
             int depth = 0;
-            for (Transform t = c.transform; t != null && t.gameObject.isPlaceholder; t = t._parent)
+            for (Transform t = c.transform; t != null && t.gameObject.isPlaceholder; t = t.gameObject.isPrefabRoot ? null : t._parent)
                 depth++;
             fillObject(c, c.gameObject, depth);
         }

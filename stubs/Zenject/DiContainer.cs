@@ -321,6 +321,7 @@ namespace Zenject
         /// scene objects).</summary>
         public void InjectGameObject(GameObject gameObject)
         {
+            gameObject.injector = Inject;
             var children = new List<GameObject>();
             for (int i = 0; i < gameObject.transform.childCount; i++)
                 children.Add(gameObject.transform.GetChild(i).gameObject);
