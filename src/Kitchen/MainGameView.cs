@@ -161,11 +161,15 @@ namespace Kitchen
 		}
 
 		/// <summary>
-		/// The direct child of items with that name, or null.
+		/// The direct child of items with that name, or null (items lacks a clip for that name; it
+		/// supplies none).
 		/// </summary>
 		public Transform items_getChild(string name)
 		{
-			return _items.Find(name);
+			foreach (Transform child in _items)
+				if (child.name == name)
+					return child;
+			return null;
 		}
 
 		/// <summary>
