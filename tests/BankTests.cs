@@ -19,13 +19,6 @@ namespace Kitchen.Tests
     /// </summary>
     public class BankTests
     {
-        private readonly List<string> _log = new List<string>();
-
-        private void onLog(string condition, string stackTrace, LogType type)
-        {
-            _log.Add(condition);
-        }
-
         /// <summary>A Google Play receipt as Unity IAP hands it to ProcessPurchase.</summary>
         private static string receipt(string productId)
         {
@@ -69,7 +62,6 @@ namespace Kitchen.Tests
             var game = new TestGame();
             var ui = game.host.container.Resolve<IUIManager>();
             var payments = game.host.container.Resolve<PaymentsXmlWrapper>();
-            Application.logMessageReceived += onLog;
             try
             {
                 // Still online at the start's last instant.
@@ -82,14 +74,13 @@ namespace Kitchen.Tests
             finally
             {
                 StandInStore.payNextPurchase(null);
-                Application.logMessageReceived -= onLog;
             }
 
             var result = (PurchaseResultModel)ui.findWindow(typeof(PurchaseResultWindow)).model;
             Assert.False(result.isSuccess);
             Assert.Equal("Purchase failed", result.title);
-            Assert.Contains(_log, l => l.StartsWith("TRANSACTION_FAILED: productId=kitchen.gold1, descr=PING: ping failed. communication error"));
-            Assert.DoesNotContain(_log, l => l.StartsWith("PurchasesManager.ProcessPurchase"));
+            Assert.Contains(game.log, l => l.StartsWith("TRANSACTION_FAILED: productId=kitchen.gold1, descr=PING: ping failed. communication error"));
+            Assert.DoesNotContain(game.log, l => l.StartsWith("PurchasesManager.ProcessPurchase"));
             Assert.Equal(2200, Game.instance.user.gold);
             Assert.NotNull(ui.findWindow(typeof(TBank)));
         }
@@ -101,19 +92,10 @@ namespace Kitchen.Tests
             string queued = Path.Combine(data, "cache", "vlq", "0001");
             Directory.CreateDirectory(Path.GetDirectoryName(queued));
             File.WriteAllText(queued, receipt("kitchen.money10"));
-            Application.logMessageReceived += onLog;
-            TestGame game;
-            try
-            {
-                game = new TestGame(data);
-            }
-            finally
-            {
-                Application.logMessageReceived -= onLog;
-            }
+            var game = new TestGame(data);
 
-            Assert.Contains(_log, l => l == "Transaction=GPA.1");
-            Assert.Contains(_log, l => l.StartsWith("communication error"));
+            Assert.Contains(game.log, l => l == "Transaction=GPA.1");
+            Assert.Contains(game.log, l => l.StartsWith("communication error"));
             Assert.True(File.Exists(queued));
             Assert.Equal(0, Game.instance.user.money);
             Assert.Null(game.host.container.Resolve<IUIManager>().findWindow(typeof(PurchaseResultWindow)));

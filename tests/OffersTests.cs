@@ -1,38 +1,176 @@
 using System;
 using app;
 using Engine;
+using LitJson;
 using Net;
 using PopupManagers;
 using Server;
+using UnityEngine;
 using Xunit;
 
 namespace Kitchen.Tests
 {
+    /// <summary>
+    /// J9: the start-up popups, the offers their callers open, the offline server's offer
+    /// executers and action 1010. Offer times are moved through the saved data.
+    /// </summary>
     public class OffersTests
     {
-        [Fact]
-        public void Probe()
+        private static readonly string[] TutorialOff =
         {
-            var fw = new System.IO.StreamWriter("/tmp/offers/log.txt") { AutoFlush = true };
-            Console.SetOut(fw);
+            "click DeveloperButtonActivator.showDevConsolePopup", "click _tutorialToggle",
+            "click DevConsoleView(Clone).setTutorialStatePressed", "click DevConsoleView(Clone).closePressed"
+        };
+
+        private static Window window<T>(TestGame game)
+        {
+            return game.host.container.Resolve<IUIManager>().findWindow(typeof(T));
+        }
+
+        /// <summary>The offline server's saved answer, changed in place.</summary>
+        private static void editSaved(Action<JsonData> edit)
+        {
+            JsonData ai = JsonMapper.ToObject(PlayerPrefs.GetString(LocalDataManager.AI_KEY));
+            edit(ai["response"]);
+            PlayerPrefs.SetString(LocalDataManager.AI_KEY, ai.ToJson());
+        }
+
+        [Fact]
+        public void StartUpPopupsShowTheDailyBonusThenTheFirstOffers()
+        {
+            var game = new TestGame();
+            game.run(TutorialOff);
+
+            game.run("click StartScreenView(Clone).StartGame");
+
+            Assert.NotNull(window<TDailyBonusWindow>(game));
+            Assert.Null(window<FirstOfferPopup>(game));
+            game.run("click DailyBonusView(Clone).closePressed");
+            Assert.NotNull(window<FirstOfferPopup>(game));
+            string screen = game.screen();
+            Assert.Contains("_newOfferAmount \"212\"", screen);
+            Assert.Contains("_newOfferAmount \"1200\"", screen);
+            Assert.Contains("_oldOfferAmount \"1040\"", screen);
+            game.run("click FirstOfferView(Clone).closePressed");
+            Assert.Null(window<FirstOfferPopup>(game));
+        }
+
+        [Fact]
+        public void ClosedFirstOfferComesBackOnlyOnANewDay()
+        {
+            var first = new TestGame();
+            first.run(TutorialOff);
+            first.run("click StartScreenView(Clone).StartGame", "click DailyBonusView(Clone).closePressed", "click FirstOfferView(Clone).closePressed");
+
+            var sameDay = new TestGame(first.dataPath);
+            sameDay.run("click StartScreenView(Clone).StartGame");
+            Assert.Null(window<FirstOfferPopup>(sameDay));
+
+            string day = PlayerPrefs.GetString("FIRST_OFFER_KEY_LAST_SHOW_DAY");
+            PlayerPrefs.SetString("FIRST_OFFER_KEY_LAST_SHOW_DAY", (long.Parse(day) - 24 * 60 * 60).ToString());
+            var nextDay = new TestGame(first.dataPath);
+            nextDay.run("click StartScreenView(Clone).StartGame");
+            Assert.NotNull(window<FirstOfferPopup>(nextDay));
+        }
+
+        [Fact]
+        public void StartLevelOfferOpensAfterTheEnergyShopAndKeepsItsTime()
+        {
+            var game = new TestGame();
+
+            game.run("click _upPanel.buyEnergyPressed", "click BuyEnergyView(Clone).closePressed");
+
+            Assert.NotNull(window<TOfferForStartLvl>(game));
+            int end = (int)LocalServer.instance.user.getActiveActionData()["1004"]["time"];
+            Assert.InRange(end - LocalServer.instance.unixTime, 290, 300);
+            Assert.Matches("_timer \"0:0[45]:", game.screen());
+            game.run("click StartLevelsOfferView(Clone).closePressed", "click _btOffer/_button");
+            Assert.NotNull(window<TOfferForStartLvl>(game));
+            Assert.Equal(end, (int)LocalServer.instance.user.getActiveActionData()["1004"]["time"]);
+        }
+
+        [Fact]
+        public void BeginnersKitShowsWhileItsTimeLasts()
+        {
+            var first = new TestGame();
+            // What the server does when level 3, the kit's level_id_start, is passed.
+            first.host.container.Resolve<IServerFacade>().initOffer(r => { }, null, "1008");
+
+            var game = new TestGame(first.dataPath);
+            Assert.Contains("_timer \"23:59:", game.screen());
+            game.run("click _btOffer/_button");
+            Assert.NotNull(window<TOfferBeginnersKit>(game));
+
+            editSaved(r => r["aa"]["1008"]["time"] = LocalServer.instance.unixTime - 1);
+            var later = new TestGame(first.dataPath);
+            Assert.DoesNotContain("_btOffer", later.screen());
+            Assert.False(LocalServer.instance.user.getActiveActionData().ContainsKey("1008"));
+        }
+
+        [Fact]
+        public void BuyAgainOpensTheBankWithOfferThenTheAfterBankOffer()
+        {
+            var first = new TestGame();
+            JsonData benefit = JsonMapper.ToObject(PlayerPrefs.GetString("next_benefit_offer"));
+            benefit["s"] = (int)Xmls.SpecialOffersWrapper.BenefitOfferStatus.Active;
+            PlayerPrefs.SetString("next_benefit_offer", benefit.ToJson());
+            editSaved(r => r["ofl"] = JsonMapper.ToObject("{\"s\":1011}"));
+
+            var game = new TestGame(first.dataPath);
+
+            Assert.True(TOfferBuyAgain.instance.active);
+            Assert.Contains("_timerTF \"00:59:", game.screen());
+            game.run("click _upPanel.goldBankPressed");
+            Assert.NotNull(window<TBankWithOffer>(game));
+            Assert.Contains("bonus \"+1000\"", game.screen());
+            game.run("click BankWithOfferView(Clone).closePressed");
+            Assert.NotNull(window<TOfferAfterBank>(game));
+            Assert.Contains("_offerPriceText \"40\"", game.screen());
+            Assert.Contains("_discounText \"-66%\"", game.screen());
+        }
+
+        [Fact]
+        public void BuyOfferGivesTheOffersRewardsForItsPrice()
+        {
+            var game = new TestGame();
+            ISUser server = LocalServer.instance.user;
+            int gold = server.getGold(), energy = server.getEnergy(), money = server.getMoney();
+
+            game.host.container.Resolve<IServerFacade>().buyOffer(r => { }, null, "1003");
+
+            Assert.Equal(gold + 15000, server.getGold());
+            Assert.Equal(energy + 80, server.getEnergy());
+            Assert.Equal(money - 79, server.getMoney());
+        }
+
+        /// <summary>
+        /// After a loss: the after-lose offer while the level is within the offer's levels (2..5)
+        /// and 1010 is not bought, then on a replay the hint, then close.
+        /// </summary>
+        [Theory]
+        [InlineData(3, false, true)]
+        [InlineData(1, false, false)]
+        [InlineData(3, true, false)]
+        public void Action1010ShowsTheAfterLoseOfferWithinItsLevels(int level, bool bought, bool offer)
+        {
             var game = new TestGame();
             var user = Game.instance.user;
-            var ui = game.host.container.Resolve<IUIManager>();
-            game.run("click DeveloperButtonActivator.showDevConsolePopup", "click _tutorialToggle", "click DevConsoleView(Clone).setTutorialStatePressed", "click DevConsoleView(Clone).closePressed", "click StartScreenView(Clone).StartGame", "wait 1", "click DailyBonusView(Clone).closePressed", "click FirstOfferView(Clone).closePressed");
-            var nav = game.host.container.Resolve<mapLib.TMapNavigator>();
-            Console.WriteLine("=====START level=" + user.currentLevelId);
-            Game.instance.startGame(nav.currentMap, nav.currentMap.getLevel(2));
-            game.run("wait 1");
-            Console.WriteLine("=====PLAY");
-            game.run("click StartLevelView(Clone).playPressed", "wait 3");
-            Console.WriteLine("=====LOSE");
-            kitchenLib.TKitchen.instance.CheatLevelLose();
-            game.run("wait 3");
-            Console.WriteLine("=====CONT");
-            game.run("click ContinuationView(Clone).closePressed", "wait 3");
-            Console.WriteLine("=====REPLAY");
-            game.run("click FailLevelView(Clone).replayPressed", "wait 3");
-            Console.WriteLine("=====AFTER REPLAY\n" + game.screen());
+            game.host.container.Resolve<IServerFacade>().initOffer(r => user.update((JsonData)r), null, "1010");
+            if (bought)
+                user.inActiveOffers = JsonMapper.ToObject("[\"1010\"]");
+            user.currentLevelId = level;
+            var map = game.host.container.Resolve<mapLib.TMapNavigator>().currentMap;
+            bool closed = false;
+
+            game.host.container.Resolve<IShowPopupManager>().Show1010(
+                new StartKitchenData { map = map, location = map.getLevel(level), replay = true }, () => closed = true);
+
+            Assert.Equal(offer, window<TOfferAfterLose>(game) != null);
+            if (offer)
+                game.run("click OfferAfterLoseView(Clone).closePressed");
+            Assert.NotNull(window<THintsAfterLooseWindow>(game));
+            game.run("click HintsAfterLooseView(Clone).ClosePopup");
+            Assert.True(closed);
         }
     }
 }

@@ -45,17 +45,7 @@ namespace Kitchen.Tests
             Assert.Contains(Path.GetFileName(firstLog), File.ReadAllText(Path.Combine(first.dataPath, "cache", "logs", "logConfig.json")));
 
             System.Threading.Thread.Sleep(1000); // log files are named by the second
-            var messages = new List<string>();
-            Application.LogCallback collect = (text, trace, type) => messages.Add(text);
-            Application.logMessageReceived += collect;
-            try
-            {
-                new TestGame(first.dataPath);
-            }
-            finally
-            {
-                Application.logMessageReceived -= collect;
-            }
+            var messages = new TestGame(first.dataPath).log;
             Assert.Contains("FILE: " + Path.GetFileName(firstLog), messages);
             Assert.Contains(messages, m => m.StartsWith("URL_REQUEST: POST ") && m.EndsWith("/mo/lo"));
             // no server answers: the log stays queued for the next try

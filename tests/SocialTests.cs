@@ -19,18 +19,6 @@ namespace Kitchen.Tests
     {
         private const string LoginToggle = "StartScreenView(Clone).ToggleLogInLogOut";
 
-        /// <summary>
-        /// Each game subscribes to SocialManager's static events for good (one game a process in
-        /// the app), so the earlier games of this test process must not hear this game's login.
-        /// </summary>
-        private static TestGame newGame()
-        {
-            foreach (FieldInfo f in typeof(SocialManager).GetFields(BindingFlags.NonPublic | BindingFlags.Static)
-                         .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
-                f.SetValue(null, null);
-            return new TestGame();
-        }
-
         private static ISocialManager connected(TestGame game)
         {
             var social = game.host.container.Resolve<ISocialManager>();
@@ -49,7 +37,7 @@ namespace Kitchen.Tests
         [Fact]
         public void LoginFromTheStartScreenWhileOfflineShowsNoConnection()
         {
-            var game = newGame();
+            var game = new TestGame();
 
             game.run("wait 2", "click " + LoginToggle);
 
@@ -61,7 +49,7 @@ namespace Kitchen.Tests
         [Fact]
         public void ConnectLoadsProfileAndFriendsAndLogOutShowsTheNotice()
         {
-            var game = newGame();
+            var game = new TestGame();
             try
             {
                 var social = connected(game);
@@ -90,7 +78,7 @@ namespace Kitchen.Tests
         [Fact]
         public void InviteFromTheEnergyWindowIsRecordedForTheInvitableFriends()
         {
-            var game = newGame();
+            var game = new TestGame();
             try
             {
                 connected(game);
@@ -117,7 +105,7 @@ namespace Kitchen.Tests
         [Fact]
         public void InviteWhileLoggedOutSendsNothing()
         {
-            var game = newGame();
+            var game = new TestGame();
             int before = FB.sent.Count;
 
             game.run("wait 2", "click _upPanel.buyEnergyPressed", "click BuyEnergyView(Clone).askEnergyPressed");

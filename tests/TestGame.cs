@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using KitchenHost;
 using Xunit;
 
@@ -17,11 +19,33 @@ namespace Kitchen.Tests
         public readonly GameHost host;
         private readonly StringWriter _output = new StringWriter();
 
+        /// <summary>The game's log lines (Debug's messages), from the start on.</summary>
+        public readonly List<string> log = new List<string>();
+
         public TestGame(string dataPath = null)
         {
+            forgetEarlierGames();
+            UnityEngine.Application.logMessageReceived += (text, trace, type) => log.Add(text);
             this.dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "kitchen-test-" + Guid.NewGuid().ToString("N"));
             host = new GameHost(this.dataPath, _output);
             host.start();
+        }
+
+        /// <summary>
+        /// The game expects one game a process: each Game, TFriends... subscribes to static events
+        /// for good. The earlier games of this test process must not hear this game's events, so
+        /// every static event (a static delegate field) of the game's assembly starts empty.
+        /// </summary>
+        private static void forgetEarlierGames()
+        {
+            foreach (Type type in typeof(ProjectInstaller).Assembly.GetTypes())
+            {
+                if (type.IsGenericTypeDefinition)
+                    continue;
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !f.IsLiteral)
+                        f.SetValue(null, null);
+            }
         }
 
         /// <summary>Runs touch-screen commands, one a line, and returns what they printed.</summary>

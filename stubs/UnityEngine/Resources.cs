@@ -20,7 +20,7 @@ namespace UnityEngine
         private static Dictionary<string, List<Type>> _behaviourTypes;
         private const int MaxPlaceholderDepth = 6;
 
-        /// <summary>How many placeholders an array or list field of engine objects gets.</summary>
+        /// <summary>How many placeholders an array or list field of engine objects (or of slots of them) gets.</summary>
         public const int PlaceholderArrayLength = 5;
 
         /// <summary>The folder of the game's data files.</summary>
@@ -229,6 +229,14 @@ namespace UnityEngine
                 if (typeof(GameObject) == element || typeof(Component).IsAssignableFrom(element))
                     for (int i = 0; i < PlaceholderArrayLength; i++)
                         items.Add(placeholderFor(element, name + i, owner, depth));
+                else if (isSlot(element) && depth < MaxPlaceholderDepth)
+                    for (int i = 0; i < PlaceholderArrayLength; i++)
+                    {
+                        // A slot's parts sit under a placeholder named after the field and index.
+                        var slot = new GameObject(name + i, owner.isAsset) { isPlaceholder = true };
+                        slot.transform.SetParent(owner.transform, false);
+                        items.Add(placeholderFor(element, name + i, slot, depth));
+                    }
                 if (items.Contains(null))
                     items.Clear();
                 IList list = type.IsArray ? (IList)Array.CreateInstance(element, items.Count) : (IList)Activator.CreateInstance(type);
@@ -266,6 +274,13 @@ namespace UnityEngine
                 return value;
             }
             return null;
+        }
+
+        /// <summary>A serializable class whose serialized fields are all engine objects: a slot of UI parts.</summary>
+        private static bool isSlot(Type type)
+        {
+            FieldInfo[] fields = type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) ? SerializedFields.fields(type) : null;
+            return fields != null && fields.Length > 0 && fields.All(f => typeof(GameObject) == f.FieldType || typeof(Component).IsAssignableFrom(f.FieldType));
         }
     }
 

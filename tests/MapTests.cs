@@ -1,0 +1,131 @@
+using app;
+using Engine;
+using LitJson;
+using mapLib;
+using UnityEngine;
+using Xunit;
+
+namespace Kitchen.Tests
+{
+    /// <summary>J2: the main menu's map: floors, levels, the guard's blockpost, the episode unlock.</summary>
+    public class MapTests
+    {
+        /// <summary>
+        /// A returning user past the tutorial whose saved progress has reached the given level (the
+        /// levels before it won), who accepts the agreement, presses play and closes the daily bonus.
+        /// </summary>
+        private static TestGame returningUser(int level, int post = -1, int keys = 0, int money = 0)
+        {
+            var first = new TestGame();
+            JsonData ai = JsonMapper.ToObject(PlayerPrefs.GetString("AI_KEY"));
+            JsonData p = ai["response"]["p"];
+            p["c"] = level;
+            p["b"] = post;
+            p["m"] = new JsonData();
+            p["m"].SetJsonType(JsonType.Array);
+            for (int i = 0; i < level; i++)
+            {
+                var won = new JsonData();
+                won["i"] = i;
+                won["s"] = 3;
+                won["g"] = 100;
+                p["m"].Add(won);
+            }
+            ai["response"]["u"]["k"] = keys;
+            ai["response"]["u"]["m"] = money;
+            PlayerPrefs.SetString("AI_KEY", ai.ToJson());
+            PlayerPrefs.SetInt("tutorialStatus", 0);
+
+            var game = new TestGame(first.dataPath);
+            game.run("click AgreementPopupView(Clone).closePressed", "click StartScreenView(Clone).StartGame", "wait 2",
+                "click DailyBonusView(Clone).closePressed");
+            return game;
+        }
+
+        private static bool isOpen<T>(TestGame game)
+        {
+            return game.host.container.Resolve<IUIManager>().findWindow(typeof(T)) != null;
+        }
+
+        [Fact]
+        public void PlayLeadsToTheMapWhereTheOpenLevelStartsAndALockedOneDoesNot()
+        {
+            var game = returningUser(4);
+
+            Assert.False(isOpen<TStartScreenWindow>(game));
+            string screen = game.screen();
+            Assert.Contains("_goldCountText \"" + Game.instance.user.gold + "\"", screen);
+            Assert.Contains("_energyText \"50\"", screen);
+            // The highest open level is 3 (the post blocks level 4); one level a floor.
+            Assert.Contains("_floorNumber \"4\"", screen);
+            game.run("click _downButton");
+            Assert.Contains("_floorNumber \"3\"", game.screen());
+
+            game.run("click doors4/prefab(Clone).doorClicked", "wait 3");
+            Assert.False(isOpen<StartLevelWindow>(game));
+            game.run("click doors3/prefab(Clone).doorClicked", "wait 3");
+            Assert.True(isOpen<StartLevelWindow>(game));
+        }
+
+        [Fact]
+        public void ANewUsersMapIsMap0WithTheFirstLevelOpenAndNoFurtherMap()
+        {
+            var game = new TestGame();
+            var map = game.host.container.Resolve<TMapNavigator>().currentMap;
+
+            Assert.True(isOpen<MainMenuWindow>(game));
+            Assert.Equal(0, map.id);
+            Assert.Equal(new[] { 0, 1, 2, 3, 4 }, map.locations.ConvertAll(l => l.id));
+            Assert.Equal(new[] { false, true, true, true, true }, map.locations.ConvertAll(l => l.isLocked));
+            Assert.Equal(TLocation.OPEN_STATE, map.getLevel(0).doorState);
+            game.run("click _nextMapButton", "click _upButton", "click _upButton");
+            Assert.Equal(0, game.host.container.Resolve<TMapNavigator>().currentMapId);
+            Assert.Contains("_floorNumber \"3\"", game.screen());
+        }
+
+        [Theory]
+        [InlineData(10, true)]
+        [InlineData(9, false)]
+        public void TheGuardsPostOpensForItsPriceInKeys(int keys, bool opens)
+        {
+            var game = returningUser(4, keys: keys);
+            var nav = game.host.container.Resolve<TMapNavigator>();
+            Assert.True(nav.currentMap.getLevel(4).isLocked);
+
+            game.run("click unlockButton");
+            Assert.Contains("price \"10\"", game.screen());
+            game.run("click StopBlockpostView(Clone).buyPressed");
+
+            Assert.False(isOpen<TStopBlockpostWindow>(game));
+            Assert.Equal(opens, isOpen<TOpenBlockpostWindow>(game));
+            // Too few keys: the keys pack is offered instead.
+            Assert.Equal(!opens, isOpen<BuyItemWindow>(game));
+            Assert.Equal(opens ? 0 : keys, Game.instance.user.starKeys);
+            Assert.Equal(opens, !nav.currentMap.getLevel(4).isLocked);
+            if (!opens)
+                return;
+            // Next walks the player through the opened way to level 4.
+            game.run("click _nextButton", "wait 5");
+            Assert.True(isOpen<StartLevelWindow>(game));
+        }
+
+        [Theory]
+        [InlineData(5)]
+        [InlineData(4)]
+        public void TheEndOfMap0OpensTheUnlockWindowWhoseLastSlotCostsMoney(int money)
+        {
+            var game = returningUser(5, post: 0, money: money);
+            Assert.Equal(-1, Game.instance.user.unlockCount);
+
+            game.run("click TMapView(Clone)/prefab(Clone)");
+            Assert.True(isOpen<UnlockEpisodeWindow>(game));
+            game.run("click friendSlots2.buyPosition");
+
+            // Enough money unlocks map 1; too little asks for the bank, offline the no-connection window.
+            Assert.Equal(money >= 5 ? 0 : -1, Game.instance.user.unlockCount);
+            Assert.Equal(money >= 5 ? 0 : money, Game.instance.user.money);
+            Assert.Equal(money >= 5 ? 1 : 0, game.host.container.Resolve<TMapNavigator>().maxEnabledMap);
+            Assert.Equal(money < 5, isOpen<NoConnectionWindow>(game));
+        }
+    }
+}
