@@ -79,11 +79,100 @@ namespace KitchenHost
                     addSceneObject("DeveloperButtonActivator", go => go.AddComponent<DeveloperButtonActivator>().objectToActivate = new GameObject("devButton"));
                     // The buy-again offer's timer, which the up panel and the bank reach by its static instance.
                     addScenePrefab(typeof(TOfferBuyAgain));
+                    // The chest icon of the map, which MUser and TLocation reach by its static instance.
+                    addScenePrefab(typeof(TChestIcon));
+                    langFlags();
+                    bonusDoor();
+                    viralItems();
+                    firstOfferItems();
+                    floorParts();
                     break;
                 case Scenes.game:
                     addSceneObject("MenuConfigurator", go => configure(go.AddComponent<MenuConfigurator>(), "Kitchen.MainGameWindow"));
                     chefAnimators();
                     break;
+            }
+        }
+
+        /// <summary>
+        /// The language item's prefab (LangsWindowView's langItemView) holds one flag image per language
+        /// of xml/langs, named after its type: LangItemView takes the language whose type contains a flag's name.
+        /// </summary>
+        private void langFlags()
+        {
+            var item = Resources.Load<GameObject>("UI/Windows/LangsWindowView").GetComponent<LangsWindowView>().langItemView.GetComponent<LangItemView>();
+            var langs = container.Resolve<Xmls.LangsXmlWrapper>().getLangs();
+            for (int i = 0; i < langs.Count && i < item.flags.Length; i++)
+                item.flags[i].name = utils.XmlDataAdapter.attrAsString(langs[i], "type");
+        }
+
+        /// <summary>
+        /// Map 0's view (config/maps.json: maps/bonus/TMapView) holds, after its five level doors, the
+        /// door of its bonus level: a door whose DoorData type is "door_5". The other maps' views have none.
+        /// </summary>
+        private static void bonusDoor()
+        {
+            var view = Resources.Load<GameObject>("maps/bonus/TMapView").GetComponent<mapLib.TMapView>();
+            if (view.doors.Length > Resources.PlaceholderArrayLength)
+                return;
+            Door door = Object.Instantiate(view.doors[0], view.transform);
+            door.name = "bonusDoor";
+            typeof(DoorData).GetField("_type", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(door.prefab.GetComponent<DoorData>(), "door_5");
+            view.doors = view.doors.Append(door).ToArray();
+        }
+
+        /// <summary>
+        /// A map view's floors hold their level's door and their escalator (one level a floor, xml/game
+        /// maps; the bonus door on the first floor, its bonus level's), as a map prefab would: TFloorView
+        /// finds them among its children. The doors stand left of the escalators (a walk to a door
+        /// that ends at the stairs opens no level).
+        /// </summary>
+        private static void floorParts()
+        {
+            foreach (string path in LitJson.JsonMapper.ToObject<string[]>(Resources.Load<TextAsset>("config/maps").text).Distinct())
+            {
+                var view = Resources.Load<GameObject>(path).GetComponent<mapLib.TMapView>();
+                for (int i = 0; i < view.doors.Length; i++)
+                {
+                    view.doors[i].transform.SetParent(view.floors[i < view.floors.Length ? i : 0].transform, false);
+                    view.doors[i].transform.localPosition = new Vector3(-100f, 0f, 0f);
+                }
+                for (int i = 0; i < view.escalators.Length; i++)
+                    view.escalators[i].transform.SetParent(view.floors[i].transform, false);
+            }
+        }
+
+        /// <summary>
+        /// The viral quest window's prefab (UI/Windows/ViralQuestView) holds one item a step of the quest,
+        /// each of its ViralQuestItemType, in the enum's order.
+        /// </summary>
+        private static void viralItems()
+        {
+            var view = Resources.Load<GameObject>("UI/Windows/ViralQuestView").GetComponent<ViralQuestView>();
+            var items = (List<ViralQuestItem>)typeof(ViralQuestView).GetField("_viralItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+            var types = (ViralQuestView.ViralQuestItemType[])Enum.GetValues(typeof(ViralQuestView.ViralQuestItemType));
+            for (int i = items.Count - 1; i >= types.Length; i--)
+            {
+                items[i].gameObject.SetActive(false);
+                items.RemoveAt(i);
+            }
+            for (int i = 0; i < items.Count; i++)
+                items[i].ItemType = types[i];
+        }
+
+        /// <summary>
+        /// The first offer's prefab (UI/Windows/FirstOfferView) holds three offer items: the first
+        /// offer's three packs.
+        /// </summary>
+        private static void firstOfferItems()
+        {
+            var view = Resources.Load<GameObject>("UI/Windows/FirstOfferView").GetComponent<FirstOfferView>();
+            var items = (List<FirstOfferItemView>)typeof(FirstOfferView).GetField("_offerItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+            for (int i = items.Count - 1; i >= 3; i--)
+            {
+                items[i].gameObject.SetActive(false);
+                items.RemoveAt(i);
             }
         }
 
@@ -198,7 +287,8 @@ namespace KitchenHost
         /// <summary>
         /// NAME.method or NAME.method(argument): presses a button that the prefab or scene wires to a
         /// public method of a component on the active object NAME (Unity's persistent call, with no
-        /// argument or one fixed string, number or bool; a method taking a pointer event (bool isDown,
+        /// argument or one fixed string, number, bool or object: a component argument is that of the
+        /// active object the argument names; a method taking a pointer event (bool isDown,
         /// PointerEventData, object) is pressed and released). No prefab file holds that wiring here.
         /// </summary>
         private static bool pressWired(string name)
@@ -220,7 +310,9 @@ namespace KitchenHost
                     }
                     if (ps.Length == (m.Groups[3].Success ? 1 : 0))
                     {
-                        method.Invoke(mb, ps.Length == 0 ? null : new[] { Convert.ChangeType(m.Groups[3].Value, ps[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) });
+                        method.Invoke(mb, ps.Length == 0 ? null : new[] { typeof(Component).IsAssignableFrom(ps[0].ParameterType)
+                            ? find(m.Groups[3].Value)?.GetComponent(ps[0].ParameterType)
+                            : Convert.ChangeType(m.Groups[3].Value, ps[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) });
                         return true;
                     }
                 }

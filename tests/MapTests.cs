@@ -16,6 +16,9 @@ namespace Kitchen.Tests
         /// </summary>
         private static TestGame returningUser(int level, int post = -1, int keys = 0, int money = 0)
         {
+            // The kitchen an earlier test's game left running (a static) would keep the map's levels
+            // from starting (TLocation.onMoveComplete).
+            kitchenLib.TKitchen.instance = null;
             var first = new TestGame();
             JsonData ai = JsonMapper.ToObject(PlayerPrefs.GetString("AI_KEY"));
             JsonData p = ai["response"]["p"];
@@ -121,10 +124,13 @@ namespace Kitchen.Tests
             Assert.True(isOpen<UnlockEpisodeWindow>(game));
             game.run("click friendSlots2.buyPosition");
 
-            // Enough money unlocks map 1; too little asks for the bank, offline the no-connection window.
+            // Enough money unlocks map 1, shown with its first level open; too little asks for the
+            // bank, offline the no-connection window.
+            var nav = game.host.container.Resolve<TMapNavigator>();
             Assert.Equal(money >= 5 ? 0 : -1, Game.instance.user.unlockCount);
-            Assert.Equal(money >= 5 ? 0 : money, Game.instance.user.money);
-            Assert.Equal(money >= 5 ? 1 : 0, game.host.container.Resolve<TMapNavigator>().maxEnabledMap);
+            Assert.Equal(money >= 5 ? 1 : 0, nav.currentMapId);
+            Assert.Equal(money >= 5, nav.currentMap.getLevel(5)?.doorState == TLocation.OPEN_STATE);
+            Assert.Equal(money < 5, isOpen<UnlockEpisodeWindow>(game));
             Assert.Equal(money < 5, isOpen<NoConnectionWindow>(game));
         }
     }

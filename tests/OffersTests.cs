@@ -143,6 +143,44 @@ namespace Kitchen.Tests
             Assert.Equal(money - 79, server.getMoney());
         }
 
+        /// <summary>After a level: the kit (1008) or the super sets (1015, 1016) from their start level.</summary>
+        [Theory]
+        [InlineData(3, false, "1008", typeof(TOfferBeginnersKit))]
+        [InlineData(2, false, "1008", null)]
+        [InlineData(3, true, "1008", null)]
+        [InlineData(5, false, "1015,1016", typeof(TOfferBeginnerSuper))]
+        public void BeginnerOffersOpenAfterALevelFromTheirStartLevel(int level, bool isBonus, string offers, Type expected)
+        {
+            var game = new TestGame();
+            var server = game.host.container.Resolve<IServerFacade>();
+            object answer = null;
+            foreach (string id in offers.Split(','))
+                server.initOffer(r => answer = r, null, id);
+            Game.instance.user.update((JsonData)answer);
+
+            new utils.CheckBeginnerOffer(server, game.host.container.Resolve<IUIManager>()).start(level, isBonus);
+
+            Assert.Equal(expected, window<TOfferBeginnersKit>(game) != null ? typeof(TOfferBeginnersKit)
+                : window<TOfferBeginnerSuper>(game) != null ? typeof(TOfferBeginnerSuper) : null);
+        }
+
+        /// <summary>A loss below action 1010's levels (9 on): the replay opens the level popup.</summary>
+        [Fact]
+        public void ReplayAfterALossAtAnEarlyLevelOpensTheLevelPopup()
+        {
+            var game = new TestGame();
+            game.run(TutorialOff);
+            game.run("click StartScreenView(Clone).StartGame", "click DailyBonusView(Clone).closePressed", "click FirstOfferView(Clone).closePressed");
+            var map = game.host.container.Resolve<mapLib.TMapNavigator>().currentMap;
+            Game.instance.startGame(map, map.getLevel(0)); // a level tapped on the map
+            game.run("wait 1", "click StartLevelView(Clone).playPressed", "wait 3");
+            kitchenLib.TKitchen.instance.CheatLevelLose(); // the developer console's lose
+
+            game.run("wait 3", "click ContinuationView(Clone).goToMap", "wait 3", "click FailLevelView(Clone).replayPressed");
+
+            Assert.NotNull(window<StartLevelWindow>(game));
+        }
+
         /// <summary>
         /// After a loss: the after-lose offer while the level is within the offer's levels (2..5)
         /// and 1010 is not bought, then on a replay the hint, then close.

@@ -52,6 +52,8 @@ namespace Kitchen
 
 		private void Start()
 		{
+			// The in-game booster bar the prefab holds on boostersPanel, injected as its parts are.
+			_container.Inject(boostersPanel.GetComponent<IngameBoosterPanel>());
 			pauseButton.GetComponent<Button>().onClick.AddListener(() => _presenter.pausePressed());
 			backShopButton.onClick.AddListener(exitPressed);
 			trainingButton.onClick.AddListener(exitPressed);

@@ -106,7 +106,6 @@ namespace Kitchen
         public void goCommunity()
         {
             Application.OpenURL(_flashVars.getVar(FlashVars.GROUP_LINK).ToString());
-            _uiManager.closeWindow(this);
         }
 
         public void goSupport()

@@ -1221,8 +1221,7 @@ namespace app
 
         /// <summary>
         /// After a lose with check1010 set, the level popup appears only for replays. A plain
-        /// cancel resolves immediately. checkAction1010 never calls close after a loss at level 8
-        /// or below, so the wait below then does not end.
+        /// cancel resolves immediately.
         /// </summary>
         private IEnumerator processStartKitchenWindow(StartKitchenData startKitchenData)
         {
@@ -1486,6 +1485,10 @@ namespace app
                 if (_user.currentLevelId > 8)
                 {
                     _popupManager.Show1010(startKitchenData, close);
+                }
+                else
+                {
+                    close();
                 }
             }
             else

@@ -130,6 +130,7 @@ namespace UnityEngine
             _toDestroy.Clear();
             _nextFrame.Clear();
             _enabledSent.Clear();
+            Resources.forgetLoaded();
             Time.reset();
             Random.InitState(Random.StartSeed);
         }

@@ -89,6 +89,12 @@ namespace UnityEngine
                 .Where(a => a != null).ToArray();
         }
 
+        /// <summary>A fresh engine loads its assets anew.</summary>
+        internal static void forgetLoaded()
+        {
+            _cache.Clear();
+        }
+
         public static ResourceRequest LoadAsync(string path)
         {
             return LoadAsync(path, typeof(Object));
@@ -226,7 +232,8 @@ namespace UnityEngine
             if (element != null)
             {
                 var items = new List<object>();
-                if (typeof(GameObject) == element || typeof(Component).IsAssignableFrom(element))
+                // Engine objects, art included (blank), get placeholders.
+                if (typeof(Object).IsAssignableFrom(element))
                     for (int i = 0; i < PlaceholderArrayLength; i++)
                         items.Add(placeholderFor(element, name + i, owner, depth));
                 else if (isSlot(element) && depth < MaxPlaceholderDepth)

@@ -1,0 +1,167 @@
+using System.Linq;
+using app;
+using Engine;
+using Engine.Localization;
+using Net;
+using UnityEngine;
+using utils;
+using Xunit;
+
+namespace Kitchen.Tests
+{
+    /// <summary>J20 settings, languages and progress transfer; J21 the first-level tutorial.</summary>
+    public class SettingsTests
+    {
+        private const string CloseAgreement = "click AgreementPopupView(Clone).closePressed";
+
+        private static IUIManager ui(TestGame game)
+        {
+            return game.host.container.Resolve<IUIManager>();
+        }
+
+        private static bool shown(string name)
+        {
+            return KitchenHost.GameHost.activeObjects().Any(go => go.name == name);
+        }
+
+        [Fact]
+        public void SoundAndMusicSwitchesAreKeptAfterARestart()
+        {
+            var game = new TestGame();
+            game.run(CloseAgreement, "click _upPanel.settingsPressed",
+                "click SettingsWindowView(Clone).soundPressed", "click SettingsWindowView(Clone).musicPressed");
+
+            Assert.True(shown("soundOff") && shown("musicOff"));
+            Assert.False(shown("soundOn") || shown("musicOn"));
+
+            var again = new TestGame(game.dataPath);
+            Assert.True(shown("_btSettingsSoundOff") && shown("_btSettingsMusicOff"));
+            again.run("click _upPanel.settingsPressed");
+            Assert.True(shown("soundOff") && shown("musicOff"));
+            Assert.False(again.host.container.Resolve<TSounds>().soundsOn);
+        }
+
+        [Fact]
+        public void ChosenLanguageChangesTheTextsAndIsKept()
+        {
+            var game = new TestGame();
+            game.run(CloseAgreement, "click _upPanel.settingsPressed", "click SettingsWindowView(Clone).langPressed");
+            string langs = game.screen();
+            Assert.Contains("\"English\"", langs);
+            Assert.Contains("\"Русский\"", langs);
+            Assert.Contains("connectFB [button] \"Log in\"", langs);
+
+            game.run("click langItemView(Clone).langPressed");
+
+            // Choosing a language closes the language window and the settings with it.
+            Assert.Null(ui(game).findWindow(typeof(LangsWindow)));
+            Assert.Null(ui(game).findWindow(typeof(SettingsWindow)));
+            game.run("click _upPanel.settingsPressed");
+            Assert.Contains("connectFB [button] \"Войти\"", game.screen());
+
+            var again = new TestGame(game.dataPath);
+            Assert.Equal("ru", again.host.container.Resolve<ILanguageSource>().activeLanguage);
+            Assert.Equal("Войти", again.host.container.Resolve<ILocalization>()["LOGIN"]);
+        }
+
+        [Fact]
+        public void CommunityOpensTheGroupAndClosesSettingsOnce()
+        {
+            var game = new TestGame();
+            game.run(CloseAgreement, "click _upPanel.settingsPressed");
+            Application.openedUrls.Clear();
+            int logged = game.log.Count;
+
+            game.run("click SettingsWindowView(Clone).communityPressed");
+
+            Assert.Equal(new[] { "https://www.facebook.com/example-community" }, Application.openedUrls);
+            Assert.Null(ui(game).findWindow(typeof(SettingsWindow)));
+            Assert.DoesNotContain(game.log.Skip(logged), l => l.Contains("window not found"));
+        }
+
+        [Fact]
+        public void CopiedProgressIsBroughtBackOnAnotherDevice()
+        {
+            var game = new TestGame();
+            game.host.container.Resolve<IServerFacade>().tutorialUpdate(null, null, "{\"gf1\":1}");
+            game.run(CloseAgreement, "click DeveloperButtonActivator.showDevConsolePopup", "click DevConsoleView(Clone).copyProgressPressed");
+            string copied = UniClipboard.GetText();
+            Assert.StartsWith("AI_KEY: {", copied);
+            Assert.Contains("\nFV_KEY: {", copied);
+            Assert.Contains("\nPROGRESS_KEY: ", copied);
+
+            var other = new TestGame();
+            Assert.False(Game.instance.user.tutorialState.hasOwnProperty("gf1"));
+            UniClipboard.SetText(copied);
+            other.host.container.Resolve<ProgressTransfer>().tryRestoreProgress();
+
+            new TestGame(other.dataPath);
+            Assert.Equal(1, (int)Game.instance.user.tutorialState["gf1"]);
+        }
+
+        [Fact]
+        public void NewUserIsLedThroughTheFirstLevelAndARestartGoesOn()
+        {
+            var game = new TestGame();
+            game.run(CloseAgreement, "click StartScreenView(Clone).StartGame", "wait 3");
+            Assert.Contains("STEP = 101", game.log);
+            Assert.Contains("_tooltipText \"A guest has come! Let's cook what they ordered.\"", game.screen());
+
+            game.run("click TutorialView(Clone).OnNextButtonClick", "wait 1");
+            Assert.Contains("STEP = 102", game.log);
+            Assert.Contains("\"Tap the corn to take it.\"", game.screen());
+            game.run("click item4", "wait 1");
+            Assert.Contains("STEP = 103", game.log);
+            Assert.Contains("\"Put the corn into the pot.\"", game.screen());
+
+            // The steps shown are kept by the local server: a restart goes on with the checkpoint
+            // (its level starts again) and records no step twice.
+            var again = new TestGame(game.dataPath);
+            Assert.Equal("[101,102,103]", Game.instance.user.tutorialState["gf1"].ToJson());
+            again.run("click StartScreenView(Clone).StartGame", "wait 3");
+            Assert.Contains("STEP = 101", again.log);
+            Assert.Equal("[101,102,103]", Game.instance.user.tutorialState["gf1"].ToJson());
+        }
+
+        [Fact]
+        public void OpenedPostCostsItsKeysAndIsKept()
+        {
+            var game = new TestGame();
+            Server.LocalServer.instance.user.addKeys(15);
+
+            game.host.container.Resolve<IServerFacade>().postOpen(null, null, 0);
+
+            Assert.Equal(5, Server.LocalServer.instance.user.getKeys());
+            new TestGame(game.dataPath);
+            Assert.Equal(0, ((Models.MUser)Game.instance.user).byePostCount());
+        }
+
+        /// <summary>
+        /// No tutorial when the developer console switches it off (the start screen then leads to
+        /// the start windows, not into level 0) or when its checkpoint is marked done (1).
+        /// </summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void NoTutorialWhenSwitchedOffOrDone(bool checkpointDone)
+        {
+            var game = new TestGame();
+            if (checkpointDone)
+            {
+                game.host.container.Resolve<IServerFacade>().tutorialUpdate(null, null, "{\"gf1\":1}");
+                game = new TestGame(game.dataPath);
+            }
+            else
+            {
+                game.run(CloseAgreement, "click DeveloperButtonActivator.showDevConsolePopup", "click _tutorialToggle",
+                    "click DevConsoleView(Clone).setTutorialStatePressed", "click DevConsoleView(Clone).closePressed");
+                Assert.False(Game.instance.enableTutorial);
+            }
+
+            game.run("click StartScreenView(Clone).StartGame", "wait 3");
+
+            Assert.Equal(checkpointDone, game.log.Any(l => l.StartsWith("START KITCHEN")));
+            Assert.DoesNotContain(game.log, l => l.StartsWith("STEP = "));
+        }
+    }
+}
