@@ -16,7 +16,7 @@ namespace Kitchen.Tests
         /// levels before it won, the guard's post and the map ends before it opened), edited further by
         /// edit; who accepts the agreement, presses play and closes the daily bonus.
         /// </summary>
-        private static TestGame returningUser(int level, Action<JsonData> edit = null)
+        private static TestGame returningUser(int level, Action<JsonData> edit = null, bool signedIn = false)
         {
             kitchenLib.TKitchen.instance = null;
             var first = new TestGame();
@@ -34,24 +34,25 @@ namespace Kitchen.Tests
                 if (i % 5 == 4)
                     r["u"]["ul"].Add(JsonMapper.ToObject("{\"" + i + "\":[1,1,1]}"));
             }
+            r["u"]["ul"].Add(JsonMapper.ToObject("{\"0\":[1,1,0]}"));
             if (edit != null)
                 edit(r);
             PlayerPrefs.SetString("AI_KEY", ai.ToJson());
             PlayerPrefs.SetInt("tutorialStatus", 0);
 
             var game = new TestGame(first.dataPath);
-            game.run("click AgreementPopupView(Clone).closePressed", "click StartScreenView(Clone).StartGame", "wait 2",
-                "click DailyBonusView(Clone).closePressed");
+            game.run("click AgreementPopupView(Clone).closePressed");
+            if (signedIn)
+            {
+                // As the social helper's tests do: the test itself opens the gates the offline start
+                // keeps shut (online, the network initialized); the game goes offline again after it.
+                Game.instance.isOnline = true;
+                game.host.container.Resolve<ISocialManager>().init();
+                game.run("click StartScreenView(Clone).ToggleLogInLogOut", "wait 2", "click FirstFBConnectView(Clone).closePressed");
+                Game.instance.isOnline = false;
+            }
+            game.run("click StartScreenView(Clone).StartGame", "wait 2", "click DailyBonusView(Clone).closePressed");
             return game;
-        }
-
-        /// <summary>Signs in as the social helper's tests do: online, the network initialized, the start screen's login.</summary>
-        private static void signIn(TestGame game)
-        {
-            Game.instance.isOnline = true;
-            game.host.container.Resolve<ISocialManager>().init();
-            game.run("click _startScreenButton", "wait 1", "click StartScreenView(Clone).ToggleLogInLogOut", "wait 2",
-                "click FirstFBConnectView(Clone).closePressed", "click StartScreenView(Clone).StartGame", "wait 2");
         }
 
         private static Window window<T>(TestGame game)
@@ -65,11 +66,7 @@ namespace Kitchen.Tests
             if (Environment.GetEnvironmentVariable("B2_SCRATCH") == null) return;
             var w = new System.IO.StreamWriter("/tmp/b2/scratch.txt") { AutoFlush = true };
             Console.SetOut(w);
-            var game = returningUser(3, r => r["p"]["bm"] = JsonMapper.ToObject("{\"i1\":{\"g\":0,\"s\":0,\"t\":2000000000}}"));
-            w.WriteLine(game.screen());
-            w.Write(game.run("click bonusDoor/prefab(Clone).doorClicked", "wait 3", "click StartLevelView(Clone).playPressed", "wait 5"));
-            w.WriteLine("GOLD " + Game.instance.user.gold + " server " + Server.LocalServer.instance.user.getGold() + " keys " + Game.instance.user.starKeys+ " items " + Server.LocalServer.instance.items.ToJson());
-            kitchenLib.TKitchen.instance.CheatLevelWin();
+            var game = returningUser(4, r => r["m"] = JsonMapper.ToObject("[{\"i\":\"1\",\"o\":6,\"t\":\"\",\"d\":{\"t\":{\"i\":50,\"p\":2}}}]"), true);
             foreach (string cmd in System.IO.File.ReadAllLines("/tmp/b2/cmds.txt"))
             {
                 if (cmd == "screen") { w.WriteLine(game.screen()); continue; }

@@ -57,7 +57,7 @@ namespace Kitchen.Tests
             var w = new System.IO.StreamWriter("/tmp/level/stdout.txt") { AutoFlush = true };
             Console.SetOut(w);
             var game = user(int.Parse(env.Split(',')[0]), int.Parse(env.Split(',')[1]));
-            Action<string> st = (s) => { var k = TKitchen.instance; w.WriteLine("### " + s + " gold=" + (k == null ? -1 : k.gold) + " guests=" + TGuest.guestsNow.Count + " i1=" + (k?.myPers?.item1?.itemId) + " energy=" + Game.instance.user.energy + " level=" + Game.instance.user.level + " paused=" + k?.paused + " lost=" + k?.visitorsLost + " time=" + (k == null ? "" : TTimeCounter.win?.timeLeft + "/" + TTimeCounter.win?.time) + " windows=" + windows(game)); };
+            Action<string> st = (s) => { var k = TKitchen.instance; w.WriteLine("### " + s + " gold=" + (k == null ? -1 : k.gold) + " loc=" + k?.loc?.id + " guests=" + TGuest.guestsNow.Count + "[" + string.Join(",", TGuest.guestsNow.Select(g => g.activeClient + ":" + g.IsVisible)) + "]" + " i1=" + (k?.myPers?.item1?.itemId) + " energy=" + Game.instance.user.energy + " level=" + Game.instance.user.level + " paused=" + k?.paused + " lost=" + k?.visitorsLost + " time=" + (k == null ? "" : TTimeCounter.win?.timeLeft + "/" + TTimeCounter.win?.time) + " windows=" + windows(game)); };
             foreach (string cmd in System.IO.File.ReadAllLines("/tmp/level/cmds.txt"))
             {
                 if (cmd.StartsWith("?")) { st(cmd); continue; }

@@ -1,3 +1,4 @@
+using System.Linq;
 using app;
 using Engine;
 using LitJson;
@@ -132,6 +133,15 @@ namespace Kitchen.Tests
             Assert.Equal(money >= 5, nav.currentMap.getLevel(5)?.doorState == TLocation.OPEN_STATE);
             Assert.Equal(money < 5, isOpen<UnlockEpisodeWindow>(game));
             Assert.Equal(money < 5, isOpen<NoConnectionWindow>(game));
+            if (money < 5)
+                return;
+            // The map arrows step between the open maps, the player on map 1 only.
+            int logged = game.log.Count;
+            game.run("click _prevMapButton");
+            Assert.Equal(0, nav.currentMapId);
+            game.run("click _nextMapButton");
+            Assert.Equal(1, nav.currentMapId);
+            Assert.DoesNotContain(game.log.Skip(logged), l => l.Contains("Exception"));
         }
     }
 }
