@@ -86,6 +86,8 @@ namespace KitchenHost
                     viralItems();
                     firstOfferItems();
                     floorParts();
+                    chestItems();
+                    mapChefs();
                     break;
                 case Scenes.game:
                     addSceneObject("MenuConfigurator", go => configure(go.AddComponent<MenuConfigurator>(), "Kitchen.MainGameWindow"));
@@ -140,6 +142,42 @@ namespace KitchenHost
                 }
                 for (int i = 0; i < view.escalators.Length; i++)
                     view.escalators[i].transform.SetParent(view.floors[i].transform, false);
+            }
+        }
+
+        /// <summary>
+        /// The chest window's prefab (UI/Windows/ChestOpenView) holds one chest a sub of the chest data
+        /// (xml/game chests: two), each with its reward slots, price and buy button.
+        /// </summary>
+        private static void chestItems()
+        {
+            var view = Resources.Load<GameObject>("UI/Windows/ChestOpenView").GetComponent<ChestOpenView>();
+            var chests = (List<ChestOpenItem>)typeof(ChestOpenView).GetField("_availableChests", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+            for (int i = chests.Count; i < 2; i++)
+            {
+                GameObject chest = Resources.BuildPrefab(typeof(ChestOpenItem), "_availableChests" + i);
+                chest.transform.SetParent(view.transform, false);
+                chests.Add(chest.GetComponent<ChestOpenItem>());
+            }
+        }
+
+        /// <summary>
+        /// A map view's prefab (config/maps) holds the chefs of the maps it shows (xml/game maps' helps):
+        /// a ChefInMap with its chief's id, whose nested prefab holds its ChefInMapView.
+        /// </summary>
+        private void mapChefs()
+        {
+            string[] paths = LitJson.JsonMapper.ToObject<string[]>(Resources.Load<TextAsset>("config/maps").text);
+            foreach (System.Xml.XmlNode map in container.Resolve<Xmls.GameXmlWrapper>()["maps"].ChildNodes)
+            {
+                GameObject view = Resources.Load<GameObject>(paths[utils.XmlDataAdapter.attrAsInt(map, "id")]);
+                foreach (string id in utils.XmlDataAdapter.attrAsString(map["helps"], "id").Split(','))
+                    if (id != "" && !view.GetComponentsInChildren<ChefInMap>(true).Any(c => c.ID.ToString() == id))
+                    {
+                        GameObject chef = Resources.BuildPrefab(typeof(ChefInMap), "chef" + id);
+                        typeof(ChefInMap).GetField("_id", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(chef.GetComponent<ChefInMap>(), int.Parse(id));
+                        chef.transform.SetParent(view.transform, false);
+                    }
             }
         }
 

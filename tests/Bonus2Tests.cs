@@ -2,6 +2,7 @@ using System;
 using app;
 using Engine;
 using LitJson;
+using Server;
 using Social;
 using UnityEngine;
 using Xunit;
@@ -11,10 +12,13 @@ namespace Kitchen.Tests
     /// <summary>J14 viral quest, J15 cookbook, J16 bonus levels, J17 tournament.</summary>
     public class Bonus2Tests
     {
+        private const string QuestUnderWay = "{\"g\":true,\"w\":false,\"i\":{\"m\":3,\"h\":1},\"l\":{\"m\":15,\"h\":0},\"s\":0}";
+        private const string BonusLevelOpen = "{\"i1\":{\"g\":0,\"s\":0,\"t\":2000000000}}";
+
         /// <summary>
         /// A returning user past the tutorial whose saved login answer has reached the given level (the
         /// levels before it won, the guard's post and the map ends before it opened), edited further by
-        /// edit; who accepts the agreement, presses play and closes the daily bonus.
+        /// edit; who accepts the agreement, signs in if asked, presses play and closes the daily bonus.
         /// </summary>
         private static TestGame returningUser(int level, Action<JsonData> edit = null, bool signedIn = false)
         {
@@ -44,8 +48,8 @@ namespace Kitchen.Tests
             game.run("click AgreementPopupView(Clone).closePressed");
             if (signedIn)
             {
-                // As the social helper's tests do: the test itself opens the gates the offline start
-                // keeps shut (online, the network initialized); the game goes offline again after it.
+                // As the social helper's tests do, the test opens the gates the offline start keeps
+                // shut (online, the network initialized); the game is offline again after the login.
                 Game.instance.isOnline = true;
                 game.host.container.Resolve<ISocialManager>().init();
                 game.run("click StartScreenView(Clone).ToggleLogInLogOut", "wait 2", "click FirstFBConnectView(Clone).closePressed");
@@ -55,25 +59,151 @@ namespace Kitchen.Tests
             return game;
         }
 
-        private static Window window<T>(TestGame game)
+        private static bool isOpen<T>(TestGame game)
         {
-            return game.host.container.Resolve<IUIManager>().findWindow(typeof(T));
+            return game.host.container.Resolve<IUIManager>().findWindow(typeof(T)) != null;
         }
 
         [Fact]
-        public void Scratch()
+        public void ViralQuestShowsItsStepsAndTheWallPostStepIsRecordedByTheLocalServer()
         {
-            if (Environment.GetEnvironmentVariable("B2_SCRATCH") == null) return;
-            var w = new System.IO.StreamWriter("/tmp/b2/scratch.txt") { AutoFlush = true };
-            Console.SetOut(w);
-            var game = returningUser(4, r => r["m"] = JsonMapper.ToObject("[{\"i\":\"1\",\"o\":6,\"t\":\"\",\"d\":{\"t\":{\"i\":50,\"p\":2}}}]"), true);
-            foreach (string cmd in System.IO.File.ReadAllLines("/tmp/b2/cmds.txt"))
-            {
-                if (cmd == "screen") { w.WriteLine(game.screen()); continue; }
-                w.WriteLine(">>> " + cmd);
-                w.Write(game.run(cmd));
-            }
-            w.WriteLine("GOLD " + Game.instance.user.gold + " server " + Server.LocalServer.instance.user.getGold() + " keys " + Game.instance.user.starKeys + " items " + Server.LocalServer.instance.items.ToJson() + " bm " + Server.LocalServer.instance.progress.progressObject["bm"].ToJson());
+            var game = returningUser(17, r => r["vq"] = JsonMapper.ToObject(QuestUnderWay), true);
+
+            game.run("click _viralButton");
+            string screen = game.screen();
+            Assert.Contains("_viralItems0\n          _taskCounter \"1/1\"\n        _viralItems1\n          _taskCounter \"1/3\"\n          _taskButton\n"
+                + "        _viralItems2\n          _taskCounter\n          _taskButton\n        _viralItems3\n          _taskCounter \"0/15\"", screen);
+
+            game.run("click ViralQuestView(Clone).tellPressed");
+            Assert.DoesNotContain("_tellAbout", game.screen());
+            Assert.True((bool)LocalServer.instance.user.getViralQuest()["w"]);
+
+            game.run("click ViralQuestView(Clone).closePressed", "click _viralButton");
+            Assert.Contains("_viralItems2\n          _taskCounter\n        _viralItems3", game.screen());
+        }
+
+        [Theory]
+        [InlineData(false, 0, "_socialConnect [button]")]
+        [InlineData(true, 1, "_getReward [button]")]
+        [InlineData(false, 2, "_getReward [button disabled]")]
+        public void TheRewardButtonIsOpenOnlyToASignedInPlayerWhoseQuestIsComplete(bool signedIn, int status, string button)
+        {
+            var game = returningUser(17, r => { r["vq"] = JsonMapper.ToObject(QuestUnderWay); r["vq"]["s"] = status; }, signedIn);
+            int money = Game.instance.user.money;
+
+            game.run("click _viralButton");
+            Assert.Contains(button + "\n", game.screen());
+            if (status == 2)
+                Assert.Contains("_viralItems1\n          _taskCounter \"3/3\"", game.screen());
+
+            // The reward comes from the game server (/v/c), which the offline server does not answer.
+            game.run("click ViralQuestView(Clone).getRewardPressed");
+            Assert.True(isOpen<TViralQuest>(game));
+            Assert.Equal(money, Game.instance.user.money);
+        }
+
+        [Fact]
+        public void CookBookShowsTheMapsDishesAndTasksOnceBeforeTheCurrentLevel()
+        {
+            var game = returningUser(14);
+
+            game.run("click floors4/doors4/prefab(Clone).doorClicked", "wait 3");
+            Assert.True(isOpen<CookBookWindow>(game));
+            string screen = game.screen();
+            Assert.Contains("_dishName \"Boiled corn\"", screen);
+            Assert.Contains("_dishName \"Burger\"", screen);
+            Assert.Contains("_taskText \"Collect 3 keys (you have 0)\"", screen);
+
+            game.run("click CookBookView(Clone).closeWindow", "wait 2");
+            Assert.True(isOpen<StartLevelWindow>(game));
+            game.run("click StartLevelView(Clone).closePressed", "click floors4/doors4/prefab(Clone).doorClicked", "wait 3");
+            Assert.False(isOpen<CookBookWindow>(game));
+            Assert.True(isOpen<StartLevelWindow>(game));
+        }
+
+        [Fact]
+        public void TheMapsCookBookRewardComesWithItsUnlockOnBothSides()
+        {
+            var game = returningUser(5, r => r["u"]["m"] = 5);
+
+            game.run("click TMapView(Clone)/prefab(Clone)", "click friendSlots2.buyPosition");
+
+            Assert.True(isOpen<CookBookRewardWindow>(game));
+            Assert.Contains("_rewardText \"+10\"", game.screen());
+            Assert.Contains("_rewardText \"+2H\"", game.screen());
+            Assert.Equal(10, Game.instance.user.money);
+            Assert.Equal(10, LocalServer.instance.user.getMoney());
+            Assert.True(LocalServer.instance.user.getInfinityEnegryTime() > 0);
+        }
+
+        [Fact]
+        public void ABonusLevelPlayedToItsEndCompletesThroughTheLocalServer()
+        {
+            var game = returningUser(3, r => r["p"]["bm"] = JsonMapper.ToObject(BonusLevelOpen));
+            int gold = LocalServer.instance.user.getGold();
+
+            game.run("click bonusDoor/prefab(Clone).doorClicked", "wait 3");
+            Assert.True(isOpen<StartLevelWindow>(game));
+            Assert.Contains("_counterText \"60\"", game.screen());
+
+            game.run("click StartLevelView(Clone).playPressed", "wait 3");
+            Assert.Contains("BonusLevelStartExecuter => incoming params", string.Join("\n", game.log));
+            Assert.Equal(gold - 100, LocalServer.instance.user.getGold());
+
+            game.run("wait 100");
+            Assert.Contains("BonusLevelCompleteExecuter => incoming params", string.Join("\n", game.log));
+            Assert.True(isOpen<FailLevelWindow>(game));
+            Assert.Equal(0, (int)LocalServer.instance.progress.progressObject["bm"]["i1"]["s"]);
+        }
+
+        [Theory]
+        [InlineData(0, 3)]
+        [InlineData(3, 0)]
+        public void AWonBonusLevelGivesItsGoldBonusAndKeysOnlyForStarsAboveTheBest(int bestStars, int keys)
+        {
+            var game = returningUser(3, r => { r["p"]["bm"] = JsonMapper.ToObject(BonusLevelOpen); r["p"]["bm"]["i1"]["s"] = bestStars; });
+            game.run("click bonusDoor/prefab(Clone).doorClicked", "wait 3", "click StartLevelView(Clone).playPressed", "wait 3");
+            int gold = LocalServer.instance.user.getGold();
+
+            // The developer console's win: three stars' gold (70).
+            kitchenLib.TKitchen.instance.CheatLevelWin();
+
+            Assert.Equal(gold + 70 + 60, LocalServer.instance.user.getGold());
+            Assert.Equal(keys, LocalServer.instance.user.getKeys());
+            Assert.Equal(70, (int)LocalServer.instance.progress.progressObject["bm"]["i1"]["g"]);
+            Assert.Equal(3, (int)LocalServer.instance.progress.progressObject["bm"]["i1"]["s"]);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ABonusDoorWithoutItsLevelOpenedStaysLocked(bool opened)
+        {
+            var game = returningUser(3, r => { if (opened) r["p"]["bm"] = JsonMapper.ToObject(BonusLevelOpen); });
+
+            game.run("click bonusDoor/prefab(Clone).doorClicked", "wait 3");
+
+            Assert.Equal(opened, isOpen<StartLevelWindow>(game));
+            Assert.Equal(!opened, game.log.Contains("LOCKED"));
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void TournamentInfoShowsTheRunningTournamentToASignedInPlayer(bool signedIn)
+        {
+            var game = returningUser(4, r => r["u"]["tr"] = 25, signedIn);
+
+            Assert.Equal(signedIn, ui.TTournamentLobby.active);
+            Assert.Equal(new[] { 50, 30, 10 }, ui.TTournamentLobby.rewards);
+            Assert.Equal(signedIn, game.screen().Contains("_tournamentLobby"));
+            if (!signedIn)
+                return;
+            game.run("click _tournamentLobby/_button");
+            Assert.True(isOpen<TTournamentInfo>(game));
+            Assert.Contains("_points \"25\"", game.screen());
+            double left = Game.instance.tourXML.getTourAttribute("end_time") - Game.instance.serverTime;
+            Assert.Contains("_timeLeft \"" + ((long)left / 3600) + ":", game.screen());
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Kitchen.Tests
             JsonData ai = JsonMapper.ToObject(PlayerPrefs.GetString("AI_KEY"));
             JsonData p = ai["response"]["p"];
             p["c"] = level;
-            p["b"] = -1;
+            p["b"] = level > 3 ? 0 : -1;
             p["m"] = new JsonData();
             p["m"].SetJsonType(JsonType.Array);
             for (int i = 0; i < level; i++)

@@ -17,9 +17,6 @@ namespace Kitchen.Tests
         /// </summary>
         private static TestGame returningUser(int level, int post = -1, int keys = 0, int money = 0)
         {
-            // The kitchen an earlier test's game left running (a static) would keep the map's levels
-            // from starting (TLocation.onMoveComplete).
-            kitchenLib.TKitchen.instance = null;
             var first = new TestGame();
             JsonData ai = JsonMapper.ToObject(PlayerPrefs.GetString("AI_KEY"));
             JsonData p = ai["response"]["p"];

@@ -99,6 +99,10 @@ namespace Kitchen.Tests
             Assert.Equal(1, (int)Game.instance.user.tutorialState["gf1"]);
         }
 
+        /// <summary>
+        /// Each step's hint, going on when its object is clicked: take the corn, cook it in the pot,
+        /// take the dish, serve the guest, collect the coins; the last step hides the tutorial.
+        /// </summary>
         [Fact]
         public void NewUserIsLedThroughTheFirstLevelAndARestartGoesOn()
         {
@@ -108,19 +112,28 @@ namespace Kitchen.Tests
             Assert.Contains("_tooltipText \"A guest has come! Let's cook what they ordered.\"", game.screen());
 
             game.run("click TutorialView(Clone).OnNextButtonClick", "wait 1");
-            Assert.Contains("STEP = 102", game.log);
             Assert.Contains("\"Tap the corn to take it.\"", game.screen());
             game.run("click item4", "wait 1");
-            Assert.Contains("STEP = 103", game.log);
             Assert.Contains("\"Put the corn into the pot.\"", game.screen());
+            game.run("click pot_20001_20002_20003_20004_/clickReciever", "wait 10");
+            Assert.Contains("\"The corn is ready! Tap it to take it.\"", game.screen());
+            game.run("click pot_20001_20002_20003_20004_/clickReciever", "wait 2");
+            Assert.Contains("\"Serve the dish to the guest.\"", game.screen());
+            game.run("click GuestView(Clone).onClick", "wait 3");
+            Assert.Contains("\"Collect your coins!\"", game.screen());
+            game.run("click PicGoldSmall(Clone)", "wait 2");
+            Assert.Contains("STEP = 108", game.log);
+            Assert.False(shown("TutorialView(Clone)"));
 
-            // The steps shown are kept by the local server: a restart goes on with the checkpoint
-            // (its level starts again) and records no step twice.
+            // The steps shown are kept by the local server (the last, hidden one is not sent): a
+            // restart goes on with the unfinished checkpoint (its level starts again) and records
+            // no step twice.
+            const string kept = "[101,102,103,104,105,106,107]";
             var again = new TestGame(game.dataPath);
-            Assert.Equal("[101,102,103]", Game.instance.user.tutorialState["gf1"].ToJson());
+            Assert.Equal(kept, Game.instance.user.tutorialState["gf1"].ToJson());
             again.run("click StartScreenView(Clone).StartGame", "wait 3");
             Assert.Contains("STEP = 101", again.log);
-            Assert.Equal("[101,102,103]", Game.instance.user.tutorialState["gf1"].ToJson());
+            Assert.Equal(kept, Game.instance.user.tutorialState["gf1"].ToJson());
         }
 
         [Fact]

@@ -33,8 +33,10 @@ namespace Kitchen.Tests
 
         /// <summary>
         /// The game expects one game a process: each Game, TFriends... subscribes to static events
-        /// for good. The earlier games of this test process must not hear this game's events, so
-        /// every static event (a static delegate field) of the game's assembly starts empty.
+        /// for good, and singletons keep their static instance. The earlier games of this test
+        /// process must not hear this game's events nor lend it their objects, so every static
+        /// event (a static delegate field) and every static instance (a field of its own class or
+        /// of an engine object) of the game's assembly starts empty, as in a new process.
         /// </summary>
         private static void forgetEarlierGames()
         {
@@ -43,8 +45,12 @@ namespace Kitchen.Tests
                 if (type.IsGenericTypeDefinition)
                     continue;
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !f.IsLiteral)
+                {
+                    if (f.IsInitOnly || f.IsLiteral)
+                        continue;
+                    if (typeof(Delegate).IsAssignableFrom(f.FieldType) || (f.FieldType == type && !type.IsValueType) || typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType))
                         f.SetValue(null, null);
+                }
             }
         }
 
