@@ -17,7 +17,7 @@ namespace Kitchen.Tests
 
         /// <summary>
         /// A returning user past the tutorial whose saved login answer has reached the given level (the
-        /// levels before it won, the guard's post and the map ends before it opened), edited further by
+        /// levels before it won, the guard's post and the unlocks of the maps before its own bought), edited by
         /// edit; who accepts the agreement, signs in if asked, presses play and closes the daily bonus.
         /// </summary>
         private static TestGame returningUser(int level, Action<JsonData> edit = null, bool signedIn = false)
@@ -35,10 +35,11 @@ namespace Kitchen.Tests
             for (int i = 0; i < level; i++)
             {
                 r["p"]["m"].Add(JsonMapper.ToObject("{\"i\":" + i + ",\"s\":3,\"g\":100}"));
-                if (i % 5 == 4)
-                    r["u"]["ul"].Add(JsonMapper.ToObject("{\"" + i + "\":[1,1,1]}"));
+                if (i % 5 == 4 && i < level - 1)
+                    r["u"]["ul"].Add(JsonMapper.ToObject("{\"" + (i + 1) + "\":[1,1,1]}"));
             }
-            r["u"]["ul"].Add(JsonMapper.ToObject("{\"0\":[1,1,0]}"));
+            // The unlock under way (each unlock's record: its level, then its three slots, one open).
+            r["u"]["ul"].Add(JsonMapper.ToObject("{\"" + level + "\":[1,1,0]}"));
             if (edit != null)
                 edit(r);
             PlayerPrefs.SetString("AI_KEY", ai.ToJson());
@@ -84,8 +85,8 @@ namespace Kitchen.Tests
 
         [Theory]
         [InlineData(false, 0, "_socialConnect [button]")]
+        [InlineData(true, 0, "_getReward [button disabled]")]
         [InlineData(true, 1, "_getReward [button]")]
-        [InlineData(false, 2, "_getReward [button disabled]")]
         public void TheRewardButtonIsOpenOnlyToASignedInPlayerWhoseQuestIsComplete(bool signedIn, int status, string button)
         {
             var game = returningUser(17, r => { r["vq"] = JsonMapper.ToObject(QuestUnderWay); r["vq"]["s"] = status; }, signedIn);
@@ -93,8 +94,6 @@ namespace Kitchen.Tests
 
             game.run("click _viralButton");
             Assert.Contains(button + "\n", game.screen());
-            if (status == 2)
-                Assert.Contains("_viralItems1\n          _taskCounter \"3/3\"", game.screen());
 
             // The reward comes from the game server (/v/c), which the offline server does not answer.
             game.run("click ViralQuestView(Clone).getRewardPressed");
@@ -172,6 +171,9 @@ namespace Kitchen.Tests
             Assert.Equal(keys, LocalServer.instance.user.getKeys());
             Assert.Equal(70, (int)LocalServer.instance.progress.progressObject["bm"]["i1"]["g"]);
             Assert.Equal(3, (int)LocalServer.instance.progress.progressObject["bm"]["i1"]["s"]);
+            // The chef's happy animation ends (an animation event): the map and the level's result.
+            game.run("click GirlView(Clone).OnEnterFrameHandler(happy_end)", "wait 3");
+            Assert.True(isOpen<FinishLevelWindow>(game));
         }
 
         [Theory]

@@ -1,10 +1,15 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Xml;
 using advertising;
 using app;
 using Engine;
+using KitchenHost;
 using Server;
 using UnityEngine;
+using UnityEngine.UI;
+using Xmls;
 using Xunit;
 
 namespace Kitchen.Tests
@@ -17,11 +22,119 @@ namespace Kitchen.Tests
             return game.host.container.Resolve<IUIManager>();
         }
 
-        /// <summary>Moves the saved dates the daily bonus reads (install, last receive) back by whole days.</summary>
+        /// <summary>A new user who turned the tutorial off in the dev console: the start windows follow the start screen.</summary>
+        private static TestGame newUserWithoutTutorial()
+        {
+            var game = new TestGame();
+            game.run("click AgreementPopupView(Clone).closePressed", "click DeveloperButtonActivator.showDevConsolePopup",
+                "click _tutorialToggle", "click DevConsoleView(Clone).setTutorialStatePressed", "click DevConsoleView(Clone).closePressed");
+            return game;
+        }
+
+        /// <summary>The clock moving on by whole days: the saved dates the daily bonus reads (install, last take) move back.</summary>
         private static void daysPass(int days)
         {
             foreach (string key in new[] { AppConstants.INSTALL_TIME, "drt" })
                 PlayerPrefs.SetInt(key, PlayerPrefs.GetInt(key, 0) - days * 86400);
+        }
+
+        private static string activeDay()
+        {
+            return GameHost.activeObjects().Where(go => go.name == "_dayActive")
+                .Select(go => go.transform.parent.Find("_dayText").GetComponent<Text>().text).Single();
+        }
+
+        [Fact]
+        public void DailyBonusIsTakenAndTheNextDayContinuesTheRow()
+        {
+            var game = newUserWithoutTutorial();
+            game.run("click StartScreenView(Clone).StartGame");
+            Assert.Equal("Day 1", activeDay());
+            game.run("click DailyBonusView(Clone).receivePressed");
+            Assert.Null(ui(game).findWindow(typeof(TDailyBonusWindow)));
+            Assert.Equal(2300, Game.instance.user.gold);
+            Assert.Equal(2300, LocalServer.instance.user.getGold());
+
+            daysPass(1);
+            game = new TestGame(game.dataPath);
+            game.run("click StartScreenView(Clone).StartGame");
+            Assert.Equal("Day 2", activeDay());
+            game.run("click DailyBonusView(Clone).receivePressed");
+            Assert.Equal(2450, Game.instance.user.gold);
+            Assert.Equal(2450, LocalServer.instance.user.getGold());
+        }
+
+        [Theory]
+        [InlineData(0, false, 2450)]
+        [InlineData(3, true, 2550)]
+        public void DailyBonusComesOnceADayAndAMissedDayRestartsTheRow(int days, bool shown, int savedGold)
+        {
+            var game = newUserWithoutTutorial();
+            game.run("click StartScreenView(Clone).StartGame", "click DailyBonusView(Clone).receivePressed");
+            daysPass(1);
+            game = new TestGame(game.dataPath);
+            game.run("click StartScreenView(Clone).StartGame", "click DailyBonusView(Clone).receivePressed");
+
+            daysPass(days);
+            game = new TestGame(game.dataPath);
+            game.run("click StartScreenView(Clone).StartGame");
+
+            Assert.Equal(shown, ui(game).findWindow(typeof(TDailyBonusWindow)) != null);
+            // Days 1 and 2 paid 100 and 150 gold; after a missed day the server pays day 1 (100) again.
+            Assert.Equal(savedGold, LocalServer.instance.user.getGold());
+        }
+
+        /// <summary>Opens the wheel as a watched lobby video's reward does, spins it (its chance seeded, if given) and returns the log.</summary>
+        private static string spinWheel(TestGame game, int? seed)
+        {
+            int before = game.log.Count;
+            game.host.container.Resolve<AdsViewController>().showRaward("lobby_icon");
+            game.run("wait 1");
+            if (seed.HasValue)
+                UnityEngine.Random.InitState(seed.Value);
+            game.run("click FortuneWheelView(Clone).stopPressed", "wait 5");
+            return string.Join("\n", game.log.Skip(before));
+        }
+
+        private static XmlNode prize(TestGame game, string log)
+        {
+            string sector = Regex.Match(log, @"getAngleByChance id= (\d)").Groups[1].Value;
+            XmlNode prizes = game.host.container.Resolve<AdvertismentXmlWrapper>().getWheelRewardByAttempt(1);
+            return prizes.ChildNodes.Cast<XmlNode>().Single(n => n.Attributes["id"].Value == sector);
+        }
+
+        [Fact]
+        public void FortuneWheelSpinsAfterTheAdvertAndGivesItsPrize()
+        {
+            var game = new TestGame();
+            game.run("click AgreementPopupView(Clone).closePressed", "click _upPanel.hzAdIconPressed");
+            Assert.Null(ui(game).findWindow(typeof(FortuneWheelPopupWindow)));
+
+            string log = spinWheel(game, null);
+            XmlNode won = prize(game, log);
+            Assert.Null(ui(game).findWindow(typeof(FortuneWheelPopupWindow)));
+            Assert.NotNull(ui(game).findWindow(typeof(ChiefRewardPopup)));
+            game.run("click ChiefRewardPopupView(Clone).closePressed");
+
+            int qty = int.Parse(won.Attributes["qty"].Value);
+            bool gold = won.Attributes["type"].Value == "gold";
+            Assert.Equal(gold ? 2200 + qty : 2200, Game.instance.user.gold);
+            Assert.Equal(gold ? 0 : qty, Game.instance.user.money);
+            Assert.Equal(gold ? 2200 + qty : 2200, LocalServer.instance.user.getGold());
+            Assert.Equal(gold ? 0 : qty, LocalServer.instance.user.getMoney());
+        }
+
+        [Theory]
+        [InlineData(14, "1")]
+        [InlineData(10, "8")]
+        public void FortuneWheelStopsOnTheSectorItsChanceChose(int seed, string sector)
+        {
+            var game = new TestGame();
+            string log = spinWheel(game, seed);
+            XmlNode chosen = prize(game, log);
+            Assert.Equal(sector, chosen.Attributes["id"].Value);
+            // The prize paid is the one of the sector the wheel stopped on.
+            Assert.Contains("Reward = " + chosen.Attributes["type"].Value + " | " + chosen.Attributes["qty"].Value, log);
         }
 
         [Fact]
@@ -29,15 +142,12 @@ namespace Kitchen.Tests
         {
             if (Environment.GetEnvironmentVariable("BONUS_SCRATCH") == null) return;
             var w = new System.IO.StreamWriter("/tmp/bonus1/stdout.txt"){AutoFlush=true}; Console.SetOut(w);
-            var game = new TestGame();
-            w.Write(game.run("click AgreementPopupView(Clone).closePressed"));
-            w.WriteLine("=== open");
-            TChestIcon.instance.GetType();
-            w.Write(game.run("click TChestIcon.onChestClick"));
+            var game = new TestGame(Environment.GetEnvironmentVariable("BONUS_DATA"));
             foreach (string cmd in System.IO.File.ReadAllLines("/tmp/bonus1/cmds.txt"))
             {
                 if (cmd == "screen") { w.WriteLine(game.screen()); continue; }
-                if (cmd.StartsWith("?")) { w.WriteLine("gold " + Game.instance.user.gold + " money " + Game.instance.user.money + " server " + LocalServer.instance.user.getGold()); continue; }
+                if (cmd == "dev") { ui(game).showWindow(typeof(DevConsolePopupWindow), UIPriority.DEFAULT, null); continue; }
+                if (cmd.StartsWith("?")) { w.WriteLine(cmd + " gold " + Game.instance.user.gold + " money " + Game.instance.user.money + " server " + LocalServer.instance.user.getGold() + " level " + Game.instance.user.level + " fish " + Game.instance.user.lotteryModel.currentFish + "/" + Game.instance.user.lotteryModel.needFish + " act " + Game.instance.user.lotteryModel.active + " id " + Game.instance.user.lotteryModel.id + " s " + Game.instance.user.lotteryModel.seconds); continue; }
                 w.WriteLine(">>> " + cmd);
                 w.Write(game.run(cmd));
             }

@@ -35,6 +35,7 @@ namespace Kitchen.Tests
                 p["m"].Add(won);
             }
             ai["response"]["u"]["e"] = energy;
+            ai["response"]["u"]["et"] = Server.LocalServer.instance.unixTime;
             PlayerPrefs.SetString("AI_KEY", ai.ToJson());
             PlayerPrefs.SetInt("tutorialStatus", 0);
             var game = new TestGame(first.dataPath);
@@ -47,6 +48,161 @@ namespace Kitchen.Tests
         {
             var list = (System.Collections.Generic.List<Window>)typeof(UIManager).GetField("_windows", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(game.host.container.Resolve<IUIManager>());
             return string.Join(",", list.Select(x => x.GetType().Name));
+        }
+
+        private static bool open<T>(TestGame game)
+        {
+            return game.host.container.Resolve<IUIManager>().findWindow(typeof(T)) != null;
+        }
+
+        /// <summary>Clicks the level's door on the map and plays it from the start window.</summary>
+        private static void play(TestGame game, int door)
+        {
+            game.run("click doors" + door + "/prefab(Clone).doorClicked", "wait 8", "click StartLevelView(Clone).playPressed", "wait 3");
+        }
+
+        private const string Pot = "pot_20001_20002_20003_20004_/clickReciever";
+
+        /// <summary>Corn into the pot, the boiled corn out once cooked, to the guest who ordered it.</summary>
+        private static void cookCornAndServe(TestGame game)
+        {
+            game.run("click item4", "wait 3", "click " + Pot, "wait 5", "click " + Pot, "wait 3", "click GuestView(Clone).onClick", "wait 8");
+        }
+
+        /// <summary>No clip plays here: the chef's animations end when told (Unity's animation events).</summary>
+        private static void chefAnimationsEnd(TestGame game)
+        {
+            game.run("click GirlView(Clone).OnEnterFrameHandler(happy_end)", "wait 3", "click GirlView(Clone).OnEnterFrameHandler(idle0_0_end)", "wait 3");
+        }
+
+        [Fact]
+        public void ALevelOnTheMapStartsInTheKitchenForItsEnergy()
+        {
+            var game = user(2);
+
+            game.run("click doors2/prefab(Clone).doorClicked", "wait 3");
+            Assert.True(open<StartLevelWindow>(game));
+            Assert.Contains("_costText \"Play 5\"", game.screen());
+            game.run("click StartLevelView(Clone).playPressed", "wait 3");
+
+            Assert.True(open<MainGameWindow>(game));
+            Assert.Equal(2, TKitchen.instance.loc.id);
+            Assert.Equal(45, Game.instance.user.energy);
+            Assert.Contains(game.log, l => l.StartsWith("LevelStartExecuter"));
+            Assert.Contains("pot_20001_20002_20003_20004_", game.screen());
+        }
+
+        [Fact]
+        public void WithTooLittleEnergyPlayOpensTheEnergyShopNotTheKitchen()
+        {
+            var game = user(2, 3);
+
+            play(game, 2);
+
+            Assert.True(open<TBuyEnergy>(game));
+            Assert.False(open<MainGameWindow>(game));
+            Assert.Equal(3, Game.instance.user.energy);
+        }
+
+        [Fact]
+        public void ACookedDishServedToTheGuestWhoOrderedItIsPaidWithTips()
+        {
+            var game = user(0);
+            play(game, 0);
+
+            game.run("click GuestView(Clone).onClick", "wait 3");
+            Assert.Equal(0, TKitchen.instance.gold);
+            cookCornAndServe(game);
+
+            Assert.InRange(TKitchen.instance.gold, 10, 10 + 3);
+            Assert.Equal(1, TKitchen.progress.c);
+            Assert.Null(TKitchen.instance.myPers.item1);
+        }
+
+        [Fact]
+        public void ADishLeftInTheDeviceBurnsAndOnlyTheTrashTakesIt()
+        {
+            var game = user(0);
+            play(game, 0);
+
+            game.run("click item4", "wait 3", "click " + Pot, "wait 12", "click " + Pot, "wait 3");
+            Assert.Equal(10000, TKitchen.instance.myPers.item1.itemId);
+            game.run("click GuestView(Clone).onClick", "wait 3");
+            Assert.Equal(0, TKitchen.instance.gold);
+            game.run("click trash_20000_/clickReciever", "wait 3");
+            Assert.Null(TKitchen.instance.myPers.item1);
+        }
+
+        [Fact]
+        public void PauseStopsTheClockAndTimeRunningOutShortOfTheGoalOffersTimeThenLoses()
+        {
+            var game = user(4);
+            play(game, 3);
+
+            game.run("click pauseButton");
+            Assert.True(open<PauseWindow>(game) && TKitchen.instance.paused);
+            int left = TTimeCounter.win.timeLeft;
+            game.run("wait 20");
+            Assert.Equal(left, TTimeCounter.win.timeLeft);
+            game.run("click PauseView(Clone).playPressed", "wait 20");
+            Assert.True(TTimeCounter.win.timeLeft > left + 15000);
+
+            game.run("wait 60");
+            Assert.True(open<TContinuationWindow>(game));
+            game.run("wait 11");
+            Assert.True(open<FailLevelWindow>(game));
+            Assert.True(open<MainMenuWindow>(game));
+        }
+
+        [Fact]
+        public void GuestsLeftUnservedLoseTheLevelAfterTheOfferOfMoreGuests()
+        {
+            var game = user(0);
+            play(game, 0);
+
+            game.run("wait 90");
+            Assert.True(open<TContinuationWindow>(game));
+            Assert.Empty(TGuest.guestsNow);
+            game.run("wait 11");
+
+            Assert.True(open<FailLevelWindow>(game));
+            Assert.Contains("_bublePack \"-5\"", game.screen());
+            Assert.Equal(45, Game.instance.user.energy);
+        }
+
+        [Fact]
+        public void AFirstWinGoesOnToTheNextLevelAndExitFromPauseShowsItOpenOnTheMap()
+        {
+            var game = user(0);
+            play(game, 0);
+            for (int guest = 0; guest < 3; guest++)
+                cookCornAndServe(game);
+
+            chefAnimationsEnd(game);
+            Assert.Contains(game.log, l => l == "showWindow: LevelCompletePopup");
+            Assert.Equal(1, TKitchen.instance.loc.id);
+            Assert.Equal(1, Game.instance.user.level);
+            Assert.Equal(2353, Game.instance.user.gold);
+
+            game.run("click pauseButton", "click PauseView(Clone).gotoMapPressed", "wait 3");
+            Assert.True(open<MainMenuWindow>(game));
+            Assert.Null(TKitchen.instance);
+            game.run("click doors1/prefab(Clone).doorClicked", "wait 3");
+            Assert.True(open<StartLevelWindow>(game));
+        }
+
+        [Fact]
+        public void AWinPastTheFirstLevelsShowsTheFinishWindowWithItsCoins()
+        {
+            var game = user(9);
+            play(game, 0);
+            for (int guest = 0; guest < 3; guest++)
+                cookCornAndServe(game);
+
+            chefAnimationsEnd(game);
+
+            Assert.True(open<FinishLevelWindow>(game));
+            Assert.Contains("_earnCountText \"33\"", game.screen());
         }
 
         [Fact]

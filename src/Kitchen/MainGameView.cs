@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using Engine;
 using itemsLib;
@@ -135,13 +136,27 @@ namespace Kitchen
 			foreach (XmlNode item in devices)
 				if (names.ContainsKey(item.attrAsInt("type")))
 					names[item.attrAsInt("type")] += item.attrAsString("id") + "_";
-			foreach (string name in names.Values)
+			foreach (KeyValuePair<int, string> type in names)
 			{
-				ItemDeviceView device = addClip(name).AddComponent<ItemDeviceView>();
+				ItemDeviceView device = addClip(type.Value).AddComponent<ItemDeviceView>();
 				new GameObject("itemContainer").transform.SetParent(device.prefab.transform, false);
 				new GameObject("progressBar").transform.SetParent(device.prefab.transform, false);
+				addAnimators(device.gameObject.AddComponent<DeviceData>(), devices.FindAll(item => item.attrAsInt("type") == type.Key));
 			}
 			_container.InjectGameObject(_items.gameObject);
+		}
+
+		/// <summary>
+		/// A device clip's animations: one animator per item of its type, named after the item's pic
+		/// (animConfig maps the item id to it). Animators is the helper's private serialized field,
+		/// which the scene's clip fills.
+		/// </summary>
+		private static void addAnimators(DeviceData data, List<XmlNode> items)
+		{
+			data.animConfig = items.ConvertAll(item => new DeviceData.AnimConfig { itemId = item.attrAsInt("id"), animatorName = item.attrAsString("pic") }).ToArray();
+			Animations.AnimatorControllerHelper helper = data.transform.Find("_animator").GetComponent<Animations.AnimatorControllerHelper>();
+			typeof(Animations.AnimatorControllerHelper).GetField("Animators", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.SetValue(helper, data.animConfig.Select(config => new Animations.AnimatorInfo { name = config.animatorName, animator = helper.transform.Find(config.animatorName).GetComponent<Animator>() }).ToArray());
 		}
 
 		private GameObject addClip(string name)

@@ -80,8 +80,8 @@ namespace ui
 
 		private void onEnergyUpdated(object data)
 		{
-			_waitingServer = false;
 			Game.instance.user.update(data as JsonData);
+			_waitingServer = false;
 			update();
 		}
 	}
