@@ -317,9 +317,14 @@ namespace KitchenHost
             return true;
         }
 
+        /// <summary>The active object of that name, the last of several; NAME#i: the i-th of them, from 0.</summary>
         private static GameObject find(string name)
         {
-            return activeObjects().LastOrDefault(go => go.name == name || path(go).EndsWith("/" + name));
+            var m = System.Text.RegularExpressions.Regex.Match(name, @"^(.+)#(\d+)$");
+            string n = m.Success ? m.Groups[1].Value : name;
+            var found = activeObjects().Where(go => go.name == n || path(go).EndsWith("/" + n)).ToList();
+            int i = m.Success ? int.Parse(m.Groups[2].Value) : found.Count - 1;
+            return i >= 0 && i < found.Count ? found[i] : null;
         }
 
         /// <summary>

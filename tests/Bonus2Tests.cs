@@ -149,6 +149,7 @@ namespace Kitchen.Tests
             Assert.Contains("BonusLevelStartExecuter => incoming params", string.Join("\n", game.log));
             Assert.Equal(gold - 100, LocalServer.instance.user.getGold());
 
+            System.IO.File.WriteAllText("/tmp/b2/dbg2.txt", "pause=" + typeof(kitchenLib.TGuest).GetField("_pause", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) + " count=" + kitchenLib.TGuest.count + " now=" + kitchenLib.TGuest.guestsNow.Count + " startWithGoals=" + kitchenLib.TKitchen.startWithGoals);
             game.run("wait 100");
             Assert.Contains("BonusLevelCompleteExecuter => incoming params", string.Join("\n", game.log));
             Assert.True(isOpen<FailLevelWindow>(game));

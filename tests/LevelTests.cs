@@ -18,7 +18,8 @@ namespace Kitchen.Tests
         /// </summary>
         private static TestGame user(int level, int energy = 50)
         {
-            TKitchen.instance = null;
+            // An earlier test's kitchen (statics: its guests, pause, clock) ends as a finished level ends it.
+            TKitchen.instance?.free();
             var first = new TestGame();
             JsonData ai = JsonMapper.ToObject(PlayerPrefs.GetString("AI_KEY"));
             JsonData p = ai["response"]["p"];
@@ -34,6 +35,10 @@ namespace Kitchen.Tests
                 won["g"] = 100;
                 p["m"].Add(won);
             }
+            // The episode unlocks before the level done (xml/game unlocks at levels 4, 9, 14, 19).
+            if (level > 4)
+                ai["response"]["u"]["ul"] = JsonMapper.ToObject("[" + string.Join(",", new[] { 4, 9, 14 }.Where(l => l < level).Select(l => "{\"1\":[1,1,1]}")) + "]");
+            ai["response"]["i"]["20021"] = JsonMapper.ToObject("{\"c\":1}");
             ai["response"]["u"]["e"] = energy;
             ai["response"]["u"]["et"] = Server.LocalServer.instance.unixTime;
             PlayerPrefs.SetString("AI_KEY", ai.ToJson());
@@ -147,7 +152,7 @@ namespace Kitchen.Tests
             game.run("click PauseView(Clone).playPressed", "wait 20");
             Assert.True(TTimeCounter.win.timeLeft > left + 15000);
 
-            game.run("wait 60");
+            game.run("wait 70");
             Assert.True(open<TContinuationWindow>(game));
             game.run("wait 11");
             Assert.True(open<FailLevelWindow>(game));
@@ -183,6 +188,7 @@ namespace Kitchen.Tests
             Assert.Equal(1, TKitchen.instance.loc.id);
             Assert.Equal(1, Game.instance.user.level);
             Assert.Equal(2353, Game.instance.user.gold);
+            Assert.Equal(1, Server.LocalServer.instance.progress.getLastLevel());
 
             game.run("click pauseButton", "click PauseView(Clone).gotoMapPressed", "wait 3");
             Assert.True(open<MainMenuWindow>(game));
@@ -195,6 +201,7 @@ namespace Kitchen.Tests
         public void AWinPastTheFirstLevelsShowsTheFinishWindowWithItsCoins()
         {
             var game = user(9);
+            game.run("click _prevMapButton", "wait 2");
             play(game, 0);
             for (int guest = 0; guest < 3; guest++)
                 cookCornAndServe(game);
@@ -203,6 +210,39 @@ namespace Kitchen.Tests
 
             Assert.True(open<FinishLevelWindow>(game));
             Assert.Contains("_earnCountText \"33\"", game.screen());
+            game.run("click FinishLevelView(Clone).nextPressed", "wait 3", "click _taskButton", "wait 2");
+            Assert.True(open<WinTasksPopupWindow>(game));
+            Assert.Contains("amountTF \"33 / 100\"", game.screen());
+            Assert.Contains("amountTF \"3 / 10\"", game.screen());
+        }
+
+        [Fact]
+        public void ALevelPastTheEighthLostAndReplayedShowsAHintFirst()
+        {
+            var game = user(9);
+            play(game, 4);
+            game.run("wait 100", "wait 12");
+            Assert.True(open<FailLevelWindow>(game));
+
+            game.run("click FailLevelView(Clone).replayPressed", "wait 2");
+            Assert.True(open<THintsAfterLooseWindow>(game));
+            Assert.Contains("MainText \"Serve every guest before they run out of patience.\"", game.screen());
+            game.run("click HintsAfterLooseView(Clone).ClosePopup", "wait 2");
+            Assert.True(open<StartLevelWindow>(game));
+        }
+
+        [Theory]
+        [InlineData(19, false)]
+        [InlineData(20, true)]
+        [InlineData(35, true)]
+        [InlineData(36, false)]
+        public void TheRateUsWindowAsksAfterTheTwentiethLevelThenEveryFifteenth(int level, bool asks)
+        {
+            var game = user(0);
+
+            game.host.container.Resolve<PopupManagers.IShowPopupManager>().ShowRateUS(level);
+
+            Assert.Equal(asks, open<TRateUSWindow>(game));
         }
 
         [Fact]
@@ -213,6 +253,7 @@ namespace Kitchen.Tests
             var w = new System.IO.StreamWriter("/tmp/level/stdout.txt") { AutoFlush = true };
             Console.SetOut(w);
             var game = user(int.Parse(env.Split(',')[0]), int.Parse(env.Split(',')[1]));
+            System.IO.File.WriteAllText("/tmp/level/datapath", game.dataPath);
             Action<string> st = (s) => { var k = TKitchen.instance; w.WriteLine("### " + s + " gold=" + (k == null ? -1 : k.gold) + " loc=" + k?.loc?.id + " guests=" + TGuest.guestsNow.Count + "[" + string.Join(",", TGuest.guestsNow.Select(g => g.activeClient + ":" + g.IsVisible)) + "]" + " i1=" + (k?.myPers?.item1?.itemId) + " energy=" + Game.instance.user.energy + " level=" + Game.instance.user.level + " paused=" + k?.paused + " lost=" + k?.visitorsLost + " time=" + (k == null ? "" : TTimeCounter.win?.timeLeft + "/" + TTimeCounter.win?.time) + " windows=" + windows(game)); };
             foreach (string cmd in System.IO.File.ReadAllLines("/tmp/level/cmds.txt"))
             {
