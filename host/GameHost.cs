@@ -163,7 +163,8 @@ namespace KitchenHost
 
         /// <summary>
         /// A map view's prefab (config/maps) holds the chefs of the maps it shows (xml/game maps' helps):
-        /// a ChefInMap with its chief's id, whose nested prefab holds its ChefInMapView.
+        /// a ChefInMap with its chief's id and the ChefInMapView it finds in its children, with the chef's
+        /// animators, waiting and giving ("wait", "action", as the view plays them).
         /// </summary>
         private void mapChefs()
         {
@@ -176,6 +177,10 @@ namespace KitchenHost
                     {
                         GameObject chef = Resources.BuildPrefab(typeof(ChefInMap), "chef" + id);
                         typeof(ChefInMap).GetField("_id", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(chef.GetComponent<ChefInMap>(), int.Parse(id));
+                        var helper = (Animations.AnimatorControllerHelper)typeof(mapLib.ChefInMapView).GetField("animator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                            .GetValue(chef.GetComponent<mapLib.ChefInMapView>());
+                        typeof(Animations.AnimatorControllerHelper).GetField("Animators", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(helper,
+                            new[] { "wait", "action" }.Select(n => new Animations.AnimatorInfo { name = n, animator = helper.transform.Find(n).GetComponent<Animator>() }).ToArray());
                         chef.transform.SetParent(view.transform, false);
                     }
             }

@@ -22,7 +22,9 @@ namespace Kitchen.Tests
         /// </summary>
         private static TestGame returningUser(int level, Action<JsonData> edit = null, bool signedIn = false)
         {
+            // An earlier test's kitchen (statics) would keep this game's from starting or filling with guests.
             kitchenLib.TKitchen.instance = null;
+            kitchenLib.TGuest.guestsNow.Clear();
             var first = new TestGame();
             JsonData ai = JsonMapper.ToObject(PlayerPrefs.GetString("AI_KEY"));
             JsonData r = ai["response"];
@@ -94,6 +96,8 @@ namespace Kitchen.Tests
 
             game.run("click _viralButton");
             Assert.Contains(button + "\n", game.screen());
+            if (status != 1)
+                return;
 
             // The reward comes from the game server (/v/c), which the offline server does not answer.
             game.run("click ViralQuestView(Clone).getRewardPressed");
@@ -149,7 +153,6 @@ namespace Kitchen.Tests
             Assert.Contains("BonusLevelStartExecuter => incoming params", string.Join("\n", game.log));
             Assert.Equal(gold - 100, LocalServer.instance.user.getGold());
 
-            System.IO.File.WriteAllText("/tmp/b2/dbg2.txt", "pause=" + typeof(kitchenLib.TGuest).GetField("_pause", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) + " count=" + kitchenLib.TGuest.count + " now=" + kitchenLib.TGuest.guestsNow.Count + " startWithGoals=" + kitchenLib.TKitchen.startWithGoals);
             game.run("wait 100");
             Assert.Contains("BonusLevelCompleteExecuter => incoming params", string.Join("\n", game.log));
             Assert.True(isOpen<FailLevelWindow>(game));

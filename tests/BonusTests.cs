@@ -142,7 +142,17 @@ namespace Kitchen.Tests
         {
             if (Environment.GetEnvironmentVariable("BONUS_SCRATCH") == null) return;
             var w = new System.IO.StreamWriter("/tmp/bonus1/stdout.txt"){AutoFlush=true}; Console.SetOut(w);
-            var game = new TestGame(Environment.GetEnvironmentVariable("BONUS_DATA"));
+            var game = new TestGame();
+            if (Environment.GetEnvironmentVariable("BONUS_SEED") != null)
+            {
+                var ai = LitJson.JsonMapper.ToObject(PlayerPrefs.GetString("AI_KEY"));
+                ai["response"]["p"]["c"] = 2;
+                ai["response"]["p"]["m"] = LitJson.JsonMapper.ToObject("[{\"i\":0,\"s\":1,\"g\":100},{\"i\":1,\"s\":1,\"g\":100}]");
+                ai["response"]["l"]["c"] = 4;
+                PlayerPrefs.SetString("AI_KEY", ai.ToJson());
+                PlayerPrefs.SetInt("tutorialStatus", 0);
+                game = new TestGame(game.dataPath);
+            }
             foreach (string cmd in System.IO.File.ReadAllLines("/tmp/bonus1/cmds.txt"))
             {
                 if (cmd == "screen") { w.WriteLine(game.screen()); continue; }

@@ -39,6 +39,7 @@ namespace Kitchen.Tests
             if (level > 4)
                 ai["response"]["u"]["ul"] = JsonMapper.ToObject("[" + string.Join(",", new[] { 4, 9, 14 }.Where(l => l < level).Select(l => "{\"1\":[1,1,1]}")) + "]");
             ai["response"]["i"]["20021"] = JsonMapper.ToObject("{\"c\":1}");
+            ai["response"]["i"]["30203"] = JsonMapper.ToObject("{\"c\":1}");
             ai["response"]["u"]["e"] = energy;
             ai["response"]["u"]["et"] = Server.LocalServer.instance.unixTime;
             PlayerPrefs.SetString("AI_KEY", ai.ToJson());
@@ -88,11 +89,12 @@ namespace Kitchen.Tests
             game.run("click doors2/prefab(Clone).doorClicked", "wait 3");
             Assert.True(open<StartLevelWindow>(game));
             Assert.Contains("_costText \"Play 5\"", game.screen());
-            game.run("click StartLevelView(Clone).playPressed", "wait 3");
+            game.run("click _boosterItemPrefab(Clone).itemPressed", "click StartLevelView(Clone).playPressed", "wait 3");
 
             Assert.True(open<MainGameWindow>(game));
             Assert.Equal(2, TKitchen.instance.loc.id);
             Assert.Equal(45, Game.instance.user.energy);
+            Assert.Equal(0.7f, TKitchen.instance.cookingFactor);
             Assert.Contains(game.log, l => l.StartsWith("LevelStartExecuter"));
             Assert.Contains("pot_20001_20002_20003_20004_", game.screen());
         }
@@ -122,6 +124,21 @@ namespace Kitchen.Tests
             Assert.InRange(TKitchen.instance.gold, 10, 10 + 3);
             Assert.Equal(1, TKitchen.progress.c);
             Assert.Null(TKitchen.instance.myPers.item1);
+        }
+
+        [Fact]
+        public void AnInGameBoosterIsSpentForItsEffect()
+        {
+            var game = user(2);
+            play(game, 2);
+
+            game.run("click boostersPanel.ingameBoosterPressed(heartBlast)");
+            Assert.True(open<BonusElementAnimationWindow>(game) && TKitchen.instance.paused);
+            game.run("click BonusElementAnimationView(Clone).onPanelClick", "wait 1");
+
+            Assert.True(TKitchen.instance.lovedYou);
+            Assert.False(TKitchen.instance.paused);
+            Assert.Equal(0, Game.instance.user.items.find(30203).count);
         }
 
         [Fact]
@@ -254,7 +271,7 @@ namespace Kitchen.Tests
             Console.SetOut(w);
             var game = user(int.Parse(env.Split(',')[0]), int.Parse(env.Split(',')[1]));
             System.IO.File.WriteAllText("/tmp/level/datapath", game.dataPath);
-            Action<string> st = (s) => { var k = TKitchen.instance; w.WriteLine("### " + s + " gold=" + (k == null ? -1 : k.gold) + " loc=" + k?.loc?.id + " guests=" + TGuest.guestsNow.Count + "[" + string.Join(",", TGuest.guestsNow.Select(g => g.activeClient + ":" + g.IsVisible)) + "]" + " i1=" + (k?.myPers?.item1?.itemId) + " energy=" + Game.instance.user.energy + " level=" + Game.instance.user.level + " paused=" + k?.paused + " lost=" + k?.visitorsLost + " time=" + (k == null ? "" : TTimeCounter.win?.timeLeft + "/" + TTimeCounter.win?.time) + " windows=" + windows(game)); };
+            Action<string> st = (s) => { var k = TKitchen.instance; w.WriteLine("### " + s + " gold=" + (k == null ? -1 : k.gold) + " loc=" + k?.loc?.id + " guests=" + TGuest.guestsNow.Count + "[" + string.Join(",", TGuest.guestsNow.Select(g => g.activeClient + ":" + g.IsVisible)) + "]" + " i1=" + (k?.myPers?.item1?.itemId) + " energy=" + Game.instance.user.energy + " level=" + Game.instance.user.level + " cf=" + k?.cookingFactor + " b30203=" + Game.instance.user.items.find(30203).count + " loved=" + k?.lovedYou + " paused=" + k?.paused + " lost=" + k?.visitorsLost + " time=" + (k == null ? "" : TTimeCounter.win?.timeLeft + "/" + TTimeCounter.win?.time) + " windows=" + windows(game)); };
             foreach (string cmd in System.IO.File.ReadAllLines("/tmp/level/cmds.txt"))
             {
                 if (cmd.StartsWith("?")) { st(cmd); continue; }

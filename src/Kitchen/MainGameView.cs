@@ -117,8 +117,8 @@ namespace Kitchen
 		/// The kitchen scene's clips under items, which no scene file gives here: one "item{id}" clip
 		/// per ingredient and one "{pic}_{ids}_" clip per device type, named with every id of the
 		/// type (e.g. "pot_20001_20002_20003_20004_"), built from the game data as blank prefab parts
-		/// and injected as the prefab's own parts are. A device clip's nested prefab holds the
-		/// itemContainer and progressBar its device fills.
+		/// and injected as the prefab's own parts are (the parts of a device clip's nested prefab,
+		/// itemContainer and progressBar, are supplied when asked for).
 		/// </summary>
 		private void addKitchenClips()
 		{
@@ -139,8 +139,6 @@ namespace Kitchen
 			foreach (KeyValuePair<int, string> type in names)
 			{
 				ItemDeviceView device = addClip(type.Value).AddComponent<ItemDeviceView>();
-				new GameObject("itemContainer").transform.SetParent(device.prefab.transform, false);
-				new GameObject("progressBar").transform.SetParent(device.prefab.transform, false);
 				addAnimators(device.gameObject.AddComponent<DeviceData>(), devices.FindAll(item => item.attrAsInt("type") == type.Key));
 			}
 			_container.InjectGameObject(_items.gameObject);
