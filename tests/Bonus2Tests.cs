@@ -22,9 +22,6 @@ namespace Kitchen.Tests
         /// </summary>
         private static TestGame returningUser(int level, Action<JsonData> edit = null, bool signedIn = false)
         {
-            // An earlier test's kitchen (statics) would keep this game's from starting or filling with guests.
-            kitchenLib.TKitchen.instance = null;
-            kitchenLib.TGuest.guestsNow.Clear();
             var first = new TestGame();
             JsonData ai = JsonMapper.ToObject(PlayerPrefs.GetString("AI_KEY"));
             JsonData r = ai["response"];

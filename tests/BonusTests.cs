@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml;
@@ -137,30 +136,76 @@ namespace Kitchen.Tests
             Assert.Contains("Reward = " + chosen.Attributes["type"].Value + " | " + chosen.Attributes["qty"].Value, log);
         }
 
-        [Fact]
-        public void Scratch()
+        /// <summary>Wins the running level as the dev console's cheat does (three stars); the chef's happy clip ends.</summary>
+        private static void winWithTheDevConsole(TestGame game)
         {
-            if (Environment.GetEnvironmentVariable("BONUS_SCRATCH") == null) return;
-            var w = new System.IO.StreamWriter("/tmp/bonus1/stdout.txt"){AutoFlush=true}; Console.SetOut(w);
-            var game = new TestGame();
-            if (Environment.GetEnvironmentVariable("BONUS_SEED") != null)
-            {
-                var ai = LitJson.JsonMapper.ToObject(PlayerPrefs.GetString("AI_KEY"));
-                ai["response"]["p"]["c"] = 2;
-                ai["response"]["p"]["m"] = LitJson.JsonMapper.ToObject("[{\"i\":0,\"s\":1,\"g\":100},{\"i\":1,\"s\":1,\"g\":100}]");
-                ai["response"]["l"]["c"] = 4;
-                PlayerPrefs.SetString("AI_KEY", ai.ToJson());
-                PlayerPrefs.SetInt("tutorialStatus", 0);
-                game = new TestGame(game.dataPath);
-            }
-            foreach (string cmd in System.IO.File.ReadAllLines("/tmp/bonus1/cmds.txt"))
-            {
-                if (cmd == "screen") { w.WriteLine(game.screen()); continue; }
-                if (cmd == "dev") { ui(game).showWindow(typeof(DevConsolePopupWindow), UIPriority.DEFAULT, null); continue; }
-                if (cmd.StartsWith("?")) { w.WriteLine(cmd + " gold " + Game.instance.user.gold + " money " + Game.instance.user.money + " server " + LocalServer.instance.user.getGold() + " level " + Game.instance.user.level + " fish " + Game.instance.user.lotteryModel.currentFish + "/" + Game.instance.user.lotteryModel.needFish + " act " + Game.instance.user.lotteryModel.active + " id " + Game.instance.user.lotteryModel.id + " s " + Game.instance.user.lotteryModel.seconds); continue; }
-                w.WriteLine(">>> " + cmd);
-                w.Write(game.run(cmd));
-            }
+            ui(game).showWindow(typeof(DevConsolePopupWindow), UIPriority.DEFAULT, null);
+            game.run("wait 1", "click DevConsoleView(Clone).winPressed", "wait 2", "click GirlView(Clone).OnEnterFrameHandler(happy_end)", "wait 3");
+        }
+
+        private const string ToTheFirstLevel = "click doors0/prefab(Clone).doorClicked";
+
+        [Fact]
+        public void WonLevelsFillTheChestAndOpenTheChiefsGift()
+        {
+            var game = newUserWithoutTutorial();
+            game.run("click StartScreenView(Clone).StartGame", "click DailyBonusView(Clone).closePressed", "click FirstOfferView(Clone).closePressed",
+                ToTheFirstLevel, "wait 8", "click StartLevelView(Clone).playPressed", "wait 3");
+            // Levels 0, 1 and 2 with three stars each: six stars of levels 0..3 fill chest 0; level 2 opens chief 1's gift.
+            for (int level = 0; level < 3; level++)
+                winWithTheDevConsole(game);
+            game.run("click pauseButton", "click PauseView(Clone).gotoMapPressed", "wait 3");
+            Assert.Contains("_chestClosed", game.screen());
+            int gold = LocalServer.instance.user.getGold();
+
+            game.run("click TChestIcon.onChestClick", "click ChestOpenView(Clone).onChestClick(_availableChests0)", "click ChestOpenView(Clone).closePressed");
+            Assert.Equal(gold + 200, LocalServer.instance.user.getGold());
+            Assert.Equal(gold + 200, Game.instance.user.gold);
+            Assert.Contains("_chestOpened", game.screen());
+            // A chest is paid once: the server keeps it received.
+            game.host.container.Resolve<Net.IServerFacade>().getChestReward(null, null, 0);
+            Assert.Equal(gold + 200, LocalServer.instance.user.getGold());
+
+            // The chef's clips end (their animation events): the bubble hides, the gift is thrown and opens.
+            game.run("click chef1.OnClickHandler", "click chef1.OnEnterFrame(bubble_hide_complete)", "click chef1.OnEnterFrame(gift_throw_complete)",
+                "wait 2", "click chef1.OnEnterFrame(gift_box_open_complete)");
+            Assert.NotNull(ui(game).findWindow(typeof(ChiefRewardPopup)));
+            int boosters = Game.instance.user.items.find(30202).count;
+            game.run("click ChiefRewardPopupView(Clone).closePressed");
+            Assert.Equal(gold + 300, LocalServer.instance.user.getGold());
+            Assert.Equal(gold + 300, Game.instance.user.gold);
+            Assert.Equal(boosters + 1, Game.instance.user.items.find(30202).count);
+        }
+
+        [Fact]
+        public void FishOfHappyGuestsCompleteTheLotteryForItsExchange()
+        {
+            var first = new TestGame();
+            // A user at level 2 (levels 0 and 1 won) whose lottery holds four fish from earlier levels.
+            var ai = LitJson.JsonMapper.ToObject(PlayerPrefs.GetString("AI_KEY"));
+            ai["response"]["p"]["c"] = 2;
+            ai["response"]["p"]["m"] = LitJson.JsonMapper.ToObject("[{\"i\":0,\"s\":1,\"g\":100},{\"i\":1,\"s\":1,\"g\":100}]");
+            ai["response"]["l"]["c"] = 4;
+            PlayerPrefs.SetString("AI_KEY", ai.ToJson());
+            PlayerPrefs.SetInt("tutorialStatus", 0);
+            var game = new TestGame(first.dataPath);
+            game.run("click AgreementPopupView(Clone).closePressed", "click StartScreenView(Clone).StartGame", "wait 2", "click DailyBonusView(Clone).closePressed",
+                ToTheFirstLevel, "wait 8", "click StartLevelView(Clone).playPressed", "wait 1");
+            Assert.Equal(4, Game.instance.user.lotteryModel.currentFish);
+
+            // The corn cooked and served while the guest still has all five hearts.
+            const string pot = "click pot_20001_20002_20003_20004_/clickReciever";
+            game.run("click item4", pot, "wait 3", pot, "click GuestView(Clone).onClick", "wait 8");
+            Assert.Equal(5, Game.instance.user.lotteryModel.currentFish);
+            game.run("click pauseButton", "click PauseView(Clone).gotoMapPressed", "wait 3");
+
+            Assert.NotNull(ui(game).findWindow(typeof(LotteryExchangeWindow)));
+            Assert.Contains("_doneTF \"Done! Exchange your fish for a ticket\"", game.screen());
+            Assert.Equal(5, ((SBaseUser)LocalServer.instance.user).getTokens());
+            // The exchange goes to the game server only (a whitelisted command): offline nothing answers.
+            game.run("click LotteryExchangeWindowView(Clone).onExchangeClick");
+            Assert.NotNull(ui(game).findWindow(typeof(LotteryExchangeWindow)));
+            Assert.Null(ui(game).findWindow(typeof(LotteryWindow)));
         }
     }
 }

@@ -50,12 +50,6 @@ namespace Kitchen.Tests
             return game;
         }
 
-        private static string windows(TestGame game)
-        {
-            var list = (System.Collections.Generic.List<Window>)typeof(UIManager).GetField("_windows", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(game.host.container.Resolve<IUIManager>());
-            return string.Join(",", list.Select(x => x.GetType().Name));
-        }
-
         private static bool open<T>(TestGame game)
         {
             return game.host.container.Resolve<IUIManager>().findWindow(typeof(T)) != null;
@@ -124,6 +118,21 @@ namespace Kitchen.Tests
             Assert.InRange(TKitchen.instance.gold, 10, 10 + 3);
             Assert.Equal(1, TKitchen.progress.c);
             Assert.Null(TKitchen.instance.myPers.item1);
+        }
+
+        [Fact]
+        public void TryingARecipeCostsNoEnergyAndEndsInTheTutorialCompleteWindow()
+        {
+            var game = user(0);
+            game.run("click doors0/prefab(Clone).doorClicked", "wait 3", "click _recipeItemPrefab(Clone).itemPressed", "wait 3");
+            Assert.True(TKitchen.instance.trainingRecipe);
+
+            game.run("click item4", "wait 3", "click " + Pot, "wait 5", "click " + Pot, "wait 3", "click GuestView(Clone).onClick", "wait 3");
+            Assert.True(open<TutorialCompleteWindow>(game));
+            game.run("click TutorialCompleteView(Clone).closePressed", "wait 3");
+
+            Assert.True(open<MainMenuWindow>(game));
+            Assert.Equal(50, Game.instance.user.energy);
         }
 
         [Fact]
@@ -227,7 +236,7 @@ namespace Kitchen.Tests
 
             Assert.True(open<FinishLevelWindow>(game));
             Assert.Contains("_earnCountText \"33\"", game.screen());
-            game.run("click FinishLevelView(Clone).nextPressed", "wait 3", "click _taskButton", "wait 2");
+            game.run("click _taskButton", "wait 2");
             Assert.True(open<WinTasksPopupWindow>(game));
             Assert.Contains("amountTF \"33 / 100\"", game.screen());
             Assert.Contains("amountTF \"3 / 10\"", game.screen());
@@ -260,25 +269,6 @@ namespace Kitchen.Tests
             game.host.container.Resolve<PopupManagers.IShowPopupManager>().ShowRateUS(level);
 
             Assert.Equal(asks, open<TRateUSWindow>(game));
-        }
-
-        [Fact]
-        public void Scratch()
-        {
-            string env = Environment.GetEnvironmentVariable("LEVEL_SCRATCH");
-            if (env == null) return;
-            var w = new System.IO.StreamWriter("/tmp/level/stdout.txt") { AutoFlush = true };
-            Console.SetOut(w);
-            var game = user(int.Parse(env.Split(',')[0]), int.Parse(env.Split(',')[1]));
-            System.IO.File.WriteAllText("/tmp/level/datapath", game.dataPath);
-            Action<string> st = (s) => { var k = TKitchen.instance; w.WriteLine("### " + s + " gold=" + (k == null ? -1 : k.gold) + " loc=" + k?.loc?.id + " guests=" + TGuest.guestsNow.Count + "[" + string.Join(",", TGuest.guestsNow.Select(g => g.activeClient + ":" + g.IsVisible)) + "]" + " i1=" + (k?.myPers?.item1?.itemId) + " energy=" + Game.instance.user.energy + " level=" + Game.instance.user.level + " cf=" + k?.cookingFactor + " b30203=" + Game.instance.user.items.find(30203).count + " loved=" + k?.lovedYou + " paused=" + k?.paused + " lost=" + k?.visitorsLost + " time=" + (k == null ? "" : TTimeCounter.win?.timeLeft + "/" + TTimeCounter.win?.time) + " windows=" + windows(game)); };
-            foreach (string cmd in System.IO.File.ReadAllLines("/tmp/level/cmds.txt"))
-            {
-                if (cmd.StartsWith("?")) { st(cmd); continue; }
-                if (cmd == "screen") { w.WriteLine(game.screen()); continue; }
-                w.WriteLine(">>> " + cmd);
-                w.Write(game.run(cmd));
-            }
         }
     }
 }

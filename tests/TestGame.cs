@@ -46,7 +46,13 @@ namespace Kitchen.Tests
                     continue;
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsLiteral)
+                    if (f.IsLiteral)
+                        continue;
+                    // A static list of the game's objects (TGuest.guestsNow) holds the earlier games' ones.
+                    if (f.FieldType.IsGenericType && typeof(System.Collections.IList).IsAssignableFrom(f.FieldType)
+                        && Array.Exists(f.FieldType.GetGenericArguments(), a => a == type || typeof(UnityEngine.Object).IsAssignableFrom(a)))
+                        (f.GetValue(null) as System.Collections.IList)?.Clear();
+                    if (f.IsInitOnly)
                         continue;
                     if (typeof(Delegate).IsAssignableFrom(f.FieldType) || (f.FieldType == type && !type.IsValueType) || typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType))
                         f.SetValue(null, null);
