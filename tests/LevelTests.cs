@@ -270,5 +270,35 @@ namespace Kitchen.Tests
 
             Assert.Equal(asks, open<TRateUSWindow>(game));
         }
+
+        /// <summary>
+        /// A user past the first-level tutorial who owns the holding plate starts (tutorial on) in
+        /// level 2's kitchen, whose special list holds the plate: the first guest pauses the kitchen on
+        /// the plate's hint, its button opens the platter window, whose close plays on and ends "hp".
+        /// </summary>
+        [Fact]
+        public void ThePlatterTutorialOpensItsWindowOnTheLevelWithThePlate()
+        {
+            var first = user(2);
+            JsonData ai = JsonMapper.ToObject(PlayerPrefs.GetString("AI_KEY"));
+            ai["response"]["u"]["t"] = JsonMapper.ToObject("{\"gf1\":1}");
+            ai["response"]["i"]["20059"] = JsonMapper.ToObject("{\"c\":1}");
+            PlayerPrefs.SetString("AI_KEY", ai.ToJson());
+            PlayerPrefs.SetInt("tutorialStatus", 1);
+            var game = new TestGame(first.dataPath);
+
+            game.run("click AgreementPopupView(Clone).closePressed", "click StartScreenView(Clone).StartGame", "wait 6");
+            Assert.Equal(2, TKitchen.instance.loc.id);
+            Assert.Contains("STEP = 62", game.log);
+            Assert.True(TKitchen.instance.paused);
+            Assert.Contains("_tooltipText \"A guest has come! Put a dish on the plate when your hands are full.\"", game.screen());
+            game.run("click TutorialView(Clone).OnNextButtonClick", "wait 1");
+            Assert.True(open<PlatterTutorialWindow>(game));
+            game.run("click PlatterTutorialWindowView(Clone).closePressed", "wait 1");
+
+            Assert.False(open<PlatterTutorialWindow>(game));
+            Assert.False(TKitchen.instance.paused);
+            Assert.Equal(1, (int)Game.instance.user.tutorialState["hp"]);
+        }
     }
 }

@@ -182,14 +182,49 @@ namespace Kitchen.Tests
         }
 
         /// <summary>
-        /// After a loss: the after-lose offer while the level is within the offer's levels (2..5)
-        /// and 1010 is not bought, then on a replay the hint, then close.
+        /// A loss at a level past the eighth within action 1010's levels (9..14): the replay shows
+        /// the after-lose offer, then the hint, then the level popup. The server keeps 1010 active
+        /// from the win of its start level 9 on.
+        /// </summary>
+        [Fact]
+        public void ALossWithinAction1010sLevelsShowsTheAfterLoseOfferThenTheHint()
+        {
+            var first = new TestGame();
+            editSaved(r =>
+            {
+                r["p"]["c"] = 10;
+                r["p"]["b"] = 0;
+                r["p"]["m"] = JsonMapper.ToObject("[]");
+                for (int i = 0; i < 10; i++)
+                    r["p"]["m"].Add(JsonMapper.ToObject("{\"i\":" + i + ",\"s\":1,\"g\":100}"));
+                r["u"]["ul"] = JsonMapper.ToObject("[{\"1\":[1,1,1]},{\"1\":[1,1,1]}]");
+                r["aa"] = JsonMapper.ToObject("{\"1010\":{\"ls\":\"9\",\"le\":\"14\"}}");
+            });
+            PlayerPrefs.SetInt("tutorialStatus", 0);
+            var game = new TestGame(first.dataPath);
+            game.run("click AgreementPopupView(Clone).closePressed", "click StartScreenView(Clone).StartGame", "wait 2",
+                "click DailyBonusView(Clone).closePressed", "click doors0/prefab(Clone).doorClicked", "wait 8",
+                "click StartLevelView(Clone).playPressed", "wait 3");
+            Assert.Equal(10, kitchenLib.TKitchen.instance.loc.id);
+
+            game.run("wait 100", "wait 12", "click FailLevelView(Clone).replayPressed", "wait 2");
+
+            Assert.NotNull(window<TOfferAfterLose>(game));
+            Assert.Contains("_bubleText \"Don't give up! Take this to win next time.\"", game.screen());
+            game.run("click OfferAfterLoseView(Clone).closePressed", "wait 1");
+            Assert.NotNull(window<THintsAfterLooseWindow>(game));
+            game.run("click HintsAfterLooseView(Clone).ClosePopup", "wait 2");
+            Assert.NotNull(window<StartLevelWindow>(game));
+        }
+
+        /// <summary>
+        /// After a loss at a level outside action 1010's levels (9..14), or with 1010 bought: no
+        /// offer; on a replay the hint, then close.
         /// </summary>
         [Theory]
-        [InlineData(3, false, true)]
-        [InlineData(1, false, false)]
-        [InlineData(3, true, false)]
-        public void Action1010ShowsTheAfterLoseOfferWithinItsLevels(int level, bool bought, bool offer)
+        [InlineData(15, false)]
+        [InlineData(10, true)]
+        public void Action1010ShowsNoOfferOutsideItsLevelsOrOnceBought(int level, bool bought)
         {
             var game = new TestGame();
             var user = Game.instance.user;
@@ -201,11 +236,9 @@ namespace Kitchen.Tests
             bool closed = false;
 
             game.host.container.Resolve<IShowPopupManager>().Show1010(
-                new StartKitchenData { map = map, location = map.getLevel(level), replay = true }, () => closed = true);
+                new StartKitchenData { map = map, location = map.getLevel(0), replay = true }, () => closed = true); // the hint reads a level of the map shown
 
-            Assert.Equal(offer, window<TOfferAfterLose>(game) != null);
-            if (offer)
-                game.run("click OfferAfterLoseView(Clone).closePressed");
+            Assert.Null(window<TOfferAfterLose>(game));
             Assert.NotNull(window<THintsAfterLooseWindow>(game));
             game.run("click HintsAfterLooseView(Clone).ClosePopup");
             Assert.True(closed);
