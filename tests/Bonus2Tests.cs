@@ -22,41 +22,31 @@ namespace Kitchen.Tests
         /// </summary>
         private static TestGame returningUser(int level, Action<JsonData> edit = null, bool signedIn = false)
         {
-            var first = new TestGame();
-            JsonData ai = JsonMapper.ToObject(PlayerPrefs.GetString("AI_KEY"));
-            JsonData r = ai["response"];
-            r["p"]["c"] = level;
-            r["p"]["b"] = level > 3 ? 0 : -1;
-            r["p"]["m"] = new JsonData();
-            r["p"]["m"].SetJsonType(JsonType.Array);
-            r["u"]["ul"] = new JsonData();
-            r["u"]["ul"].SetJsonType(JsonType.Array);
-            for (int i = 0; i < level; i++)
+            return TestGame.returning(r =>
             {
-                r["p"]["m"].Add(JsonMapper.ToObject("{\"i\":" + i + ",\"s\":3,\"g\":100}"));
-                if (i % 5 == 4 && i < level - 1)
+                TestGame.atLevel(r, level, 3);
+                r["p"]["b"] = level > 3 ? 0 : -1;
+                r["u"]["ul"] = new JsonData();
+                r["u"]["ul"].SetJsonType(JsonType.Array);
+                for (int i = 4; i < level - 1; i += 5)
                     r["u"]["ul"].Add(JsonMapper.ToObject("{\"" + (i + 1) + "\":[1,1,1]}"));
-            }
-            // The unlock under way (each unlock's record: its level, then its three slots, one open).
-            r["u"]["ul"].Add(JsonMapper.ToObject("{\"" + level + "\":[1,1,0]}"));
-            if (edit != null)
-                edit(r);
-            PlayerPrefs.SetString("AI_KEY", ai.ToJson());
-            PlayerPrefs.SetInt("tutorialStatus", 0);
+                // The unlock under way (each unlock's record: its level, then its three slots, one open).
+                r["u"]["ul"].Add(JsonMapper.ToObject("{\"" + level + "\":[1,1,0]}"));
+                if (edit != null)
+                    edit(r);
+            }, signedIn ? signIn : (Action<TestGame>)null);
+        }
 
-            var game = new TestGame(first.dataPath);
-            game.run("click AgreementPopupView(Clone).closePressed");
-            if (signedIn)
-            {
-                // As the social helper's tests do, the test opens the gates the offline start keeps
-                // shut (online, the network initialized); the game is offline again after the login.
-                Game.instance.isOnline = true;
-                game.host.container.Resolve<ISocialManager>().init();
-                game.run("click StartScreenView(Clone).ToggleLogInLogOut", "wait 2", "click FirstFBConnectView(Clone).closePressed");
-                Game.instance.isOnline = false;
-            }
-            game.run("click StartScreenView(Clone).StartGame", "wait 2", "click DailyBonusView(Clone).closePressed");
-            return game;
+        /// <summary>
+        /// As the social helper's tests do, the test opens the gates the offline start keeps shut
+        /// (online, the network initialized); the game is offline again after the login.
+        /// </summary>
+        private static void signIn(TestGame game)
+        {
+            Game.instance.isOnline = true;
+            game.host.container.Resolve<ISocialManager>().init();
+            game.run("click StartScreenView(Clone).ToggleLogInLogOut", "wait 2", "click FirstFBConnectView(Clone).closePressed");
+            Game.instance.isOnline = false;
         }
 
         private static bool isOpen<T>(TestGame game)

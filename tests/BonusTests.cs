@@ -180,17 +180,13 @@ namespace Kitchen.Tests
         [Fact]
         public void FishOfHappyGuestsCompleteTheLotteryForItsExchange()
         {
-            var first = new TestGame();
             // A user at level 2 (levels 0 and 1 won) whose lottery holds four fish from earlier levels.
-            var ai = LitJson.JsonMapper.ToObject(PlayerPrefs.GetString("AI_KEY"));
-            ai["response"]["p"]["c"] = 2;
-            ai["response"]["p"]["m"] = LitJson.JsonMapper.ToObject("[{\"i\":0,\"s\":1,\"g\":100},{\"i\":1,\"s\":1,\"g\":100}]");
-            ai["response"]["l"]["c"] = 4;
-            PlayerPrefs.SetString("AI_KEY", ai.ToJson());
-            PlayerPrefs.SetInt("tutorialStatus", 0);
-            var game = new TestGame(first.dataPath);
-            game.run("click AgreementPopupView(Clone).closePressed", "click StartScreenView(Clone).StartGame", "wait 2", "click DailyBonusView(Clone).closePressed",
-                ToTheFirstLevel, "wait 8", "click StartLevelView(Clone).playPressed", "wait 1");
+            var game = TestGame.returning(r =>
+            {
+                TestGame.atLevel(r, 2, 1);
+                r["l"]["c"] = 4;
+            });
+            game.run(ToTheFirstLevel, "wait 8", "click StartLevelView(Clone).playPressed", "wait 1");
             Assert.Equal(4, Game.instance.user.lotteryModel.currentFish);
 
             // The corn cooked and served while the guest still has all five hearts.

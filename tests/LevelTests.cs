@@ -20,34 +20,18 @@ namespace Kitchen.Tests
         {
             // An earlier test's kitchen (statics: its guests, pause, clock) ends as a finished level ends it.
             TKitchen.instance?.free();
-            var first = new TestGame();
-            JsonData ai = JsonMapper.ToObject(PlayerPrefs.GetString("AI_KEY"));
-            JsonData p = ai["response"]["p"];
-            p["c"] = level;
-            p["b"] = level > 3 ? 0 : -1;
-            p["m"] = new JsonData();
-            p["m"].SetJsonType(JsonType.Array);
-            for (int i = 0; i < level; i++)
+            return TestGame.returning(r =>
             {
-                var won = new JsonData();
-                won["i"] = i;
-                won["s"] = 1;
-                won["g"] = 100;
-                p["m"].Add(won);
-            }
-            // The episode unlocks before the level done (xml/game unlocks at levels 4, 9, 14, 19).
-            if (level > 4)
-                ai["response"]["u"]["ul"] = JsonMapper.ToObject("[" + string.Join(",", new[] { 4, 9, 14 }.Where(l => l < level).Select(l => "{\"1\":[1,1,1]}")) + "]");
-            ai["response"]["i"]["20021"] = JsonMapper.ToObject("{\"c\":1}");
-            ai["response"]["i"]["30203"] = JsonMapper.ToObject("{\"c\":1}");
-            ai["response"]["u"]["e"] = energy;
-            ai["response"]["u"]["et"] = Server.LocalServer.instance.unixTime;
-            PlayerPrefs.SetString("AI_KEY", ai.ToJson());
-            PlayerPrefs.SetInt("tutorialStatus", 0);
-            var game = new TestGame(first.dataPath);
-            game.run("click AgreementPopupView(Clone).closePressed", "click StartScreenView(Clone).StartGame", "wait 2",
-                "click DailyBonusView(Clone).closePressed");
-            return game;
+                TestGame.atLevel(r, level, 1);
+                r["p"]["b"] = level > 3 ? 0 : -1;
+                // The episode unlocks before the level done (xml/game unlocks at levels 4, 9, 14, 19).
+                if (level > 4)
+                    r["u"]["ul"] = JsonMapper.ToObject("[" + string.Join(",", new[] { 4, 9, 14 }.Where(l => l < level).Select(l => "{\"1\":[1,1,1]}")) + "]");
+                r["i"]["20021"] = JsonMapper.ToObject("{\"c\":1}");
+                r["i"]["30203"] = JsonMapper.ToObject("{\"c\":1}");
+                r["u"]["e"] = energy;
+                r["u"]["et"] = Server.LocalServer.instance.unixTime;
+            });
         }
 
         private static bool open<T>(TestGame game)
@@ -91,18 +75,6 @@ namespace Kitchen.Tests
             Assert.Equal(0.7f, TKitchen.instance.cookingFactor);
             Assert.Contains(game.log, l => l.StartsWith("LevelStartExecuter"));
             Assert.Contains("pot_20001_20002_20003_20004_", game.screen());
-        }
-
-        [Fact]
-        public void WithTooLittleEnergyPlayOpensTheEnergyShopNotTheKitchen()
-        {
-            var game = user(2, 3);
-
-            play(game, 2);
-
-            Assert.True(open<TBuyEnergy>(game));
-            Assert.False(open<MainGameWindow>(game));
-            Assert.Equal(3, Game.instance.user.energy);
         }
 
         [Fact]

@@ -17,30 +17,13 @@ namespace Kitchen.Tests
         /// </summary>
         private static TestGame returningUser(int level, int post = -1, int keys = 0, int money = 0)
         {
-            var first = new TestGame();
-            JsonData ai = JsonMapper.ToObject(PlayerPrefs.GetString("AI_KEY"));
-            JsonData p = ai["response"]["p"];
-            p["c"] = level;
-            p["b"] = post;
-            p["m"] = new JsonData();
-            p["m"].SetJsonType(JsonType.Array);
-            for (int i = 0; i < level; i++)
+            return TestGame.returning(r =>
             {
-                var won = new JsonData();
-                won["i"] = i;
-                won["s"] = 3;
-                won["g"] = 100;
-                p["m"].Add(won);
-            }
-            ai["response"]["u"]["k"] = keys;
-            ai["response"]["u"]["m"] = money;
-            PlayerPrefs.SetString("AI_KEY", ai.ToJson());
-            PlayerPrefs.SetInt("tutorialStatus", 0);
-
-            var game = new TestGame(first.dataPath);
-            game.run("click AgreementPopupView(Clone).closePressed", "click StartScreenView(Clone).StartGame", "wait 2",
-                "click DailyBonusView(Clone).closePressed");
-            return game;
+                TestGame.atLevel(r, level, 3);
+                r["p"]["b"] = post;
+                r["u"]["k"] = keys;
+                r["u"]["m"] = money;
+            });
         }
 
         private static bool isOpen<T>(TestGame game)

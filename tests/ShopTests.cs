@@ -17,33 +17,16 @@ namespace Kitchen.Tests
         /// </summary>
         private static TestGame user(int level, int energy = 50, int gems = 0, int coins = 2200, int energyAge = 0)
         {
-            kitchenLib.TKitchen.instance = null;
-            var first = new TestGame();
-            JsonData ai = JsonMapper.ToObject(PlayerPrefs.GetString("AI_KEY"));
-            JsonData p = ai["response"]["p"];
-            p["c"] = level;
-            p["b"] = level > 3 ? 0 : -1;
-            p["m"] = new JsonData();
-            p["m"].SetJsonType(JsonType.Array);
-            for (int i = 0; i < level; i++)
+            return TestGame.returning(r =>
             {
-                var won = new JsonData();
-                won["i"] = i;
-                won["s"] = 1;
-                won["g"] = 100;
-                p["m"].Add(won);
-            }
-            JsonData u = ai["response"]["u"];
-            u["e"] = energy;
-            u["m"] = gems;
-            u["g"] = coins;
-            u["et"] = Server.LocalServer.instance.unixTime - energyAge;
-            PlayerPrefs.SetString("AI_KEY", ai.ToJson());
-            PlayerPrefs.SetInt("tutorialStatus", 0);
-            var game = new TestGame(first.dataPath);
-            game.run("click AgreementPopupView(Clone).closePressed", "click StartScreenView(Clone).StartGame", "wait 2",
-                "click DailyBonusView(Clone).closePressed");
-            return game;
+                TestGame.atLevel(r, level, 1);
+                r["p"]["b"] = level > 3 ? 0 : -1;
+                JsonData u = r["u"];
+                u["e"] = energy;
+                u["m"] = gems;
+                u["g"] = coins;
+                u["et"] = Server.LocalServer.instance.unixTime - energyAge;
+            });
         }
 
         private static bool open<T>(TestGame game)

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using KitchenHost;
+using LitJson;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -58,6 +60,36 @@ namespace Kitchen.Tests
                         f.SetValue(null, null);
                 }
             }
+        }
+
+        /// <summary>
+        /// A returning user past the tutorial: a first start makes the saved data, edit changes the
+        /// saved login answer of the offline server (its "response"), and a second start in that
+        /// folder accepts the agreement, runs beforePlay, presses play and closes the daily bonus: the map.
+        /// </summary>
+        public static TestGame returning(Action<JsonData> edit, Action<TestGame> beforePlay = null)
+        {
+            var first = new TestGame();
+            JsonData ai = JsonMapper.ToObject(PlayerPrefs.GetString("AI_KEY"));
+            edit(ai["response"]);
+            PlayerPrefs.SetString("AI_KEY", ai.ToJson());
+            PlayerPrefs.SetInt("tutorialStatus", 0);
+            var game = new TestGame(first.dataPath);
+            game.run("click AgreementPopupView(Clone).closePressed");
+            beforePlay?.Invoke(game);
+            game.run("click StartScreenView(Clone).StartGame", "wait 2", "click DailyBonusView(Clone).closePressed");
+            return game;
+        }
+
+        /// <summary>Saved progress at the given level: the levels before it won with that many stars.</summary>
+        public static void atLevel(JsonData response, int level, int stars)
+        {
+            JsonData p = response["p"];
+            p["c"] = level;
+            p["m"] = new JsonData();
+            p["m"].SetJsonType(JsonType.Array);
+            for (int i = 0; i < level; i++)
+                p["m"].Add(JsonMapper.ToObject("{\"i\":" + i + ",\"s\":" + stars + ",\"g\":100}"));
         }
 
         /// <summary>Runs touch-screen commands, one a line, and returns what they printed.</summary>
