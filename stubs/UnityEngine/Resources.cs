@@ -358,7 +358,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized || f.Name.Contains("k__BackingField"))
+                    if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false) || f.Name.Contains("k__BackingField"))
                         continue;
                     if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))
                         continue;
