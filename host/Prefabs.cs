@@ -36,7 +36,7 @@ namespace KitchenHost
                 return;
             Door door = Object.Instantiate(view.doors[0], view.transform);
             door.name = "bonusDoor";
-            typeof(DoorData).GetField("_type", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            field(typeof(DoorData), "_type")
                 .SetValue(door.prefab.GetComponent<DoorData>(), "door_5");
             view.doors = view.doors.Append(door).ToArray();
         }
@@ -69,7 +69,7 @@ namespace KitchenHost
         private static void chestItems()
         {
             var view = Resources.Load<GameObject>("UI/Windows/ChestOpenView").GetComponent<ChestOpenView>();
-            var chests = (List<ChestOpenItem>)typeof(ChestOpenView).GetField("_availableChests", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+            var chests = (List<ChestOpenItem>)field(typeof(ChestOpenView), "_availableChests").GetValue(view);
             for (int i = chests.Count; i < 2; i++)
             {
                 GameObject chest = Resources.BuildPrefab(typeof(ChestOpenItem), "_availableChests" + i);
@@ -93,10 +93,10 @@ namespace KitchenHost
                     if (id != "" && !view.GetComponentsInChildren<ChefInMap>(true).Any(c => c.ID.ToString() == id))
                     {
                         GameObject chef = Resources.BuildPrefab(typeof(ChefInMap), "chef" + id);
-                        typeof(ChefInMap).GetField("_id", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(chef.GetComponent<ChefInMap>(), int.Parse(id));
-                        var helper = (Animations.AnimatorControllerHelper)typeof(mapLib.ChefInMapView).GetField("animator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        field(typeof(ChefInMap), "_id").SetValue(chef.GetComponent<ChefInMap>(), int.Parse(id));
+                        var helper = (Animations.AnimatorControllerHelper)field(typeof(mapLib.ChefInMapView), "animator")
                             .GetValue(chef.GetComponent<mapLib.ChefInMapView>());
-                        typeof(Animations.AnimatorControllerHelper).GetField("Animators", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(helper,
+                        field(typeof(Animations.AnimatorControllerHelper), "Animators").SetValue(helper,
                             new[] { "wait", "action" }.Select(n => new Animations.AnimatorInfo { name = n, animator = helper.transform.Find(n).GetComponent<Animator>() }).ToArray());
                         chef.transform.SetParent(view.transform, false);
                     }
@@ -110,13 +110,9 @@ namespace KitchenHost
         private static void viralItems()
         {
             var view = Resources.Load<GameObject>("UI/Windows/ViralQuestView").GetComponent<ViralQuestView>();
-            var items = (List<ViralQuestItem>)typeof(ViralQuestView).GetField("_viralItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+            var items = (List<ViralQuestItem>)field(typeof(ViralQuestView), "_viralItems").GetValue(view);
             var types = (ViralQuestView.ViralQuestItemType[])Enum.GetValues(typeof(ViralQuestView.ViralQuestItemType));
-            for (int i = items.Count - 1; i >= types.Length; i--)
-            {
-                items[i].gameObject.SetActive(false);
-                items.RemoveAt(i);
-            }
+            keep(items, types.Length);
             for (int i = 0; i < items.Count; i++)
                 items[i].ItemType = types[i];
         }
@@ -128,12 +124,8 @@ namespace KitchenHost
         private static void firstOfferItems()
         {
             var view = Resources.Load<GameObject>("UI/Windows/FirstOfferView").GetComponent<FirstOfferView>();
-            var items = (List<FirstOfferItemView>)typeof(FirstOfferView).GetField("_offerItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
-            for (int i = items.Count - 1; i >= 3; i--)
-            {
-                items[i].gameObject.SetActive(false);
-                items.RemoveAt(i);
-            }
+            var items = (List<FirstOfferItemView>)field(typeof(FirstOfferView), "_offerItems").GetValue(view);
+            keep(items, 3);
         }
 
         /// <summary>
@@ -149,6 +141,22 @@ namespace KitchenHost
                 for (int items = 0; items < 3; items++)
                     names.Add(pose + "_" + items);
             chef.Animators = names.Select(n => new Animations.AnimatorInfo { name = n, animator = chef.transform.Find(n).GetComponent<Animator>() }).ToArray();
+        }
+
+        /// <summary>A private field the prefab sets (the inspector's serialized fields).</summary>
+        private static System.Reflection.FieldInfo field(Type type, string name)
+        {
+            return type.GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        }
+
+        /// <summary>A prefab list holding its first count items: the placeholders past them are switched off.</summary>
+        private static void keep<T>(List<T> items, int count) where T : Component
+        {
+            for (int i = items.Count - 1; i >= count; i--)
+            {
+                items[i].gameObject.SetActive(false);
+                items.RemoveAt(i);
+            }
         }
     }
 }
