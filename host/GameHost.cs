@@ -24,12 +24,15 @@ namespace KitchenHost
         public const float ClickSeconds = 1f;
 
         private readonly TextWriter _out;
+        private readonly bool _serverReachable;
 
         public DiContainer container { get; private set; }
 
-        public GameHost(string dataPath, TextWriter output = null)
+        /// <param name="serverReachable">false: the game server's stand-in does not answer, as when offline.</param>
+        public GameHost(string dataPath, TextWriter output = null, bool serverReachable = true)
         {
             _out = output ?? Console.Out;
+            _serverReachable = serverReachable;
             PlayerLoop.reset();
             Directory.CreateDirectory(dataPath);
             Application.persistentDataPath = dataPath;
@@ -46,6 +49,11 @@ namespace KitchenHost
             container.Inject(installer);
             installer.InstallBindings();
             container.ResolveRoots();
+            // The game server's stand-in on this machine; the flash vars' server URLs point at it.
+            var server = GameServer.StandInServer.start(Application.persistentDataPath);
+            if (!_serverReachable)
+                GameServer.StandInServer.stop();
+            container.Resolve<FlashVars>().updateHost(server.url);
             // The context's own objects: the SDK controllers the game reaches by their static
             // instances (set in their Start), injected before the scene and kept across scenes.
             var sdks = new GameObject("SdkControllers");

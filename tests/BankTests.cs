@@ -14,8 +14,8 @@ namespace Kitchen.Tests
 {
     /// <summary>
     /// J8: the bank on the billing stand-in. The store answers unpaid unless a test pays; the
-    /// Android validator asks the callback server (REQUEST_URL + /mo/vp) first, which nothing
-    /// answers here, so no purchase gets past it.
+    /// Android validator asks the game server's stand-in (REQUEST_URL + /mo/vp), which takes only
+    /// receipts that the store issued as paid.
     /// </summary>
     public class BankTests
     {
@@ -33,10 +33,11 @@ namespace Kitchen.Tests
         }
 
         [Fact]
-        public void TopPanelOpensTheBankAndABuyGivesNothing()
+        public void TopPanelOpensTheBankAndAnUnpaidBuyFails()
         {
             var game = new TestGame();
             var ui = game.host.container.Resolve<IUIManager>();
+            game.run("wait 10");
 
             game.run("click _upPanel.goldBankPressed");
 
@@ -48,28 +49,26 @@ namespace Kitchen.Tests
             Assert.Contains("quantity \"300\"", screen);
             Assert.Contains("price \"$0.01\"", screen);
 
-            // By now the connection check has failed: the buy shows the no-connection window.
+            // The validation server answers its ping; the store answers unpaid.
             game.run("click goldItems4.BuyItemPressed", "wait 2");
 
-            Assert.NotNull(ui.findWindow(typeof(NoConnectionWindow)));
+            var result = (PurchaseResultModel)ui.findWindow(typeof(PurchaseResultWindow)).model;
+            Assert.False(result.isSuccess);
+            Assert.Contains(game.log, l => l == "TRANSACTION_FAILED: productId=kitchen.gold5, descr=UserCancelled");
             Assert.Equal(2200, Game.instance.user.gold);
             Assert.Equal(0, Game.instance.user.money);
         }
 
         [Fact]
-        public void PaidPurchaseStopsAtTheValidationServersPing()
+        public void APaidPurchaseIsValidatedOnceAndGivesItsReward()
         {
             var game = new TestGame();
             var ui = game.host.container.Resolve<IUIManager>();
-            var payments = game.host.container.Resolve<PaymentsXmlWrapper>();
+            game.run("click _upPanel.goldBankPressed");
             try
             {
-                // Still online at the start's last instant.
-                game.host.click("_upPanel.goldBankPressed");
-                var bank = (IBankModel)ui.findWindow(typeof(TBank)).model;
-                StandInStore.payNextPurchase(receipt("kitchen.gold1"));
-                bank.buyItem(payments.getPaymentByPurchaseId("kitchen.gold1"));
-                game.run("wait 3");
+                StandInStore.payNextPurchase(receipt("kitchen.gold5"));
+                game.run("click goldItems4.BuyItemPressed", "wait 2");
             }
             finally
             {
@@ -77,16 +76,13 @@ namespace Kitchen.Tests
             }
 
             var result = (PurchaseResultModel)ui.findWindow(typeof(PurchaseResultWindow)).model;
-            Assert.False(result.isSuccess);
-            Assert.Equal("Purchase failed", result.title);
-            Assert.Contains(game.log, l => l.StartsWith("TRANSACTION_FAILED: productId=kitchen.gold1, descr=PING: ping failed. communication error"));
-            Assert.DoesNotContain(game.log, l => l.StartsWith("PurchasesManager.ProcessPurchase"));
-            Assert.Equal(2200, Game.instance.user.gold);
-            Assert.NotNull(ui.findWindow(typeof(TBank)));
+            Assert.True(result.isSuccess);
+            Assert.Equal(32200, Game.instance.user.gold);
+            Assert.Contains("_goldCountText \"32200\"", game.screen());
         }
 
         [Fact]
-        public void QueuedReceiptStaysQueuedWhileTheValidatorCannotAnswer()
+        public void AReceiptTheStoreDidNotIssueIsInvalid()
         {
             string data = Path.Combine(Path.GetTempPath(), "kitchen-test-" + System.Guid.NewGuid().ToString("N"));
             string queued = Path.Combine(data, "cache", "vlq", "0001");
@@ -95,10 +91,8 @@ namespace Kitchen.Tests
             var game = new TestGame(data);
 
             Assert.Contains(game.log, l => l == "Transaction=GPA.1");
-            Assert.Contains(game.log, l => l.StartsWith("communication error"));
-            Assert.True(File.Exists(queued));
+            Assert.False(File.Exists(queued));
             Assert.Equal(0, Game.instance.user.money);
-            Assert.Null(game.host.container.Resolve<IUIManager>().findWindow(typeof(PurchaseResultWindow)));
         }
 
         /// <summary>The parser a payment names in "file" ("purchase" without one) and what it gives.</summary>

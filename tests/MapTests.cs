@@ -105,14 +105,13 @@ namespace Kitchen.Tests
             Assert.True(isOpen<UnlockEpisodeWindow>(game));
             game.run("click friendSlots2.buyPosition");
 
-            // Enough money unlocks map 1, shown with its first level open; too little asks for the
-            // bank, offline the no-connection window.
+            // Enough money unlocks map 1, shown with its first level open; too little opens the bank.
             var nav = game.host.container.Resolve<TMapNavigator>();
             Assert.Equal(money >= 5 ? 0 : -1, Game.instance.user.unlockCount);
             Assert.Equal(money >= 5 ? 1 : 0, nav.currentMapId);
             Assert.Equal(money >= 5, nav.currentMap.getLevel(5)?.doorState == TLocation.OPEN_STATE);
             Assert.Equal(money < 5, isOpen<UnlockEpisodeWindow>(game));
-            Assert.Equal(money < 5, isOpen<NoConnectionWindow>(game));
+            Assert.Equal(money < 5, isOpen<TBank>(game));
             if (money < 5)
                 return;
             // The map arrows step between the open maps, the player on map 1 only.

@@ -37,7 +37,7 @@ namespace Kitchen.Tests
         [Fact]
         public void OfflineBankButtonShowsNoConnection()
         {
-            var game = new TestGame();
+            var game = new TestGame(serverReachable: false);
             game.run("wait 2");
             Assert.False(Game.instance.isOnline);
 
@@ -71,7 +71,7 @@ namespace Kitchen.Tests
             Assert.Equal(Game.instance.getText("MULTISESSION_BUTTON"), model.closeButtonText);
             game.run("click MessageBoxView(Clone).nextPressed");
             Assert.Null(ui(game).findWindow(typeof(TMessageBoxWindow)));
-            Assert.NotNull(ui(game).findWindow(typeof(NoConnectionWindow)));
+            Assert.Contains(game.log, l => l.StartsWith("URL_ANSWER: ") && l.EndsWith("/mo/p ok"));
         }
 
         [Theory]

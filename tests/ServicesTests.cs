@@ -34,7 +34,8 @@ namespace Kitchen.Tests
         [Fact]
         public void J24_TheGameWritesItsLogsAndSendsTheQueuedOneAtTheNextStart()
         {
-            var first = new TestGame();
+            // offline: the unreachable server's errors go into the log
+            var first = new TestGame(serverReachable: false);
             PlayerLoop.quit();
             string full = logOf(first.dataPath, "logs");
             Assert.Matches(@"^(\n\n)?[0-9]+\(Log\), 0ms:\nApplication:", full);
@@ -48,8 +49,9 @@ namespace Kitchen.Tests
             var messages = new TestGame(first.dataPath).log;
             Assert.Contains("FILE: " + Path.GetFileName(firstLog), messages);
             Assert.Contains(messages, m => m.StartsWith("URL_REQUEST: POST ") && m.EndsWith("/mo/lo"));
-            // no server answers: the log stays queued for the next try
-            Assert.True(File.Exists(firstLog));
+            // the server took it: it leaves the queue
+            Assert.False(File.Exists(firstLog));
+            Assert.Contains(Path.GetFileNameWithoutExtension(firstLog), File.ReadAllText(Path.Combine(first.dataPath, "gameserver.json")));
         }
 
         [Theory]

@@ -10,10 +10,8 @@ using Xunit;
 namespace Kitchen.Tests
 {
     /// <summary>
-    /// J18 and J19, Facebook sign-in and friends. From the host's start the game is offline once the
-    /// connection check's ping fails (~10 s), and the social network is initialized only after a
-    /// successful data update (Game.updateData), which the offline start never has. The connected
-    /// runs therefore open both gates with the test's own calls, as those two events would.
+    /// J18 and J19, Facebook sign-in and friends, with the game server's stand-in: the social
+    /// network is initialized after the start's data update (Game.updateData).
     /// </summary>
     public class SocialTests
     {
@@ -22,10 +20,7 @@ namespace Kitchen.Tests
         private static ISocialManager connected(TestGame game)
         {
             var social = game.host.container.Resolve<ISocialManager>();
-            game.run("wait 2");
-            Game.instance.isOnline = true;
-            social.init();
-            game.run("wait 1", "click " + LoginToggle, "wait 2");
+            game.run("wait 2", "click " + LoginToggle, "wait 2");
             return social;
         }
 
@@ -37,7 +32,7 @@ namespace Kitchen.Tests
         [Fact]
         public void LoginFromTheStartScreenWhileOfflineShowsNoConnection()
         {
-            var game = new TestGame();
+            var game = new TestGame(serverReachable: false);
 
             game.run("wait 2", "click " + LoginToggle);
 

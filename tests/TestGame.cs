@@ -24,12 +24,13 @@ namespace Kitchen.Tests
         /// <summary>The game's log lines (Debug's messages), from the start on.</summary>
         public readonly List<string> log = new List<string>();
 
-        public TestGame(string dataPath = null)
+        /// <param name="serverReachable">false: the game server's stand-in does not answer (offline).</param>
+        public TestGame(string dataPath = null, bool serverReachable = true)
         {
             forgetEarlierGames();
             UnityEngine.Application.logMessageReceived += (text, trace, type) => log.Add(text);
             this.dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "kitchen-test-" + Guid.NewGuid().ToString("N"));
-            host = new GameHost(this.dataPath, _output);
+            host = new GameHost(this.dataPath, _output, serverReachable);
             host.start();
         }
 

@@ -1595,6 +1595,7 @@ namespace app
             string mapCachingUrl = _flashVars.getVar(FlashVars.STAT_URL).ToString();
             OfferLoader loader = _container.Resolve<OfferLoader>();
             loader.setServerUrl(mapCachingUrl);
+            _container.Resolve<IDataUpdater>().setServerUrl(_flashVars.getVar(FlashVars.REQUEST_URL) + RequestPrefix.GET_FILES_VERSIONS);
         }
 
         /// <summary>

@@ -99,10 +99,11 @@ namespace UnityEngine
 
         public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
 
-        /// <summary>The editor has no advertising identifier: answers false, as Unity does there.</summary>
+        /// <summary>The device's advertising identifier (made from its unique id), tracking enabled.</summary>
         public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback delegateMethod)
         {
-            return false;
+            delegateMethod(SystemInfo.deviceUniqueIdentifier.Substring(0, 32), true, string.Empty);
+            return true;
         }
 
         internal static void raiseLog(string condition, string stackTrace, LogType type)
