@@ -83,6 +83,23 @@ namespace Kitchen.Tests
             Assert.Equal(savedGold, LocalServer.instance.user.getGold());
         }
 
+        [Fact]
+        public void AfterMissedDaysTheWindowShowsAndPaysTheDayTheServerPays()
+        {
+            var game = newUserWithoutTutorial();
+            game.run("click StartScreenView(Clone).StartGame", "click DailyBonusView(Clone).receivePressed");
+            daysPass(3);
+            game = new TestGame(game.dataPath);
+            game.run("click StartScreenView(Clone).StartGame");
+            Assert.Equal("Day 1", activeDay());
+            game.run("click DailyBonusView(Clone).receivePressed");
+            Assert.Equal(2400, Game.instance.user.gold);
+
+            // The next start shows what the server paid.
+            game = new TestGame(game.dataPath);
+            Assert.Equal(2400, Game.instance.user.gold);
+        }
+
         /// <summary>Opens the wheel as a watched lobby video's reward does, spins it (its chance seeded, if given) and returns the log.</summary>
         private static string spinWheel(TestGame game, int? seed)
         {

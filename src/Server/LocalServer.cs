@@ -203,8 +203,8 @@ namespace Server
         }
 
         /// <summary>
-        /// Sets response.da to {"d": counter} when no daily reward has been received yet, else to
-        /// false.
+        /// Sets response.da to {"d": the day the offline bonus pays} when no daily reward has been
+        /// received yet, else to false.
         /// </summary>
         private void updateDailyBonus(JsonData aiData)
         {
@@ -213,7 +213,7 @@ namespace Server
             ploc.checkBonus();
             if (user.getDailyReceive() == 0) {
                 dbc.SetJsonType(JsonType.Object);
-                dbc["d"] = user.getDailyCounter();
+                dbc["d"] = ploc.getOfflineDay();
             } else {
                 dbc.SetJsonType(JsonType.Boolean);
                 dbc = false;

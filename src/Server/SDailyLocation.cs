@@ -29,8 +29,7 @@ namespace Server
 			}
 			else
 			{
-				// Offline, the day is one less than the next counter, but never below 1.
-				day = getDailyCounter () <= 1 ? 1 : getDailyCounter () - 1;
+				day = getOfflineDay ();
 			}
 
 			List <XmlNode> daysNode = LocalServer.instance.gameXML["daily"].findChild(x => x.attrAsInt("id") == getDailyLocationId()).getChildrenOfType("day");
@@ -85,6 +84,14 @@ namespace Server
 			}
 		}
 		
+		/// <summary>
+		/// The day the offline bonus pays: one less than the next counter, but never below 1.
+		/// </summary>
+		public int getOfflineDay ()
+		{
+			return getDailyCounter () <= 1 ? 1 : getDailyCounter () - 1;
+		}
+
 		/// <summary>
 		/// Returns the daily group covering the last passed level, or -1 if none matches.
 		/// </summary>
