@@ -187,6 +187,9 @@ namespace Kitchen.Tests
             Assert.Equal(new long[] { 86400000, 259200000, 604800000 }, new[] { 1, 2, 3 }.Select(id => scheduled.Single(n => n.id == id).delayMs));
             Assert.All(scheduled, n => Assert.Equal("Kitchen", n.title));
             Assert.Contains(scheduled.Single(n => n.id == 1).message, new[] { "Your kitchen misses you! Come back and cook.", "Guests are waiting for you in the kitchen." });
+            // The sale reminder waits till action 105 starts, years away: milliseconds past int's range.
+            long toSale = game.host.container.Resolve<Xmls.ActionsXmlWrapper>().getTimeToStartAction("105");
+            Assert.InRange(scheduled.Single(n => n.id == 6).delayMs, toSale * 1000, (toSale + 60) * 1000);
 
             var test = new GameObject("NotificationTest").AddComponent<NotificationTest>();
             game.host.container.Inject(test);

@@ -134,14 +134,14 @@ namespace notifications
 
     /// <summary>
     /// time is in seconds and is multiplied by 1000 for the delay. For example, one day is 86400 ×
-    /// 1000 = 86,400,000. The int product overflows above about 24 days.
+    /// 1000 = 86,400,000.
     /// </summary>
     private void send(string message, int id, int time)
     {
       UnityEngine.Debug.LogFormat("send | id={0}, time={1}, msg={2}", (object) id, (object) time, (object) message);
       string title = this.getTitle();
       Color32 color = new Color32((byte) byte.MaxValue, (byte) byte.MaxValue, (byte) byte.MaxValue, (byte) byte.MaxValue);
-      NotificationController.SendNotification(id, (long) (time * 1000), title, message, color, true, true, true, "app_icon", (string) null, "default", new NotificationController.Action[0]);
+      NotificationController.SendNotification(id, (long) time * 1000, title, message, color, true, true, true, "app_icon", (string) null, "default", new NotificationController.Action[0]);
     }
 
     private string getTitle()
