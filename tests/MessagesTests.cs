@@ -152,6 +152,14 @@ namespace Kitchen.Tests
             Assert.Equal(new[] { false, true, false }, hosts.Select(h => h.isActive));
         }
 
+        [Fact]
+        public void DevConsoleGoToLevelLogsThatItIsNotSupportedYet()
+        {
+            var game = new TestGame();
+            game.run("click DeveloperButtonActivator.showDevConsolePopup", "click DevConsoleView(Clone).setResource(goLevel)");
+            Assert.Contains("level are not supported yet", game.log);
+        }
+
         [Theory]
         [InlineData("addResource", 100, 2300)]
         [InlineData("setResource", 100, 100)]

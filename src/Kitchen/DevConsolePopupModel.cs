@@ -284,8 +284,6 @@ namespace Kitchen
                     break;
 
                 case "goLevel":
-                    int numLevel = int.Parse(kind);
-
                     _needToRefresh = true;
                     _log.logFormat("set {0}: {1}", kind, passedLevel);
                     _log.logError("level are not supported yet");
