@@ -160,6 +160,28 @@ namespace Kitchen.Tests
         }
 
         [Theory]
+        [InlineData(48, 0)]
+        [InlineData(40, 3600)]
+        public void EnergyIsFreeWhereTheWindowShowsNoPrice(int energy, int unlimitedSeconds)
+        {
+            // No more than the item's count (2) missing, or unlimited energy running: the price shown is 0.
+            var game = TestGame.returning(r =>
+            {
+                JsonData u = r["u"];
+                u["e"] = energy;
+                u["m"] = 5;
+                u["et"] = Server.LocalServer.instance.unixTime;
+                u["ie"] = unlimitedSeconds == 0 ? 0 : Server.LocalServer.instance.unixTime + unlimitedSeconds;
+            });
+            game.run("click _upPanel.buyEnergyPressed", "wait 1");
+            Assert.Contains("buyPrice \"0\"", game.screen());
+
+            game.run("click BuyEnergyView(Clone).buyEnergyPressed", "wait 1");
+            Assert.Equal(5, Game.instance.user.money);
+            Assert.Equal(5, Server.LocalServer.instance.user.getMoney());
+        }
+
+        [Theory]
         [InlineData(0, 40)]
         [InlineData(725, 42)]
         [InlineData(20000, 50)]

@@ -80,9 +80,11 @@ namespace Server
 					if (cE < mE)
 					{
 						int nE = mE - cE;
-						// Energy is charged per missing point; for example, 5 missing points at
-						// 1.5 money each round to 8 when rounding to nearest.
-						int buyMoney = SUtils.round ((float)nE * money);
+						// Energy is charged per missing point, as the energy window prices it: free
+						// while no more than the item's count is missing or unlimited energy runs.
+						// For example, 5 missing points at 1.5 money each round to 8.
+						bool free = nE <= countOwn || LocalServer.instance.user.getInfinityEnegryTime () > LocalServer.instance.unixTime;
+						int buyMoney = free ? 0 : SUtils.round ((float)nE * money);
 						LocalServer.instance.user.decMoney (buyMoney);
 						LocalServer.instance.user.setEnergy (mE);
 					}
