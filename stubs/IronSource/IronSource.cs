@@ -1,6 +1,8 @@
 // Stands in for the ironSource ads SDK (IronSource.Agent, IronSourceEvents, IronSourceConfig,
-// IronSourceAdUnits, IronSourcePlacement, IronSourceError). Initialization works, but there is
-// never an ad to show: nothing is available, and a show call answers its show-failed event.
+// IronSourceAdUnits, IronSourcePlacement, IronSourceError). Once initialized with the rewarded
+// video unit, a rewarded video is always available; showing it raises what a watched video raises:
+// opened, rewarded (each placement rewards one item named after it) and closed. The offer wall
+// is never available: showing it answers its show-failed event.
 using System;
 using System.Collections.Generic;
 
@@ -13,7 +15,7 @@ public class IronSource
         get { return _agent; }
     }
 
-    public string appKey { get; private set; }
+    private bool _rewardedVideo;
 
     public static string unityVersion()
     {
@@ -35,7 +37,7 @@ public class IronSource
 
     public void init(string appKey, params string[] adUnits)
     {
-        this.appKey = appKey;
+        _rewardedVideo = Array.IndexOf(adUnits, IronSourceAdUnits.REWARDED_VIDEO) >= 0;
     }
 
     public void onApplicationPause(bool isPaused)
@@ -44,7 +46,7 @@ public class IronSource
 
     public bool isRewardedVideoAvailable()
     {
-        return false;
+        return _rewardedVideo;
     }
 
     public bool isRewardedVideoPlacementCapped(string placementName)
@@ -52,14 +54,18 @@ public class IronSource
         return false;
     }
 
+    /// <summary>Shows the default placement's video.</summary>
     public void showRewardedVideo()
     {
-        IronSourceEvents.rewardedVideoShowFailed();
+        showRewardedVideo("DefaultRewardedVideo");
     }
 
     public void showRewardedVideo(string placementName)
     {
-        showRewardedVideo();
+        if (_rewardedVideo)
+            IronSourceEvents.rewardedVideoWatched(new IronSourcePlacement(placementName, 1));
+        else
+            IronSourceEvents.rewardedVideoShowFailed();
     }
 
     public bool isOfferwallAvailable()
@@ -98,6 +104,13 @@ public static class IronSourceEvents
     private static IronSourceError noAds()
     {
         return new IronSourceError(509, "No ads to show");
+    }
+
+    internal static void rewardedVideoWatched(IronSourcePlacement placement)
+    {
+        onRewardedVideoAdOpenedEvent?.Invoke();
+        onRewardedVideoAdRewardedEvent?.Invoke(placement);
+        onRewardedVideoAdClosedEvent?.Invoke();
     }
 
     internal static void rewardedVideoShowFailed()
