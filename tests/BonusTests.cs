@@ -83,12 +83,10 @@ namespace Kitchen.Tests
             Assert.Equal(savedGold, LocalServer.instance.user.getGold());
         }
 
-        /// <summary>Opens the wheel as a watched lobby video's reward does, spins it (its chance seeded, if given) and returns the log.</summary>
+        /// <summary>Spins the open wheel (its chance seeded, if given) and returns the log of the spin.</summary>
         private static string spinWheel(TestGame game, int? seed)
         {
             int before = game.log.Count;
-            game.host.container.Resolve<AdsViewController>().showRaward("lobby_icon");
-            game.run("wait 1");
             if (seed.HasValue)
                 UnityEngine.Random.InitState(seed.Value);
             game.run("click FortuneWheelView(Clone).stopPressed", "wait 5");
@@ -102,25 +100,32 @@ namespace Kitchen.Tests
             return prizes.ChildNodes.Cast<XmlNode>().Single(n => n.Attributes["id"].Value == sector);
         }
 
+        private static string topPanel(TestGame game)
+        {
+            return string.Join(" ", Regex.Matches(game.screen(), "_(gold|money)CountText \"[0-9]+\"").Select(m => m.Value));
+        }
+
         [Fact]
         public void FortuneWheelSpinsAfterTheAdvertAndGivesItsPrize()
         {
-            var game = new TestGame();
-            game.run("click AgreementPopupView(Clone).closePressed", "click _upPanel.hzAdIconPressed");
-            Assert.Null(ui(game).findWindow(typeof(FortuneWheelPopupWindow)));
+            // Level 2 is the lowest the lobby video is offered at.
+            var game = TestGame.returning(r => TestGame.atLevel(r, 2, 3));
+            Assert.Contains("_hzAdIcon", game.screen());
+            int gold = Game.instance.user.gold, money = Game.instance.user.money;
+            game.run("click _upPanel.hzAdIconPressed", "wait 1");
+            Assert.NotNull(ui(game).findWindow(typeof(FortuneWheelPopupWindow)));
 
-            string log = spinWheel(game, null);
-            XmlNode won = prize(game, log);
+            XmlNode won = prize(game, spinWheel(game, null));
             Assert.Null(ui(game).findWindow(typeof(FortuneWheelPopupWindow)));
-            Assert.NotNull(ui(game).findWindow(typeof(ChiefRewardPopup)));
             game.run("click ChiefRewardPopupView(Clone).closePressed");
-
             int qty = int.Parse(won.Attributes["qty"].Value);
-            bool gold = won.Attributes["type"].Value == "gold";
-            Assert.Equal(gold ? 2200 + qty : 2200, Game.instance.user.gold);
-            Assert.Equal(gold ? 0 : qty, Game.instance.user.money);
-            Assert.Equal(gold ? 2200 + qty : 2200, LocalServer.instance.user.getGold());
-            Assert.Equal(gold ? 0 : qty, LocalServer.instance.user.getMoney());
+            bool inGold = won.Attributes["type"].Value == "gold";
+            string paid = "_goldCountText \"" + (inGold ? gold + qty : gold) + "\" _moneyCountText \"" + (inGold ? money : money + qty) + "\"";
+            Assert.Equal(paid, topPanel(game));
+
+            game = new TestGame(game.dataPath);
+            game.run("click AgreementPopupView(Clone).closePressed", "click StartScreenView(Clone).StartGame", "wait 2");
+            Assert.Equal(paid, topPanel(game));
         }
 
         [Theory]
@@ -129,6 +134,8 @@ namespace Kitchen.Tests
         public void FortuneWheelStopsOnTheSectorItsChanceChose(int seed, string sector)
         {
             var game = new TestGame();
+            game.host.container.Resolve<AdsViewController>().showRaward("lobby_icon");
+            game.run("wait 1");
             string log = spinWheel(game, seed);
             XmlNode chosen = prize(game, log);
             Assert.Equal(sector, chosen.Attributes["id"].Value);

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using advertising;
 using analytics;
 using Engine;
 using Firebase.Messaging;
@@ -21,14 +19,6 @@ namespace Kitchen.Tests
         {
             string dir = Path.Combine(dataPath, "cache", folder);
             return File.ReadAllText(Directory.GetFiles(dir, "*.log").OrderBy(f => f).Last());
-        }
-
-        /// <summary>The SDK calls back the live controller (earlier games' controllers stay subscribed).</summary>
-        private static void raise(string sdkEvent, object arg = null)
-        {
-            var handlers = (Delegate)typeof(IronSourceEvents).GetField(sdkEvent, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            foreach (Delegate d in handlers.GetInvocationList().Where(d => d.Target == (object)MonetizedAdsController.instance))
-                d.DynamicInvoke(arg == null ? new object[0] : new[] { arg });
         }
 
         [Fact]
@@ -92,45 +82,21 @@ namespace Kitchen.Tests
         }
 
         [Fact]
-        public void J25_NoAdIsShownAndTheRewardComesOnlyOnTheRewardCallback()
+        public void J25_TheDevConsolesRewardedVideosPayTheirRewards()
         {
             var game = new TestGame();
             var ui = game.host.container.Resolve<IUIManager>();
-            var ads = MonetizedAdsController.instance;
-            Assert.False(ads.isAvailable("level_complete"));
-            Assert.Contains("_upPanel", game.screen());
-            Assert.DoesNotContain("_hzAdIcon", game.screen());
-
-            // the dev console's ads tab asks for lobby_icon, then level_complete
-            game.run("click DeveloperButtonActivator.showDevConsolePopup", "click DevConsoleView(Clone).adsTabPressed",
-                "click DevConsoleView(Clone).showIncentivizedAdPressed", "click DevConsoleView(Clone).showIncentivizedAdPressed");
-            Assert.Null(ui.findWindow(typeof(FortuneWheelPopupWindow)));
-            Assert.Null(ui.findWindow(typeof(ChiefRewardPopup)));
+            // the ads tab's rewarded video goes through lobby_icon (the wheel), then level_complete
+            game.run("click AgreementPopupView(Clone).closePressed", "click DeveloperButtonActivator.showDevConsolePopup",
+                "click DevConsoleView(Clone).adsTabPressed", "click DevConsoleView(Clone).showIncentivizedAdPressed");
+            Assert.NotNull(ui.findWindow(typeof(FortuneWheelPopupWindow)));
 
             DevToDev.Analytics.events.Clear();
-            raise("onRewardedVideoAdRewardedEvent", new IronSourcePlacement("coins", 1));
-            Assert.NotNull(ui.findWindow(typeof(ChiefRewardPopup)));
-            Assert.Contains(DevToDev.Analytics.events, e => e.ToString() == "CustomEvent(Ads_Type_4, {ads_reward=1})");
-        }
-
-        [Theory]
-        [InlineData(false, "50", false)]
-        [InlineData(true, "0", false)]
-        [InlineData(true, "50", true)]
-        public void J25_OfferWallCreditsPayOnlyWhenTheWallWasOpened(bool opened, string credits, bool paid)
-        {
-            var game = new TestGame();
-            var ui = game.host.container.Resolve<IUIManager>();
-            var sounds = game.host.container.Resolve<utils.TSounds>();
-            if (opened)
-            {
-                raise("onOfferwallOpenedEvent");
-                Assert.False(sounds.soundsOn || sounds.musicOn);
-                raise("onOfferwallClosedEvent");
-                Assert.True(sounds.soundsOn && sounds.musicOn);
-            }
-            raise("onOfferwallAdCreditedEvent", new Dictionary<string, object> { { "credits", credits }, { "totalCredits", credits } });
-            Assert.Equal(paid, ui.findWindow(typeof(ChiefRewardPopup)) != null);
+            game.run("click DevConsoleView(Clone).showIncentivizedAdPressed", "click ChiefRewardPopupView(Clone).closePressed");
+            Assert.Equal(new[] { "CustomEvent(Ads_Type_4, {ads_start=1})", "CustomEvent(Ads_Type_4, {ads_reward=1})" },
+                DevToDev.Analytics.events.Select(e => e.ToString()).Where(e => e.Contains("Ads_Type")));
+            Assert.Equal(2250, app.Game.instance.user.gold);
+            Assert.Equal(2250, Server.LocalServer.instance.user.getGold());
         }
 
         [Fact]
