@@ -67,6 +67,8 @@ namespace KitchenHost
             switch (scene)
             {
                 case Scenes.app:
+                    // The bound parts of the windows' prefabs, which outlive the scenes.
+                    windowBindings();
                     addSceneObject("AppConfigurator", go =>
                     {
                         go.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("app/background");
@@ -75,8 +77,7 @@ namespace KitchenHost
                     break;
                 case Scenes.menu:
                     addSceneObject("MenuConfigurator", go => configure(go.AddComponent<MenuConfigurator>(), "Kitchen.MainMenuWindow"));
-                    // The developer button (objectToActivate, its press wired to showDevConsolePopup) and its activator.
-                    addSceneObject("DeveloperButtonActivator", go => go.AddComponent<DeveloperButtonActivator>().objectToActivate = new GameObject("devButton"));
+                    developerButton();
                     // The buy-again offer's timer, which the up panel and the bank reach by its static instance.
                     addScenePrefab(typeof(TOfferBuyAgain));
                     // The chest icon of the map, which MUser and TLocation reach by its static instance.
@@ -91,9 +92,22 @@ namespace KitchenHost
                     break;
                 case Scenes.game:
                     addSceneObject("MenuConfigurator", go => configure(go.AddComponent<MenuConfigurator>(), "Kitchen.MainGameWindow"));
+                    developerButton();
                     chefAnimators();
                     break;
             }
+        }
+
+        /// <summary>The developer button (the activator's objectToActivate, its press wired to showDevConsolePopup) and its activator.</summary>
+        private void developerButton()
+        {
+            addSceneObject("DeveloperButtonActivator", go =>
+            {
+                var activator = go.AddComponent<DeveloperButtonActivator>();
+                activator.objectToActivate = new GameObject("devButton");
+                activator.objectToActivate.transform.SetParent(go.transform, false);
+                activator.objectToActivate.AddComponent<Button>().onClick.AddListener(activator.showDevConsolePopup);
+            });
         }
 
         /// <summary>The scene's main window replaces the windows of the scene before.</summary>
@@ -126,7 +140,7 @@ namespace KitchenHost
 
         // the touch screen ---------------------------------------------------------------
 
-        /// <summary>Runs one command line: click NAME, wait SECONDS or screen.</summary>
+        /// <summary>Runs one command line: click NAME, tap X Y, type NAME TEXT, wait SECONDS or screen.</summary>
         public void command(string line)
         {
             line = line.Trim();
@@ -138,10 +152,11 @@ namespace KitchenHost
             switch (verb)
             {
                 case "click":
+                case "type":
                     bool pressed = true;
                     try
                     {
-                        pressed = click(arg);
+                        pressed = verb == "click" ? click(arg) : type(arg);
                     }
                     catch (Exception e)
                     {
@@ -149,8 +164,15 @@ namespace KitchenHost
                         Debug.LogException(e is System.Reflection.TargetInvocationException ? e.InnerException : e);
                     }
                     if (!pressed)
-                        _out.WriteLine("click: no active object named " + arg);
+                        _out.WriteLine(verb + ": no active object named " + arg);
                     PlayerLoop.runFor(ClickSeconds);
+                    break;
+                case "tap":
+                    float[] xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(a => float.Parse(a, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    Input.mousePosition = new Vector3(xy[0], xy[1], 0f);
+                    Input.touchBegan = true;
+                    PlayerLoop.frame();
+                    Input.touchBegan = false;
                     break;
                 case "wait":
                     PlayerLoop.runFor(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
@@ -181,6 +203,17 @@ namespace KitchenHost
                 h.OnPointerUp(data);
             foreach (var h in target.GetComponents<IPointerClickHandler>())
                 h.OnPointerClick(data);
+            return true;
+        }
+
+        /// <summary>NAME TEXT: types into the active InputField of that name (Unity's keyboard); TEXT becomes its text.</summary>
+        public bool type(string arg)
+        {
+            int space = arg.IndexOf(' ');
+            InputField field = find(space < 0 ? arg : arg.Substring(0, space))?.GetComponents<InputField>().FirstOrDefault();
+            if (field == null)
+                return false;
+            field.text = space < 0 ? "" : arg.Substring(space + 1);
             return true;
         }
 

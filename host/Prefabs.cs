@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts.ui.DevConsolePopup;
+using Engine.Bindings;
 using Kitchen;
 using UnityEngine;
+using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 namespace KitchenHost
@@ -141,6 +144,58 @@ namespace KitchenHost
                 for (int items = 0; items < 3; items++)
                     names.Add(pose + "_" + items);
             chef.Animators = names.Select(n => new Animations.AnimatorInfo { name = n, animator = chef.transform.Find(n).GetComponent<Animator>() }).ToArray();
+        }
+
+        /// <summary>
+        /// The windows' texts, lists and inputs that the code binds to the window's model (Engine.Bindings):
+        /// the message box's title, text and button label, the no-connection window's description (a
+        /// localization key), the error popup's error, and the developer console's host list (rows of
+        /// HostsItemView, which the view owns) and its gold, money and keys amounts (typed as numbers).
+        /// </summary>
+        private static void windowBindings()
+        {
+            foreach (string property in new[] { "title", "text", "closeButtonText" })
+                boundText("UI/Windows/MessageBoxView", property, TextBindingType.valueAsString);
+            boundText("UI/Windows/NoConnectionView", "descriptionStringId", TextBindingType.formattedKey);
+            boundText("UI/Windows/ErrorPopupView", "error", TextBindingType.valueAsString);
+
+            var console = Resources.Load<GameObject>("UI/Windows/DevConsoleView").GetComponent<DevConsoleView>();
+            var main = ((GameObject)field(typeof(DevConsoleView), "_mainContent").GetValue(console)).transform;
+            var hosts = bound<Transform, CollectionBinding>(main, "hosts");
+            hosts.valuePropertyName = "hosts";
+            hosts.owner = console;
+            Resources.BuildPrefab(typeof(HostsItemView), "item_0").transform.SetParent(hosts.transform, false);
+            foreach (string property in new[] { "goldToAdd", "moneyToAdd", "keysToAdd" })
+            {
+                var amount = bound<InputField, InputFieldBinding>(main, property);
+                amount.valuePropertyName = property;
+                amount.saveAs = SaveValueType.asInt;
+            }
+        }
+
+        /// <summary>A text of the window's prefab showing a property of its model: its value, or the localized text of the key it holds.</summary>
+        private static void boundText(string prefab, string property, TextBindingType type)
+        {
+            bound<Text, TextBinding>(Resources.Load<GameObject>(prefab).transform, property).bindingDesc =
+                new TextBindigDesc { bindingType = type, stringId = "{0}", valuePropertyName = new[] { property } };
+        }
+
+        /// <summary>
+        /// A part of a window's prefab as its file holds it (its own components, no placeholders), named
+        /// after the property: the UI component and its binding to the window's model, which follows the
+        /// model's changes.
+        /// </summary>
+        private static B bound<C, B>(Transform parent, string name) where C : Component where B : UIBinding<C>
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            go.AddComponent<C>();
+            B binding = go.AddComponent<B>();
+            binding.valueSourceType = ValueSourceType.model;
+            binding.updateType = UpdateType.listenField;
+            go.transform.SetParent(parent, false);
+            go.SetActive(true);
+            return binding;
         }
 
         /// <summary>A private field the prefab sets (the inspector's serialized fields).</summary>

@@ -5,7 +5,8 @@ namespace KitchenHost
 {
     /// <summary>
     /// The start: `dotnet run --project host [-- --data FOLDER]`. Standard input is the touch
-    /// screen, one command a line: click NAME, wait SECONDS, screen. End of input quits.
+    /// screen, one command a line: click NAME, tap X Y, type NAME TEXT, wait SECONDS,
+    /// screen. End of input quits.
     /// </summary>
     public static class Program
     {

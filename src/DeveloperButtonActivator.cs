@@ -42,10 +42,10 @@ public class DeveloperButtonActivator : MonoBehaviour {
     }
 
     /// <summary>
-    /// The parameter is ignored; the object is always deactivated.
+    /// Activates or deactivates objectToActivate.
     /// </summary>
     private void Show(bool show = true) {
-        objectToActivate.SetActive(false);
+        objectToActivate.SetActive(show);
     }
 
     public void showDevConsolePopup() {

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Screen, Input, SystemInfo and DeviceType (Unity engine): a fixed
-// landscape phone screen, no mouse or touch input (the host presses objects directly), and the
-// description of the machine the program runs on.
+// landscape phone screen, the touch the host's tap gives (the host presses objects directly), and
+// the description of the machine the program runs on.
 using System;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
@@ -23,14 +23,15 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static Vector3 mousePosition
-        {
-            get { return Vector3.zero; }
-        }
+        /// <summary>Where the last touch was, in screen pixels from the bottom left.</summary>
+        public static Vector3 mousePosition { get; set; }
+
+        /// <summary>Set by the host for the one frame in which a touch begins.</summary>
+        public static bool touchBegan;
 
         public static bool GetMouseButtonDown(int button)
         {
-            return false;
+            return button == 0 && touchBegan;
         }
     }
 
