@@ -25,8 +25,9 @@ namespace Kitchen.Tests
         private static TestGame newUserWithoutTutorial()
         {
             var game = new TestGame();
-            game.run("click AgreementPopupView(Clone).closePressed", "click DeveloperButtonActivator.showDevConsolePopup",
-                "click _tutorialToggle", "click DevConsoleView(Clone).setTutorialStatePressed", "click DevConsoleView(Clone).closePressed");
+            game.run("click AgreementPopupView(Clone).closePressed");
+            game.openDevConsole();
+            game.run("click _tutorialToggle", "click DevConsoleView(Clone).setTutorialStatePressed", "click DevConsoleView(Clone).closePressed");
             return game;
         }
 
@@ -139,8 +140,8 @@ namespace Kitchen.Tests
         /// <summary>Wins the running level as the dev console's cheat does (three stars); the chef's happy clip ends.</summary>
         private static void winWithTheDevConsole(TestGame game)
         {
-            ui(game).showWindow(typeof(DevConsolePopupWindow), UIPriority.DEFAULT, null);
-            game.run("wait 1", "click DevConsoleView(Clone).winPressed", "wait 2", "click GirlView(Clone).OnEnterFrameHandler(happy_end)", "wait 3");
+            game.openDevConsole();
+            game.run("click DevConsoleView(Clone).winPressed", "wait 2", "click GirlView(Clone).OnEnterFrameHandler(happy_end)", "wait 3");
         }
 
         private const string ToTheFirstLevel = "click doors0/prefab(Clone).doorClicked";

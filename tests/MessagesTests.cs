@@ -1,7 +1,5 @@
-using System.Linq;
 using advertising;
 using app;
-using Assets.Scripts.ui.DevConsolePopup;
 using Engine;
 using Engine.Net;
 using UnityEngine;
@@ -43,9 +41,8 @@ namespace Kitchen.Tests
 
             game.run("click _upPanel.goldBankPressed");
 
-            Window wnd = ui(game).findWindow(typeof(NoConnectionWindow));
             bool deviceOnline = game.host.container.Resolve<IReachability>().isOnline();
-            Assert.Equal(deviceOnline ? "SERVER_UNREACHABLE_DESCR" : "NO_CONNECTION_DESCR", ((NoConnectionModel)wnd.model).descriptionStringId);
+            Assert.Contains("descriptionStringId \"" + Game.instance.getText(deviceOnline ? "SERVER_UNREACHABLE_DESCR" : "NO_CONNECTION_DESCR") + "\"", game.screen());
             Assert.Null(ui(game).findWindow(typeof(BankNPayWindow)));
             game.run("click NoConnectionView(Clone).closePressed");
             Assert.Null(ui(game).findWindow(typeof(NoConnectionWindow)));
@@ -66,9 +63,11 @@ namespace Kitchen.Tests
             Assert.Equal(boxShown, box != null);
             if (!boxShown)
                 return;
-            var model = (MessageBoxModel)box.model;
-            Assert.Equal(Game.instance.getText("ERROR") + ": 112", model.title);
-            Assert.Equal(Game.instance.getText("MULTISESSION_BUTTON"), model.closeButtonText);
+            game.run("wait 0.1");
+            string screen = game.screen();
+            Assert.Contains("title \"" + Game.instance.getText("ERROR") + ": 112\"", screen);
+            Assert.Contains("text \"" + Game.instance.getText("MULTISESSION_MESSAGE") + "\"", screen);
+            Assert.Contains("closeButtonText \"" + Game.instance.getText("MULTISESSION_BUTTON") + "\"", screen);
             game.run("click MessageBoxView(Clone).nextPressed");
             Assert.Null(ui(game).findWindow(typeof(TMessageBoxWindow)));
             Assert.NotNull(ui(game).findWindow(typeof(NoConnectionWindow)));
@@ -97,8 +96,9 @@ namespace Kitchen.Tests
         public void ErrorPopupAndOfferWallPopupClose()
         {
             var game = new TestGame();
-            Window error = ui(game).showWindow(typeof(ErrorPopupWindow)).setData(new object[] { "AUTH" });
-            Assert.Equal("AUTH", ((ErrorPopupModel)error.model).error);
+            ui(game).showWindow(typeof(ErrorPopupWindow)).setData(new object[] { "AUTH" });
+            game.run("wait 0.1");
+            Assert.Contains("error \"AUTH\"", game.screen());
             game.run("click ErrorPopupView(Clone).closePressed");
             Assert.Null(ui(game).findWindow(typeof(ErrorPopupWindow)));
 
@@ -125,31 +125,27 @@ namespace Kitchen.Tests
         }
 
         [Fact]
-        public void DevConsoleHostListChoosesTheServerAddress()
+        public void CornerTapsShowTheDevConsoleWhichChoosesAHostAndAddsGold()
         {
             var game = new TestGame();
-            game.run("click DeveloperButtonActivator.showDevConsolePopup");
-            Window wnd = ui(game).findWindow(typeof(DevConsolePopupWindow));
-            var model = (DevConsolePopupModel)wnd.model;
-            Assert.Equal(new[] { "dev", "prod", "test2" }, model.hosts.Select(h => h.name));
-            Assert.DoesNotContain(model.hosts, h => h.isActive);
+            game.run("click AgreementPopupView(Clone).closePressed");
+            game.run(TestGame.cornerTaps("LLLRRLLRRL"));
+            Assert.DoesNotContain("devButton", game.screen());
 
-            // A row of the list, as the view's host list makes it.
-            var row = Object.Instantiate(Resources.BuildPrefab(typeof(HostsItemView), "HostsItemView")).GetComponent<HostsItemView>();
-            row.init(model.hosts[1], (DevConsoleView)wnd.view);
-            Assert.Equal("prod: https://prod.game.example", row.text.text);
-            row.onChanged();
-            Assert.Equal("https://api.game.example", game.host.container.Resolve<FlashVars>().getVar(FlashVars.REQUEST_URL).ToString());
-            row.toggle.isOn = true;
-            row.onChanged();
+            game.openDevConsole();
+            string screen = game.screen();
+            Assert.Contains("text \"prod: https://prod.game.example\"", screen);
+            Assert.DoesNotContain("toggle [on]", screen);
+            game.run("click item_1/toggle", "click item_1.onChanged", "type goldToAdd 500", "click DevConsoleView(Clone).addResource(gold)");
 
             Assert.Equal("https://prod.game.example", game.host.container.Resolve<FlashVars>().getVar(FlashVars.REQUEST_URL).ToString());
-            Assert.True(model.hosts[1].isActive);
             Assert.Contains("https://prod.game.example", LocalDataManager.getPrefsData(LocalDataManager.FV_KEY));
             // Opened again, the console reads the saved list and marks the host the address starts with.
-            game.run("click DevConsoleView(Clone).closePressed", "click DeveloperButtonActivator.showDevConsolePopup");
-            var hosts = ((DevConsolePopupModel)ui(game).findWindow(typeof(DevConsolePopupWindow)).model).hosts;
-            Assert.Equal(new[] { false, true, false }, hosts.Select(h => h.isActive));
+            game.run("click DevConsoleView(Clone).closePressed", "click devButton");
+            screen = game.screen();
+            Assert.Matches("item_1\n *text \"prod[^\n]*\n *toggle \\[on\\]", screen);
+            Assert.Contains("_goldCountText \"2700\"", screen);
+            Assert.Equal(2700, Server.LocalServer.instance.user.getGold());
         }
 
         [Theory]
@@ -160,10 +156,9 @@ namespace Kitchen.Tests
         public void DevConsoleChangesGoldOnBothSides(string command, int amount, int expected)
         {
             var game = new TestGame();
-            game.run("click DeveloperButtonActivator.showDevConsolePopup");
-            ((DevConsolePopupModel)ui(game).findWindow(typeof(DevConsolePopupWindow)).model).goldToAdd = amount;
+            game.openDevConsole();
 
-            game.run("click DevConsoleView(Clone)." + command + "(gold)");
+            game.run("type goldToAdd " + amount, "click DevConsoleView(Clone)." + command + "(gold)");
 
             Assert.Equal(expected, Game.instance.user.gold);
             Assert.Equal(expected, Server.LocalServer.instance.user.getGold());

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using app;
 using Engine;
 using LitJson;
@@ -16,11 +17,11 @@ namespace Kitchen.Tests
     /// </summary>
     public class OffersTests
     {
-        private static readonly string[] TutorialOff =
+        private static readonly string[] TutorialOff = TestGame.cornerTaps().Concat(new[]
         {
-            "click DeveloperButtonActivator.showDevConsolePopup", "click _tutorialToggle",
+            "click devButton", "click _tutorialToggle",
             "click DevConsoleView(Clone).setTutorialStatePressed", "click DevConsoleView(Clone).closePressed"
-        };
+        }).ToArray();
 
         private static Window window<T>(TestGame game)
         {

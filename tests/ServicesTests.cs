@@ -102,7 +102,8 @@ namespace Kitchen.Tests
             Assert.DoesNotContain("_hzAdIcon", game.screen());
 
             // the dev console's ads tab asks for lobby_icon, then level_complete
-            game.run("click DeveloperButtonActivator.showDevConsolePopup", "click DevConsoleView(Clone).adsTabPressed",
+            game.openDevConsole();
+            game.run("click DevConsoleView(Clone).adsTabPressed",
                 "click DevConsoleView(Clone).showIncentivizedAdPressed", "click DevConsoleView(Clone).showIncentivizedAdPressed");
             Assert.Null(ui.findWindow(typeof(FortuneWheelPopupWindow)));
             Assert.Null(ui.findWindow(typeof(ChiefRewardPopup)));

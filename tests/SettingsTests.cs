@@ -84,7 +84,9 @@ namespace Kitchen.Tests
         {
             var game = new TestGame();
             game.host.container.Resolve<IServerFacade>().tutorialUpdate(null, null, "{\"gf1\":1}");
-            game.run(CloseAgreement, "click DeveloperButtonActivator.showDevConsolePopup", "click DevConsoleView(Clone).copyProgressPressed");
+            game.run(CloseAgreement);
+            game.openDevConsole();
+            game.run("click DevConsoleView(Clone).copyProgressPressed");
             string copied = UniClipboard.GetText();
             Assert.StartsWith("AI_KEY: {", copied);
             Assert.Contains("\nFV_KEY: {", copied);
@@ -166,7 +168,9 @@ namespace Kitchen.Tests
             }
             else
             {
-                game.run(CloseAgreement, "click DeveloperButtonActivator.showDevConsolePopup", "click _tutorialToggle",
+                game.run(CloseAgreement);
+                game.openDevConsole();
+                game.run("click _tutorialToggle",
                     "click DevConsoleView(Clone).setTutorialStatePressed", "click DevConsoleView(Clone).closePressed");
                 Assert.False(Game.instance.enableTutorial);
             }

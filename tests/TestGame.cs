@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using KitchenHost;
 using LitJson;
@@ -99,6 +100,19 @@ namespace Kitchen.Tests
             foreach (string c in commands)
                 host.command(c);
             return _output.ToString().Substring(before);
+        }
+
+        /// <summary>Taps in the screen's top corners (1920 x 1080), L left and R right; DeveloperButtonActivator asks for LLLRRLLRRR.</summary>
+        public static string[] cornerTaps(string corners = "LLLRRLLRRR")
+        {
+            return corners.Select(c => c == 'L' ? "tap 10 1070" : "tap 1910 1070").ToArray();
+        }
+
+        /// <summary>Opens the developer console as a user does: the corner taps, then the developer button they show.</summary>
+        public void openDevConsole()
+        {
+            run(cornerTaps());
+            run("click devButton");
         }
 
         public string screen()
