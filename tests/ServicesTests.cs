@@ -89,8 +89,9 @@ namespace Kitchen.Tests
             var game = new TestGame();
             var ui = game.host.container.Resolve<IUIManager>();
             // the ads tab's rewarded video goes through lobby_icon (the wheel), then level_complete
-            game.run("click AgreementPopupView(Clone).closePressed", "click DeveloperButtonActivator.showDevConsolePopup",
-                "click DevConsoleView(Clone).adsTabPressed", "click DevConsoleView(Clone).showIncentivizedAdPressed");
+            game.run("click AgreementPopupView(Clone).closePressed");
+            game.openDevConsole();
+            game.run("click DevConsoleView(Clone).adsTabPressed", "click DevConsoleView(Clone).showIncentivizedAdPressed");
             Assert.NotNull(ui.findWindow(typeof(FortuneWheelPopupWindow)));
 
             DevToDev.Analytics.events.Clear();
