@@ -19,7 +19,6 @@ namespace DigitalRuby.Tween
     public interface ITween<T> where T : struct
     {
         T CurrentValue { get; }
-        void Stop(TweenStopBehavior stopBehavior);
     }
 
     public abstract class ValueTween<T> : ITween<T>, TweenDriver.ITicked where T : struct

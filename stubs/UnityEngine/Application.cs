@@ -38,63 +38,28 @@ namespace UnityEngine
             }
         }
 
-        public static string dataPath
-        {
-            get { return AppContext.BaseDirectory; }
-        }
-
-        public static string streamingAssetsPath
-        {
-            get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
-        }
-
         public static RuntimePlatform platform
         {
             get { return RuntimePlatform.WindowsEditor; }
         }
 
-        public static bool isEditor
-        {
-            get { return true; }
-        }
-
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
-        public static bool isMobilePlatform
-        {
-            get { return false; }
-        }
-
         public static string version { get; set; } = "1.0.0";
         public static string identifier { get; set; } = "com.kitchen.game";
         public static string productName { get; set; } = "Kitchen";
-        public static string companyName { get; set; } = "Kitchen";
         public static string unityVersion { get; } = "2019.4.0f1";
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static ApplicationSandboxType sandboxType { get; } = ApplicationSandboxType.NotSandboxed;
         public static bool genuine { get; } = true;
         public static bool genuineCheckAvailable { get; } = false;
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         /// <summary>Addresses the game asked to open, in order.</summary>
         public static readonly List<string> openedUrls = new List<string>();
-
-        public static bool quitRequested { get; private set; }
 
         public static void OpenURL(string url)
         {
             Debug.Log("Application.OpenURL: " + url);
             openedUrls.Add(url);
-        }
-
-        public static void Quit()
-        {
-            quitRequested = true;
         }
 
         public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
@@ -113,11 +78,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild
-        {
-            get { return true; }
-        }
-
         private static void write(LogType type, object message)
         {
             string text = message == null ? "Null" : message.ToString();
@@ -127,35 +87,17 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { write(LogType.Log, message); }
-        public static void Log(object message, Object context) { write(LogType.Log, message); }
         public static void LogFormat(string format, params object[] args) { write(LogType.Log, string.Format(format, args)); }
-        public static void LogFormat(Object context, string format, params object[] args) { write(LogType.Log, string.Format(format, args)); }
         public static void LogWarning(object message) { write(LogType.Warning, message); }
-        public static void LogWarning(object message, Object context) { write(LogType.Warning, message); }
         public static void LogWarningFormat(string format, params object[] args) { write(LogType.Warning, string.Format(format, args)); }
         public static void LogError(object message) { write(LogType.Error, message); }
-        public static void LogError(object message, Object context) { write(LogType.Error, message); }
         public static void LogErrorFormat(string format, params object[] args) { write(LogType.Error, string.Format(format, args)); }
         public static void LogException(Exception exception) { write(LogType.Exception, exception); }
-        public static void LogException(Exception exception, Object context) { write(LogType.Exception, exception); }
-
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-                write(LogType.Assert, "Assertion failed");
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition)
-                write(LogType.Assert, message);
-        }
     }
 
     public enum LogType
     {
         Error,
-        Assert,
         Warning,
         Log,
         Exception
@@ -163,15 +105,9 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
         WindowsEditor = 7,
         IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-        WebGLPlayer = 17
+        Android = 11
     }
 
     public enum NetworkReachability
@@ -183,10 +119,7 @@ namespace UnityEngine
 
     public enum ApplicationSandboxType
     {
-        Unknown,
-        NotSandboxed,
-        Sandboxed,
-        SandboxBroken
+        NotSandboxed
     }
 
     public enum SystemLanguage

@@ -32,44 +32,15 @@ namespace UnityEngine
             set { if (_gameObject != null) _gameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return _gameObject.tag; }
-            set { _gameObject.tag = value; }
-        }
-
         public bool CompareTag(string tag)
         {
             return _gameObject.CompareTag(tag);
         }
 
-        public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-        public bool TryGetComponent<T>(out T component) { return _gameObject.TryGetComponent(out component); }
-        public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return _gameObject.GetComponents(type); }
         public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type type) { return _gameObject.GetComponentInChildren(type); }
         public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return _gameObject.GetComponentsInParent<T>(includeInactive); }
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            _gameObject.SendMessage(methodName, value, options);
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            _gameObject.SendMessageUpwards(methodName, value, options);
-        }
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options)
-        {
-            _gameObject.SendMessageUpwards(methodName, null, options);
-        }
 
         internal override void destroyNow()
         {
@@ -112,13 +83,6 @@ namespace UnityEngine
         internal bool _started;
         internal readonly List<Coroutine> _coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null)
@@ -128,20 +92,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
-            return PlayerLoop.startCoroutine(this, routine, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var routine = PlayerLoop.invokeByName(this, methodName, value) as IEnumerator;
-            if (routine == null)
-                return null;
-            return PlayerLoop.startCoroutine(this, routine, methodName);
+            return PlayerLoop.startCoroutine(this, routine);
         }
 
         public void StopCoroutine(Coroutine routine)
@@ -154,13 +105,6 @@ namespace UnityEngine
         {
             foreach (Coroutine c in _coroutines.ToArray())
                 if (c.root == routine)
-                    c.stop();
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in _coroutines.ToArray())
-                if (c.methodName == methodName)
                     c.stop();
         }
 
@@ -180,24 +124,9 @@ namespace UnityEngine
             PlayerLoop.addInvoke(this, methodName, time, repeatRate);
         }
 
-        public void CancelInvoke()
-        {
-            PlayerLoop.cancelInvoke(this, null);
-        }
-
         public void CancelInvoke(string methodName)
         {
             PlayerLoop.cancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return PlayerLoop.isInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return PlayerLoop.isInvoking(this, methodName);
         }
     }
 }

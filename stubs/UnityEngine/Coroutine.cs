@@ -1,6 +1,6 @@
 // Stand-in for Unity's coroutines and yield instructions (Unity engine): Coroutine, WaitForSeconds,
-// WaitForSecondsRealtime, WaitForEndOfFrame, WaitUntil, WaitWhile, CustomYieldInstruction and
-// AsyncOperation. A nested IEnumerator runs as a sub-coroutine; yield null resumes next frame.
+// WaitForEndOfFrame, WaitUntil, CustomYieldInstruction and AsyncOperation. A nested IEnumerator runs
+// as a sub-coroutine; yield null resumes next frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,18 +15,16 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator root;
-        internal readonly string methodName;
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         private object _waitFor;
         private float _resumeAt;
         private int _yieldFrame;
         internal bool finished;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
             root = routine;
-            this.methodName = methodName;
             _stack.Push(routine);
         }
 
@@ -122,10 +120,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -145,21 +139,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float _until;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            _until = Time.unscaledTime + time;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return Time.unscaledTime < _until; }
-        }
-    }
-
     public sealed class WaitUntil : CustomYieldInstruction
     {
         private readonly Func<bool> _predicate;
@@ -175,26 +154,10 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return _predicate(); }
-        }
-    }
-
     /// <summary>An operation that finishes later; stand-ins set it done.</summary>
     public partial class AsyncOperation : YieldInstruction
     {
         private bool _isDone;
-        private Action<AsyncOperation> _completed;
 
         public bool isDone
         {
@@ -202,29 +165,14 @@ namespace UnityEngine
         }
 
         public float progress { get; protected internal set; }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
 
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (_isDone)
-                    value(this);
-                else
-                    _completed += value;
-            }
-            remove { _completed -= value; }
-        }
-
-        /// <summary>Marks the operation done and calls its completed handlers.</summary>
+        /// <summary>Marks the operation done.</summary>
         protected internal void setDone()
         {
             if (_isDone)
                 return;
             _isDone = true;
             progress = 1f;
-            _completed?.Invoke(this);
         }
     }
 }

@@ -43,12 +43,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (Type t in components)
-                AddComponent(t);
-        }
-
         internal GameObject(string name, bool asset)
         {
             this.name = name;
@@ -174,31 +168,9 @@ namespace UnityEngine
             return (T)(object)GetComponent(typeof(T));
         }
 
-        public Component GetComponent(string type)
-        {
-            return _components.FirstOrDefault(c => !c._destroyed && c.GetType().Name == type);
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return liveComponents().Where(type.IsInstanceOfType).ToArray();
-        }
-
         public T[] GetComponents<T>()
         {
             return liveComponents().OfType<T>().ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
         }
 
         public T GetComponentInChildren<T>()
@@ -209,11 +181,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
         }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -260,14 +227,6 @@ namespace UnityEngine
                     return c;
             }
             return default(T);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = _transform; t != null; t = t._parent)
-                list.AddRange(t.gameObject.liveComponents().OfType<T>());
-            return list.ToArray();
         }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
@@ -340,21 +299,6 @@ namespace UnityEngine
                         return go;
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return sceneRoots().SelectMany(r => r.selfAndDescendants()).FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindWithTag(tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return sceneRoots().SelectMany(r => r.selfAndDescendants()).Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
         }
 
         internal override void destroyNow()

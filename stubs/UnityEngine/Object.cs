@@ -19,11 +19,6 @@ namespace UnityEngine
             set { _name = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return _instanceId;
-        }
-
         public override string ToString()
         {
             return (name ?? "") + " (" + GetType().FullName + ")";
@@ -89,21 +84,11 @@ namespace UnityEngine
                 obj.destroyNow();
         }
 
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            DestroyImmediate(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             if (go != null)
                 go.transform.root.gameObject._dontDestroyOnLoad = true;
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
         }
 
         public static Object FindObjectOfType(Type type)
@@ -148,28 +133,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
             return (T)Instantiate((Object)original, parent, worldPositionStays);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return Instantiate(original, position, rotation, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            var clone = (T)Instantiate((Object)original, parent, false);
-            Transform t = (clone as GameObject)?.transform ?? (clone as Component)?.transform;
-            if (t != null)
-            {
-                t.position = position;
-                t.rotation = rotation;
-            }
-            return clone;
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Instantiate(original, null, false);
         }
 
         public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)

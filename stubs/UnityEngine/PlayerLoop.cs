@@ -280,7 +280,7 @@ namespace UnityEngine
                 return;
             object result = invoke(mb, m, null);
             if (result is IEnumerator routine && !mb._destroyed && mb.gameObject.activeInHierarchy)
-                startCoroutine(mb, routine, name);
+                startCoroutine(mb, routine);
         }
 
         internal static bool callMessage(MonoBehaviour mb, string name, object value)
@@ -296,20 +296,6 @@ namespace UnityEngine
                 return false;
             invoke(mb, m, null);
             return true;
-        }
-
-        internal static object invokeByName(MonoBehaviour mb, string name, object value)
-        {
-            MethodInfo m = value != null ? findMethod(mb.GetType(), name, 1) : null;
-            if (m != null)
-                return invoke(mb, m, new[] { value });
-            m = findMethod(mb.GetType(), name, 0);
-            if (m == null)
-            {
-                Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + name + " couldn't be called.");
-                return null;
-            }
-            return invoke(mb, m, null);
         }
 
         private static object invoke(object target, MethodInfo m, object[] args)
@@ -337,16 +323,11 @@ namespace UnityEngine
             _invokes.RemoveAll(e => e.target == mb && (method == null || e.method == method));
         }
 
-        internal static bool isInvoking(MonoBehaviour mb, string method)
-        {
-            return _invokes.Any(e => e.target == mb && (method == null || e.method == method));
-        }
-
         // coroutines -----------------------------------------------------------------
 
-        internal static Coroutine startCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine startCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine(owner, routine, methodName);
+            var co = new Coroutine(owner, routine);
             owner._coroutines.Add(co);
             _coroutines.Add(co);
             co.advance();
@@ -376,9 +357,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static int frameCount { get; private set; }
 
         public static float timeScale

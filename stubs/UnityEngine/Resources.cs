@@ -79,16 +79,6 @@ namespace UnityEngine
             return Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == name);
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            string dir = Path.Combine(root, path);
-            if (!Directory.Exists(dir))
-                return new T[0];
-            return Directory.GetFiles(dir)
-                .Select(f => Load<T>(path.TrimEnd('/') + "/" + Path.GetFileNameWithoutExtension(f)))
-                .Where(a => a != null).ToArray();
-        }
-
         /// <summary>A fresh engine loads its assets anew.</summary>
         internal static void forgetLoaded()
         {
@@ -100,27 +90,11 @@ namespace UnityEngine
             return LoadAsync(path, typeof(Object));
         }
 
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object
-        {
-            return LoadAsync(path, typeof(T));
-        }
-
         public static ResourceRequest LoadAsync(string path, Type type)
         {
             var request = new ResourceRequest(Load(path, type));
             request.setDone();
             return request;
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            var op = new AsyncOperation();
-            op.setDone();
-            return op;
         }
 
         // prefabs --------------------------------------------------------------------
@@ -314,10 +288,6 @@ namespace UnityEngine
         {
         }
 
-        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text ?? ""))
-        {
-        }
-
         internal TextAsset(byte[] bytes)
         {
             _bytes = bytes;
@@ -330,11 +300,6 @@ namespace UnityEngine
                 var s = Encoding.UTF8.GetString(_bytes);
                 return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
             }
-        }
-
-        public byte[] bytes
-        {
-            get { return _bytes; }
         }
 
         public override string ToString()

@@ -16,7 +16,6 @@ namespace UnityEngine
         public Vector3 localPosition { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
         public Quaternion localRotation { get; set; } = Quaternion.identity;
-        public bool hasChanged { get; set; }
 
         public Transform parent
         {
@@ -100,14 +99,6 @@ namespace UnityEngine
                 child.SetParent(null);
         }
 
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t._parent)
-                if (t == parent)
-                    return true;
-            return false;
-        }
-
         /// <summary>
         /// Finds a child by name, or by a path of names separated by '/'. A placeholder supplies the
         /// named child it lacks, as it supplies components (it stands for prefab content unknown here).
@@ -133,11 +124,6 @@ namespace UnityEngine
             var child = new GameObject(n, gameObject.isAsset) { isPlaceholder = true };
             child.transform.SetParent(this, false);
             return child.transform;
-        }
-
-        public Transform FindChild(string n)
-        {
-            return Find(n);
         }
 
         public IEnumerator GetEnumerator()
@@ -170,27 +156,6 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-        }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             return position + rotation * Vector3.Scale(lossyScale, p);
@@ -203,34 +168,14 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
         }
 
-        public Vector3 TransformDirection(Vector3 d)
-        {
-            return rotation * d;
-        }
-
         public Vector3 InverseTransformDirection(Vector3 d)
         {
             return Quaternion.Inverse(rotation) * d;
         }
 
-        public void Translate(Vector3 translation)
-        {
-            localPosition += translation;
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z));
-        }
-
         public void Rotate(Vector3 eulers)
         {
             localRotation = localRotation * Quaternion.Euler(eulers);
-        }
-
-        public void Rotate(float x, float y, float z)
-        {
-            Rotate(new Vector3(x, y, z));
         }
     }
 
@@ -238,16 +183,7 @@ namespace UnityEngine
     {
         public enum Axis
         {
-            Horizontal,
-            Vertical
-        }
-
-        public enum Edge
-        {
-            Left,
-            Right,
-            Top,
-            Bottom
+            Horizontal
         }
 
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
@@ -259,12 +195,6 @@ namespace UnityEngine
         {
             get { return new Vector2(localPosition.x, localPosition.y); }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
-
-        public Vector3 anchoredPosition3D
-        {
-            get { return localPosition; }
-            set { localPosition = value; }
         }
 
         public Vector2 offsetMin
@@ -304,11 +234,6 @@ namespace UnityEngine
             sizeDelta = s;
         }
 
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            SetSizeWithCurrentAnchors(edge == Edge.Left || edge == Edge.Right ? Axis.Horizontal : Axis.Vertical, size);
-        }
-
         public void GetWorldCorners(Vector3[] fourCornersArray)
         {
             Rect r = rect;
@@ -316,15 +241,6 @@ namespace UnityEngine
             fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0));
             fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0));
             fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0));
-        }
-
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0);
-            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0);
-            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0);
         }
     }
 }

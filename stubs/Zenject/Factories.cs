@@ -36,10 +36,6 @@ namespace Zenject
 
     public class PlaceholderFactory<TParam1, TParam2, TValue> : PlaceholderFactoryBase<TValue>
     {
-        public virtual TValue Create(TParam1 param1, TParam2 param2)
-        {
-            return create(arg(param1), arg(param2));
-        }
     }
 
     public class PlaceholderFactory<TParam1, TParam2, TParam3, TValue> : PlaceholderFactoryBase<TValue>

@@ -7,20 +7,13 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
         public bool isLoaded { get; internal set; }
-
-        public bool IsValid()
-        {
-            return name != null;
-        }
     }
 
     public static class SceneManager
@@ -45,11 +38,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             load(sceneName, mode);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)

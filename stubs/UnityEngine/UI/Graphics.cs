@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public enum TextAnchor
     {
-        UpperLeft,
         MiddleLeft,
         MiddleCenter
     }
@@ -115,11 +114,6 @@ namespace UnityEngine.UI
             get { return m_FillAmount; }
             set { m_FillAmount = Mathf.Clamp01(value); }
         }
-
-        public override Texture mainTexture
-        {
-            get { return overrideSprite != null ? overrideSprite.texture : null; }
-        }
     }
 
     public class RawImage : MaskableGraphic
@@ -131,11 +125,6 @@ namespace UnityEngine.UI
         {
             get { return m_Texture; }
             set { m_Texture = value; }
-        }
-
-        public override Texture mainTexture
-        {
-            get { return m_Texture; }
         }
     }
 

@@ -82,12 +82,6 @@ namespace UnityEngine.UI
         [SerializeField]
         private ToggleEvent m_OnValueChanged = new ToggleEvent();
 
-        public ToggleEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
         public bool isOn
         {
             get { return m_IsOn; }
