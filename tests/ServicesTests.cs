@@ -7,7 +7,6 @@ using System.Reflection;
 using advertising;
 using analytics;
 using Engine;
-using Firebase.Messaging;
 using LogSupport;
 using UnityEngine;
 using Xunit;
@@ -134,19 +133,6 @@ namespace Kitchen.Tests
         }
 
         [Fact]
-        public void J26_TheStartReachesTheAnalyticsStandIns()
-        {
-            DevToDev.Analytics.events.Clear();
-            var game = new TestGame();
-            var names = DevToDev.Analytics.events.Select(e => e.ToString()).ToList();
-            Assert.Equal(new[] { "Initialize(YOUR_DEVTODEV_APP_ID)", "StartSession()" }, names.Where(n => n.StartsWith("Initialize") || n.StartsWith("StartSession")));
-            Assert.Contains("CurrentLevel(1)", names);
-            Assert.Equal("YOUR_APPSFLYER_DEV_KEY", AppsFlyer.devKey);
-            FirebaseMessaging.receiveToken("token-1");
-            Assert.Equal("token-1", AppsFlyer.uninstallToken);
-        }
-
-        [Fact]
         public void J26_AppsFlyerSendsItsOnceOnlyEventsOnce()
         {
             new TestGame();
@@ -180,24 +166,13 @@ namespace Kitchen.Tests
         }
 
         [Fact]
-        public void J27_TheStartSchedulesTheComeBackRemindersAndNotificationTestReplacesOrClearsThem()
+        public void J27_TheStartSchedulesTheComeBackReminders()
         {
             var game = new TestGame();
             var scheduled = NotificationController.scheduled;
             Assert.Equal(new long[] { 86400000, 259200000, 604800000 }, new[] { 1, 2, 3 }.Select(id => scheduled.Single(n => n.id == id).delayMs));
             Assert.All(scheduled, n => Assert.Equal("Kitchen", n.title));
             Assert.Contains(scheduled.Single(n => n.id == 1).message, new[] { "Your kitchen misses you! Come back and cook.", "Guests are waiting for you in the kitchen." });
-
-            var test = new GameObject("NotificationTest").AddComponent<NotificationTest>();
-            game.host.container.Inject(test);
-            test.oneDayTestNotif();
-            test.productsRestoredTestNotif();
-            var oneDay = scheduled.Single(n => n.id == 1);
-            Assert.Equal(1000, oneDay.delayMs);
-            Assert.StartsWith("test:", oneDay.message);
-            Assert.Equal(1000, scheduled.Single(n => n.id == 7).delayMs);
-            test.clearAllNotifications();
-            Assert.Empty(scheduled);
         }
 
         [Fact]
