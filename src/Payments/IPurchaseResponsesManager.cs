@@ -1,13 +1,9 @@
-using UnityEngine.Events;
-
 namespace Payments
 {
     /// <summary>
-    /// Handles the answers of purchases; raises onPurchaseFailureCloseWindow when the window
-    /// telling of a failed purchase closes.
+    /// Handles the answers of purchases.
     /// </summary>
     public interface IPurchaseResponsesManager
     {
-        UnityEvent onPurchaseFailureCloseWindow { get; }
     }
 }

@@ -1,5 +1,3 @@
-using LitJson;
-
 namespace Server
 {
     /// <summary>
@@ -7,8 +5,5 @@ namespace Server
     /// </summary>
     public interface ISTask
     {
-        JsonData getTasks();
-
-        void setTasks(JsonData tasks);
     }
 }
