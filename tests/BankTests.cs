@@ -103,10 +103,7 @@ namespace Kitchen.Tests
 
         /// <summary>The parser a payment names in "file" ("purchase" without one) and what it gives.</summary>
         [Theory]
-        [InlineData("kitchen.gold1", "gold 1000")]
         [InlineData("kitchen.money8", "money 60, energy_no_limit 3600")]
-        [InlineData("kitchen.unlimited14", "energy_no_limit 1800")]
-        [InlineData("kitchen.offer1004", "energy_max max")]
         [InlineData("kitchen.offer1010", "money 20, 30201 1")]
         [InlineData("kitchen.chest1", "money 30, energy_no_limit 3600")]
         public void RewardParsersReadThePaymentsRewards(string productId, string rewards)

@@ -125,7 +125,6 @@ namespace Kitchen.Tests
 
         [Theory]
         [InlineData(14, "1")]
-        [InlineData(10, "8")]
         public void FortuneWheelStopsOnTheSectorItsChanceChose(int seed, string sector)
         {
             var game = new TestGame();

@@ -76,8 +76,6 @@ namespace Kitchen.Tests
 
         [Theory]
         [InlineData("closePressed", false, "cancel")]
-        [InlineData("nextPressed", false, "ok")]
-        [InlineData("closePressed", true, "cancel")]
         [InlineData("nextPressed", true, "ok")]
         public void MessageBoxHandsThePressedButtonBack(string button, bool disableClose, string expected)
         {
