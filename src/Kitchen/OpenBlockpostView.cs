@@ -4,41 +4,41 @@ using UnityEngine.UI;
 
 namespace Kitchen
 {
-    /// <summary>
-    /// View for the opened blockpost: close, next, and the share choice that goes with next.
-    /// </summary>
-    public class OpenBlockpostView : MonoBehaviour, IWindowView
-    {
-        [SerializeField] private Button _closeButton;
-        [SerializeField] private Button _nextButton;
-        [SerializeField] private Toggle _share;
+	/// <summary>
+	/// View for the opened blockpost: close, next, and the share choice that goes with next.
+	/// </summary>
+	public class OpenBlockpostView : MonoBehaviour, IWindowView
+	{
+		[SerializeField] private Button _closeButton;
+		[SerializeField] private Button _nextButton;
+		[SerializeField] private Toggle _share;
 
-        private IOpenBlockpostPresenter _presenter;
+		private IOpenBlockpostPresenter _presenter;
 
-        private void Start()
-        {
-            _closeButton.onClick.AddListener(closePressed);
-            _nextButton.onClick.AddListener(nextPressed);
-        }
+		private void Start()
+		{
+			_closeButton.onClick.AddListener(closePressed);
+			_nextButton.onClick.AddListener(nextPressed);
+		}
 
-        public GameObject getGameObject()
-        {
-            return gameObject;
-        }
+		public GameObject getGameObject()
+		{
+			return gameObject;
+		}
 
-        public void init(IWindowPresenter presenter)
-        {
-            _presenter = (IOpenBlockpostPresenter) presenter;
-        }
+		public void init(IWindowPresenter presenter)
+		{
+			_presenter = (IOpenBlockpostPresenter) presenter;
+		}
 
-        public void closePressed()
-        {
-            _presenter.closePressed();
-        }
+		public void closePressed()
+		{
+			_presenter.closePressed();
+		}
 
-        public void nextPressed()
-        {
-            _presenter.nextPressed(_share.isOn);
-        }
-    }
+		public void nextPressed()
+		{
+			_presenter.nextPressed(_share.isOn);
+		}
+	}
 }
