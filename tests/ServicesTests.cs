@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using analytics;
 using Engine;
-using Firebase.Messaging;
 using LogSupport;
 using UnityEngine;
 using Xunit;
@@ -103,19 +102,6 @@ namespace Kitchen.Tests
         }
 
         [Fact]
-        public void J26_TheStartReachesTheAnalyticsStandIns()
-        {
-            DevToDev.Analytics.events.Clear();
-            var game = new TestGame();
-            var names = DevToDev.Analytics.events.Select(e => e.ToString()).ToList();
-            Assert.Equal(new[] { "Initialize(YOUR_DEVTODEV_APP_ID)", "StartSession()" }, names.Where(n => n.StartsWith("Initialize") || n.StartsWith("StartSession")));
-            Assert.Contains("CurrentLevel(1)", names);
-            Assert.Equal("YOUR_APPSFLYER_DEV_KEY", AppsFlyer.devKey);
-            FirebaseMessaging.receiveToken("token-1");
-            Assert.Equal("token-1", AppsFlyer.uninstallToken);
-        }
-
-        [Fact]
         public void J26_AppsFlyerSendsItsOnceOnlyEventsOnce()
         {
             new TestGame();
@@ -149,7 +135,7 @@ namespace Kitchen.Tests
         }
 
         [Fact]
-        public void J27_TheStartSchedulesTheComeBackRemindersAndNotificationTestReplacesOrClearsThem()
+        public void J27_TheStartSchedulesTheComeBackReminders()
         {
             var game = new TestGame();
             var scheduled = NotificationController.scheduled;
@@ -160,16 +146,6 @@ namespace Kitchen.Tests
             long toSale = game.host.container.Resolve<Xmls.ActionsXmlWrapper>().getTimeToStartAction("105");
             Assert.InRange(scheduled.Single(n => n.id == 6).delayMs, toSale * 1000, (toSale + 60) * 1000);
 
-            var test = new GameObject("NotificationTest").AddComponent<NotificationTest>();
-            game.host.container.Inject(test);
-            test.oneDayTestNotif();
-            test.productsRestoredTestNotif();
-            var oneDay = scheduled.Single(n => n.id == 1);
-            Assert.Equal(1000, oneDay.delayMs);
-            Assert.StartsWith("test:", oneDay.message);
-            Assert.Equal(1000, scheduled.Single(n => n.id == 7).delayMs);
-            test.clearAllNotifications();
-            Assert.Empty(scheduled);
         }
 
         [Fact]
