@@ -15,6 +15,8 @@ namespace KitchenHost
             for (int i = 0; i + 1 < args.Length; i++)
                 if (args[i] == "--data")
                     data = args[i + 1];
+                else if (args[i] == "--clipboard")
+                    UniClipboard.file = Path.GetFullPath(args[i + 1]);
 
             var host = new GameHost(Path.GetFullPath(data));
             host.start();

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using app;
 using Engine;
@@ -82,20 +83,17 @@ namespace Kitchen.Tests
         [Fact]
         public void CopiedProgressIsBroughtBackOnAnotherDevice()
         {
-            var game = new TestGame();
+            string clipboard = Path.GetTempFileName();
+            var game = new TestGame(clipboard: clipboard);
+            Assert.False(Game.instance.user.tutorialState.hasOwnProperty("gf1"));
             game.host.container.Resolve<IServerFacade>().tutorialUpdate(null, null, "{\"gf1\":1}");
             game.run(CloseAgreement, "click DeveloperButtonActivator.showDevConsolePopup", "click DevConsoleView(Clone).copyProgressPressed");
-            string copied = UniClipboard.GetText();
+            string copied = File.ReadAllText(clipboard);
             Assert.StartsWith("AI_KEY: {", copied);
             Assert.Contains("\nFV_KEY: {", copied);
             Assert.Contains("\nPROGRESS_KEY: ", copied);
 
-            var other = new TestGame();
-            Assert.False(Game.instance.user.tutorialState.hasOwnProperty("gf1"));
-            UniClipboard.SetText(copied);
-            other.host.container.Resolve<ProgressTransfer>().tryRestoreProgress();
-
-            new TestGame(other.dataPath);
+            new TestGame(clipboard: clipboard);
             Assert.Equal(1, (int)Game.instance.user.tutorialState["gf1"]);
         }
 

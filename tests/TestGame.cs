@@ -24,9 +24,11 @@ namespace Kitchen.Tests
         /// <summary>The game's log lines (Debug's messages), from the start on.</summary>
         public readonly List<string> log = new List<string>();
 
-        public TestGame(string dataPath = null)
+        /// <summary>clipboard: the system clipboard's file, as the host's --clipboard gives it.</summary>
+        public TestGame(string dataPath = null, string clipboard = null)
         {
             forgetEarlierGames();
+            UniClipboard.file = clipboard;
             UnityEngine.Application.logMessageReceived += (text, trace, type) => log.Add(text);
             this.dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "kitchen-test-" + Guid.NewGuid().ToString("N"));
             host = new GameHost(this.dataPath, _output);

@@ -266,6 +266,7 @@ namespace app
 
             updateInstallTime();
             ProgressTransfer pT = _container.Resolve<ProgressTransfer>();
+            pT.tryRestoreProgress();
 	        _container.Resolve<Server.ILocalServer>().init(_container);
             IResourcesAccruingController logSupport = _container.Resolve<IResourcesAccruingController>();            
             SocialManager.OnLogin += onLoginHandler;
