@@ -30,5 +30,27 @@ namespace Kitchen.Tests
             Assert.NotNull(uiManager.findWindow(typeof(AgreementPopupWindow)));
             Assert.Equal("menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
+
+        /// <summary>
+        /// The login answer's ended-tournament results ("to", "uto") open the result window after
+        /// the daily bonus, the player placed by score among the listed players.
+        /// </summary>
+        [Fact]
+        public void ReturningUserWithEndedTournamentResultsSeesThem()
+        {
+            var game = TestGame.returning(r =>
+            {
+                r["to"] = LitJson.JsonMapper.ToObject("[{\"u\":\"7\",\"n\":\"Ann\",\"s\":30,\"p\":1},{\"u\":\"8\",\"n\":\"Bob\",\"s\":3,\"p\":2}]");
+                r["uto"] = LitJson.JsonMapper.ToObject("{\"p\":2}");
+                r["u"]["tr"] = 12;
+            });
+            string screen = game.screen();
+
+            Assert.NotNull(game.host.container.Resolve<IUIManager>().findWindow(typeof(ResultTourneyWindow)));
+            Assert.Contains("_nameText \"Ann\"", screen);
+            Assert.Matches("_placeText \"2\"\\s+_nameText\\s+_scoreText \"12\"", screen);
+            game.run("click ResultTourneyView(Clone)/_closeButton");
+            Assert.Null(game.host.container.Resolve<IUIManager>().findWindow(typeof(ResultTourneyWindow)));
+        }
     }
 }

@@ -38,11 +38,17 @@ namespace PopupManagers
 		}
 
 		/// <summary>
-		/// Pushed in reverse order: the daily bonus shows first, then the first offer.
+		/// Pushed in reverse order: the daily bonus shows first, then the first offer, then the
+		/// tournament's results.
 		/// </summary>
 		private void fill()
 		{
 			_windows.Clear();
+			// "to" lists the players of the ended tournament and "uto" holds the player's own result.
+			if (_user.appPlayersTourney != null && _user.appUserTourney != null)
+			{
+				_windows.Push(() => _uiManager.showWindow(typeof(ResultTourneyWindow), -1));
+			}
 			// The server asks for the first offer with "fe".
 			if (_user.openFirstOffer && _user.firstOffer.Count > 0)
 			{
