@@ -52,5 +52,20 @@ namespace Kitchen.Tests
             game.run("click ResultTourneyView(Clone)/_closeButton");
             Assert.Null(game.host.container.Resolve<IUIManager>().findWindow(typeof(ResultTourneyWindow)));
         }
+
+        /// <summary>
+        /// The login answer's seconds before the game's update ("su") open a warning that counts
+        /// them down and then closes.
+        /// </summary>
+        [Fact]
+        public void ReturningUserIsWarnedOfTheComingUpdate()
+        {
+            var game = TestGame.returning(r => r["su"] = 3);
+
+            Assert.NotNull(game.host.container.Resolve<IUIManager>().findWindow(typeof(WarningUpdateWindow)));
+            Assert.Contains("timerTextField \"0:00:03\"", game.screen());
+            game.run("wait 4");
+            Assert.Null(game.host.container.Resolve<IUIManager>().findWindow(typeof(WarningUpdateWindow)));
+        }
     }
 }

@@ -38,12 +38,22 @@ namespace PopupManagers
 		}
 
 		/// <summary>
-		/// Pushed in reverse order: the daily bonus shows first, then the first offer, then the
-		/// tournament's results.
+		/// Pushed in reverse order: the daily bonus shows first, then the first offer, the
+		/// tournament's results and the update's warning.
 		/// </summary>
 		private void fill()
 		{
 			_windows.Clear();
+			// "su" is the seconds left before the game's update.
+			if (_user.secondsToUpdate > 0)
+			{
+				_windows.Push(() =>
+				{
+					Window window = _uiManager.showWindow(typeof(WarningUpdateWindow), -1);
+					((IWarningUpdateModel) window.model).seconds = _user.secondsToUpdate;
+					return window;
+				});
+			}
 			// "to" lists the players of the ended tournament and "uto" holds the player's own result.
 			if (_user.appPlayersTourney != null && _user.appUserTourney != null)
 			{
