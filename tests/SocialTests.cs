@@ -102,6 +102,35 @@ namespace Kitchen.Tests
             }
         }
 
+        /// <summary>
+        /// The menu's login button offers to save the progress for the first login's reward;
+        /// connecting logs in and hides the button.
+        /// </summary>
+        [Fact]
+        public void SaveProgressFromTheMenuLogsInAndHidesTheLoginButton()
+        {
+            var game = new TestGame();
+            try
+            {
+                var social = game.host.container.Resolve<ISocialManager>();
+                game.run("wait 2");
+                Game.instance.isOnline = true;
+                social.init();
+                game.run("click _fbLoginButton");
+                Assert.Contains("_rewardCount \"x5\"", game.screen());
+
+                game.run("click SaveProgressView(Clone).connectPressed", "wait 2");
+
+                Assert.True(social.isLoggedIn);
+                Assert.Null(window<TSaveProgress>(game));
+                Assert.DoesNotContain("_fbLoginButton", game.screen());
+            }
+            finally
+            {
+                FB.LogOut();
+            }
+        }
+
         [Fact]
         public void InviteWhileLoggedOutSendsNothing()
         {

@@ -1,3 +1,4 @@
+using app;
 using Engine;
 using mapLib;
 using Social;
@@ -14,6 +15,7 @@ namespace Kitchen
 	{
 		private readonly TMapNavigator _mapNavigator;
 		private readonly ISocialManager _socialManager;
+		private readonly IUIManager _uiManager;
 		private IMainMenuModel _model;
 		private IMainMenuView _view;
 
@@ -24,10 +26,11 @@ namespace Kitchen
 
 		public ScrollMapDirection scrollDirection { set; get; }
 
-		public MainMenuPresenter(TMapNavigator mapNavigator, ISocialManager socialManager)
+		public MainMenuPresenter(TMapNavigator mapNavigator, ISocialManager socialManager, IUIManager uiManager)
 		{
 			_mapNavigator = mapNavigator;
 			_socialManager = socialManager;
+			_uiManager = uiManager;
 		}
 
 		public void init(IWindowModel model, IWindowView view)
@@ -127,13 +130,13 @@ namespace Kitchen
 			_scrollProgress = progress;
 		}
 
+		/// <summary>
+		/// Opens the save-progress offer with the first login's reward: its connect logs in and
+		/// hides this login button.
+		/// </summary>
 		public void fbLogin()
 		{
-			_socialManager.login(result =>
-			{
-				if (result)
-					_view.hideFbLogInButton();
-			});
+			_uiManager.showWindow(typeof(TSaveProgress)).setData(Game.instance.gameXML["device"]["firstLogin"]);
 		}
 
 		public void fbLogOut()
