@@ -25,10 +25,12 @@ namespace Kitchen.Tests
         /// <summary>The game's log lines (Debug's messages), from the start on.</summary>
         public readonly List<string> log = new List<string>();
 
+        /// <param name="clipboard">the system clipboard's file, as the host's --clipboard gives it.</param>
         /// <param name="serverReachable">false: the game server's stand-in does not answer (offline).</param>
-        public TestGame(string dataPath = null, bool serverReachable = true)
+        public TestGame(string dataPath = null, string clipboard = null, bool serverReachable = true)
         {
             forgetEarlierGames();
+            UniClipboard.file = clipboard;
             UnityEngine.Application.logMessageReceived += (text, trace, type) => log.Add(text);
             this.dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "kitchen-test-" + Guid.NewGuid().ToString("N"));
             host = new GameHost(this.dataPath, _output, serverReachable);
