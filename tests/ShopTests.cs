@@ -99,8 +99,7 @@ namespace Kitchen.Tests
             if (what == "energy")
                 game.run("click _upPanel.buyEnergyPressed", "click BuyEnergyView(Clone).buyEnergyPressed");
 
-            // The bank opens online; offline (as here once the connection check failed) the no-connection window.
-            Assert.True(open<TBank>(game) || open<NoConnectionWindow>(game));
+            Assert.True(open<TBank>(game));
             Assert.Equal(gold, Game.instance.user.gold);
             Assert.Equal(0, Game.instance.user.money);
             Assert.Equal(0, count(20057) + count(20021));

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Kitchen.Tests
 {
-    /// <summary>J1: the start, from the host through login to the menu scene, offline.</summary>
+    /// <summary>J1: the start, from the host through login to the menu scene, online with the game server's stand-in.</summary>
     public class StartTests
     {
         [Fact]
@@ -16,6 +16,8 @@ namespace Kitchen.Tests
             Assert.NotNull(Game.instance.user);
             Assert.Equal(2200, Game.instance.user.gold);
             Assert.Equal(50, Game.instance.user.energy);
+            game.run("wait 20");
+            Assert.True(Game.instance.isOnline);
         }
 
         [Fact]
