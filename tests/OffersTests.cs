@@ -52,8 +52,12 @@ namespace Kitchen.Tests
             Assert.Contains("_newOfferAmount \"212\"", screen);
             Assert.Contains("_newOfferAmount \"1200\"", screen);
             Assert.Contains("_oldOfferAmount \"1040\"", screen);
-            game.run("click FirstOfferView(Clone).closePressed");
+
+            // A buy reaches the billing stand-in, which answers unpaid.
+            game.run("click _offerItems0", "wait 1");
             Assert.Null(window<FirstOfferPopup>(game));
+            Assert.False(((PurchaseResultModel)window<PurchaseResultWindow>(game).model).isSuccess);
+            Assert.Contains("TRANSACTION_FAILED: productId=kitchen.offer1000, descr=UserCancelled", game.log);
         }
 
         [Fact]

@@ -136,6 +136,26 @@ namespace Kitchen.Tests
             Assert.Equal(kept, Game.instance.user.tutorialState["gf1"].ToJson());
         }
 
+        /// <summary>Signed in, the progress goes to the game server as soon as the flash vars come.</summary>
+        [Fact]
+        public void SignedInProgressIsSynchronisedWithTheServer()
+        {
+            var game = new TestGame();
+            try
+            {
+                game.run("click StartScreenView(Clone).ToggleLogInLogOut", "wait 2");
+
+                Assert.Contains("[ PROGRESS SYNC SUCCESS ]", game.log);
+                var state = LitJson.JsonMapper.ToObject(File.ReadAllText(Path.Combine(game.dataPath, "gameserver.json")));
+                Assert.Equal("0", (string)state["users"]["10001"]["level"]);
+                Assert.Equal(50, (int)LitJson.JsonMapper.ToObject((string)state["users"]["10001"]["progress"])["u"]["e"]);
+            }
+            finally
+            {
+                Facebook.Unity.FB.LogOut();
+            }
+        }
+
         [Fact]
         public void OpenedPostCostsItsKeysAndIsKept()
         {

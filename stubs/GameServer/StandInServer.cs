@@ -113,7 +113,7 @@ namespace GameServer
                 lock (_commands)
                 {
                     answer = handle(context.Request);
-                    File.WriteAllText(statePath(), _state.ToJson());
+                    File.WriteAllText(statePath(), text(_state));
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(answer);
                 context.Response.ContentType = "application/json";
@@ -127,16 +127,24 @@ namespace GameServer
             var request = new Request(http);
             Func<Request, JsonData> command;
             if (!_commands.TryGetValue(request.path, out command))
-                return error(404).ToJson();
+                return text(error(404));
             try
             {
-                return command(request).ToJson();
+                return text(command(request));
             }
             catch (Exception e)
             {
                 Console.WriteLine("StandInServer: " + request.path + ": " + e.Message);
-                return error(500).ToJson();
+                return text(error(500));
             }
+        }
+
+        /// <summary>The JSON text, written afresh: JsonData.ToJson() keeps a text made before a member changed.</summary>
+        private static string text(JsonData data)
+        {
+            var writer = new JsonWriter();
+            data.ToJson(writer);
+            return writer.ToString();
         }
 
         // answers -------------------------------------------------------------------------
