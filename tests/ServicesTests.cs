@@ -102,6 +102,20 @@ namespace Kitchen.Tests
         }
 
         [Fact]
+        public void J26_TheInstallReportReachesTheGameServerOnce()
+        {
+            var first = new TestGame();
+            string state = Path.Combine(first.dataPath, "gameserver.json");
+            var installs = LitJson.JsonMapper.ToObject(File.ReadAllText(state))["installs"];
+            Assert.Equal(1, installs.Count);
+            Assert.Equal("1.0.0", (string)installs[0]["appVersion"]);
+
+            var again = new TestGame(first.dataPath);
+            Assert.Contains("INSTALL AREADY SENT", again.log);
+            Assert.Equal(1, LitJson.JsonMapper.ToObject(File.ReadAllText(state))["installs"].Count);
+        }
+
+        [Fact]
         public void J26_AppsFlyerSendsItsOnceOnlyEventsOnce()
         {
             new TestGame();
