@@ -96,6 +96,7 @@ namespace KitchenHost
                     firstOfferItems();
                     floorParts();
                     chestItems();
+                    lotteryCells();
                     mapChefs();
                     break;
                 case Scenes.game:

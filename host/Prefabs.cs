@@ -82,6 +82,22 @@ namespace KitchenHost
         }
 
         /// <summary>
+        /// The lottery window's ticket (UI/Windows/LotteryWindowView) holds the nine cells LotteryTicket fills.
+        /// </summary>
+        private static void lotteryCells()
+        {
+            var view = Resources.Load<GameObject>("UI/Windows/LotteryWindowView").GetComponent<LotteryWindowView>();
+            var ticket = (LotteryTicket)field(typeof(LotteryWindowView), "_ticket").GetValue(view);
+            var cells = (List<LotteryTicketCell>)field(typeof(LotteryTicket), "_cells").GetValue(ticket);
+            for (int i = cells.Count; i < 9; i++)
+            {
+                GameObject cell = Resources.BuildPrefab(typeof(LotteryTicketCell), "_cells" + i);
+                cell.transform.SetParent(ticket.transform, false);
+                cells.Add(cell.GetComponent<LotteryTicketCell>());
+            }
+        }
+
+        /// <summary>
         /// A map view's prefab (config/maps) holds the chefs of the maps it shows (xml/game maps' helps):
         /// a ChefInMap with its chief's id and the ChefInMapView it finds in its children, with the chef's
         /// animators, waiting and giving ("wait", "action", as the view plays them).

@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Linq;
 using app;
 using Engine;
 using LitJson;
@@ -37,16 +39,10 @@ namespace Kitchen.Tests
             }, signedIn ? signIn : (Action<TestGame>)null);
         }
 
-        /// <summary>
-        /// As the social helper's tests do, the test opens the gates the offline start keeps shut
-        /// (online, the network initialized); the game is offline again after the login.
-        /// </summary>
+        /// <summary>The start screen's Facebook login; the window that follows it closes.</summary>
         private static void signIn(TestGame game)
         {
-            Game.instance.isOnline = true;
-            game.host.container.Resolve<ISocialManager>().init();
-            game.run("click StartScreenView(Clone).ToggleLogInLogOut", "wait 2", "click FirstFBConnectView(Clone).closePressed");
-            Game.instance.isOnline = false;
+            game.run("click StartScreenView(Clone).ToggleLogInLogOut", "wait 2", "click FBConnectDiscconectView(Clone).closePressed");
         }
 
         private static bool isOpen<T>(TestGame game)
@@ -55,7 +51,7 @@ namespace Kitchen.Tests
         }
 
         [Fact]
-        public void ViralQuestShowsItsStepsAndTheWallPostStepIsRecordedByTheLocalServer()
+        public void ViralQuestShowsItsStepsAndTheWallPostGoesToBothServers()
         {
             var game = returningUser(17, r => r["vq"] = JsonMapper.ToObject(QuestUnderWay), true);
 
@@ -66,6 +62,7 @@ namespace Kitchen.Tests
 
             game.run("click ViralQuestView(Clone).tellPressed");
             Assert.DoesNotContain("_tellAbout", game.screen());
+            Assert.Contains(game.log, l => l.StartsWith("URL_ANSWER: ") && l.Contains("/v/p ok"));
             Assert.True((bool)LocalServer.instance.user.getViralQuest()["w"]);
 
             game.run("click ViralQuestView(Clone).closePressed", "click _viralButton");
@@ -86,10 +83,15 @@ namespace Kitchen.Tests
             if (status != 1)
                 return;
 
-            // The reward comes from the game server (/v/c), which the offline server does not answer.
+            // The game server pays the reward of the quest the synchronised progress completed, once.
             game.run("click ViralQuestView(Clone).getRewardPressed");
-            Assert.True(isOpen<TViralQuest>(game));
-            Assert.Equal(money, Game.instance.user.money);
+            Assert.False(isOpen<TViralQuest>(game));
+            Assert.Equal(money + 10, Game.instance.user.money);
+            Assert.Equal(money + 10, LocalServer.instance.user.getMoney());
+            int errors = game.log.Count(l => l.Contains("HTTP_SERVICE_ERROR: 403"));
+            game.host.container.Resolve<Net.IServerFacade>().viralComplete(null, null);
+            game.run("wait 1");
+            Assert.Equal(errors + 1, game.log.Count(l => l.Contains("HTTP_SERVICE_ERROR: 403")));
         }
 
         [Fact]
@@ -197,6 +199,31 @@ namespace Kitchen.Tests
             Assert.Contains("_points \"25\"", game.screen());
             double left = Game.instance.tourXML.getTourAttribute("end_time") - Game.instance.serverTime;
             Assert.Contains("_timeLeft \"" + ((long)left / 3600) + ":", game.screen());
+        }
+
+        /// <summary>
+        /// A tournament the signed-in player scored in ends (the game server's record of it moves into
+        /// the past): the next sign-in brings its results once, and the start shows them.
+        /// </summary>
+        [Fact]
+        public void AnEndedTournamentsResultsComeWithTheNextSignInOnce()
+        {
+            var game = returningUser(4, r => r["u"]["tr"] = 25, true);
+            string file = Path.Combine(game.dataPath, "gameserver.json");
+            JsonData state = JsonMapper.ToObject(File.ReadAllText(file));
+            state["users"]["10001"]["tournament"]["end"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1;
+            File.WriteAllText(file, state.ToJson());
+
+            for (int start = 0; start < 2; start++)
+            {
+                game = new TestGame(game.dataPath);
+                game.run("click AgreementPopupView(Clone).closePressed");
+                signIn(game);
+                game.run("click StartScreenView(Clone).StartGame", "wait 2");
+                Assert.Equal(start == 0, isOpen<ResultTourneyWindow>(game));
+                if (start == 0)
+                    Assert.Matches("_placeText \"1\"\\s+_nameText \"Alex\"\\s+_scoreText \"25\"\\s+_rewardText \"50\"", game.screen());
+            }
         }
     }
 }

@@ -101,6 +101,34 @@ namespace Kitchen.Tests
             Assert.Equal(2400, Game.instance.user.gold);
         }
 
+        /// <summary>
+        /// Signed in, the game server keeps the daily row: it hands today's day over with the login,
+        /// the window pays its online reward (day 1: 100 gold), and the server takes it once a day.
+        /// </summary>
+        [Fact]
+        public void SignedInTheDailyBonusIsTheGameServersAndComesOnceADay()
+        {
+            var game = newUserWithoutTutorial();
+            for (int start = 0; start < 2; start++)
+            {
+                if (start > 0)
+                {
+                    game = new TestGame(game.dataPath);
+                    game.run("click AgreementPopupView(Clone).closePressed");
+                }
+                game.run("click StartScreenView(Clone).ToggleLogInLogOut", "wait 2", "click FBConnectDiscconectView(Clone).closePressed",
+                    "click StartScreenView(Clone).StartGame");
+                Assert.Equal(start == 0, ui(game).findWindow(typeof(TDailyBonusWindow)) != null);
+                if (start == 0)
+                {
+                    Assert.Equal("Day 1", activeDay());
+                    game.run("click DailyBonusView(Clone).receivePressed");
+                    Assert.Equal(2300, Game.instance.user.gold);
+                    Assert.Equal(2300, LocalServer.instance.user.getGold());
+                }
+            }
+        }
+
         /// <summary>Spins the open wheel (its chance seeded, if given) and returns the log of the spin.</summary>
         private static string spinWheel(TestGame game, int? seed)
         {
@@ -222,9 +250,16 @@ namespace Kitchen.Tests
             Assert.NotNull(ui(game).findWindow(typeof(LotteryExchangeWindow)));
             Assert.Contains("_doneTF \"Done! Exchange your fish for a ticket\"", game.screen());
             Assert.Equal(5, ((SBaseUser)LocalServer.instance.user).getTokens());
-            // The exchange goes to the game server only (a whitelisted command): offline nothing answers.
+            // The game server exchanges the fish for a ticket, and the ticket for a bank factor, which the chosen cell shows.
             game.run("click LotteryExchangeWindowView(Clone).onExchangeClick");
-            Assert.NotNull(ui(game).findWindow(typeof(LotteryExchangeWindow)));
+            Assert.Null(ui(game).findWindow(typeof(LotteryExchangeWindow)));
+            Assert.NotNull(ui(game).findWindow(typeof(LotteryWindow)));
+            // The ticket's coins animation ends (an animation event).
+            game.run("click _cells4.onCellClick", "click _ticket.clearAnimation");
+            string factor = Regex.Match(game.screen(), @"_cells4\n\s+rewardPurple\n\s+rewardTF ""([0-9.]+)""").Groups[1].Value;
+            Assert.Contains("_rewardTf \"" + factor + "\"", game.screen());
+            Assert.Equal(float.Parse(factor) > 1 ? float.Parse(factor) : 0, Game.instance.user.bankFactor);
+            game.run("click LotteryWindowView(Clone).onTakeClick");
             Assert.Null(ui(game).findWindow(typeof(LotteryWindow)));
         }
     }

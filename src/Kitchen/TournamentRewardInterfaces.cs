@@ -8,7 +8,7 @@ namespace Kitchen
 	{
 		void close (bool isCanceled);
 		/// <summary>
-		/// Reward value in the window.
+		/// Reward in the window: its range id, the tournament's place.
 		/// </summary>
 		void setData (int value);
 		Sprite getImage (string idKey);

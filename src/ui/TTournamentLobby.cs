@@ -10,8 +10,9 @@ namespace ui
 {
 	/// <summary>
 	/// Tournament icon of the map. active tells whether a tournament of the tournament data is
-	/// running for a logged-in player, which is when levels earn tournament points; the icon opens
-	/// the tournament info window.
+	/// running for a logged-in player, which is when levels earn tournament points; the player
+	/// enters it on the game server by asking its players' list. The icon opens the tournament info
+	/// window.
 	/// </summary>
 	public class TTournamentLobby : MonoBehaviour
 	{
@@ -20,6 +21,9 @@ namespace ui
 
 		[Inject]
 		private readonly ISocialManager _socialManager;
+
+		[Inject]
+		private readonly Net.IServerFacade _serverFacade;
 
 		[SerializeField]
 		private Button _button;
@@ -60,6 +64,8 @@ namespace ui
 			         && now >= tour.getTourAttribute("start_time") && now <= tour.getTourAttribute("end_time");
 			rewards = tour.getRewards();
 			gameObject.SetActive(active);
+			if (active)
+				_serverFacade.sendTourneyGetList(null, null);
 		}
 	}
 }

@@ -112,6 +112,11 @@ namespace GameServer
             {
                 JsonData auth = JsonMapper.ToObject((string)user["progress"]);
                 auth["c"] = int.Parse((string)user["level"]);
+                // In the login answer's shape, which the client merges as it stands: the progress nests
+                // the gifts, tasks and items under their own key, the askers under "u".
+                foreach (string[] nest in new[] { new[] { "g", "g" }, new[] { "t", "t" }, new[] { "i", "i" }, new[] { "ur", "u" }, new[] { "pr", "u" } })
+                    if (auth.ContainsKey(nest[0]) && auth[nest[0]].IsObject && auth[nest[0]].ContainsKey(nest[1]))
+                        auth[nest[0]] = auth[nest[0]][nest[1]];
                 vars["auth"] = auth;
             }
             return response(vars);

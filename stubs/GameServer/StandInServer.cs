@@ -113,7 +113,10 @@ namespace GameServer
                 lock (_commands)
                 {
                     answer = handle(context.Request);
-                    File.WriteAllText(statePath(), _state.ToJson());
+                    // Written through a writer: JsonData.ToJson() keeps its first text while only nested values change.
+                    var state = new JsonWriter();
+                    _state.ToJson(state);
+                    File.WriteAllText(statePath(), state.ToString());
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(answer);
                 context.Response.ContentType = "application/json";
