@@ -91,7 +91,8 @@ namespace GameServer
         {
             JsonData vars = JsonMapper.ToObject(_flashVarsTemplate);
             JsonData user = this.user(r.uid);
-            if (!user.ContainsKey("authKey"))
+            bool first = !user.ContainsKey("authKey");
+            if (first)
                 user["authKey"] = Guid.NewGuid().ToString("N");
             user["session"] = Guid.NewGuid().ToString("N");
             JsonData init = vars["init"];
@@ -112,6 +113,17 @@ namespace GameServer
             {
                 JsonData auth = JsonMapper.ToObject((string)user["progress"]);
                 auth["c"] = int.Parse((string)user["level"]);
+                // In the login answer's shape, as the client merges it: some parts nest a level deeper in the progress.
+                auth["g"] = auth["g"]["g"];
+                auth["ct"] = auth["t"]["c"];
+                auth["t"] = auth["t"]["t"];
+                auth["oi"] = auth["i"]["e"];
+                auth["i"] = auth["i"]["i"];
+                auth["ur"] = auth["ur"]["u"];
+                auth["pr"] = auth["pr"]["u"];
+                // The first sign-in's reward ("dl"), paid by the client on the user's first flash vars only.
+                auth["dl"] = obj();
+                auth["dl"]["s"] = first;
                 vars["auth"] = auth;
             }
             return response(vars);

@@ -113,7 +113,10 @@ namespace GameServer
                 lock (_commands)
                 {
                     answer = handle(context.Request);
-                    File.WriteAllText(statePath(), _state.ToJson());
+                    // JsonData.ToJson() keeps its first text and misses later changes of members.
+                    var text = new JsonWriter();
+                    _state.ToJson(text);
+                    File.WriteAllText(statePath(), text.ToString());
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(answer);
                 context.Response.ContentType = "application/json";

@@ -16,6 +16,7 @@ namespace UnityEngine
     {
         private static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
         private readonly string _url;
+        private readonly int _frame = Time.frameCount;
         private byte[] _bytes = new byte[0];
         private string _error;
         private bool _disposed;
@@ -64,7 +65,7 @@ namespace UnityEngine
 
         public override bool keepWaiting
         {
-            get { return false; }
+            get { return !isDone; }
         }
 
         public string url
@@ -72,14 +73,15 @@ namespace UnityEngine
             get { return _url; }
         }
 
+        /// <summary>As in Unity, not in the frame that made the request.</summary>
         public bool isDone
         {
-            get { return true; }
+            get { return Time.frameCount > _frame; }
         }
 
         public float progress
         {
-            get { return 1f; }
+            get { return isDone ? 1f : 0f; }
         }
 
         public string error
