@@ -2,7 +2,8 @@
 // and feed shares. FB.Init succeeds; the player starts logged out; logging in signs in the local user
 // whose profile and friends are read from facebook.json beside this file (copied to the output).
 // Graph calls answer from that file as JSON text. Requests and shares are not sent: they are kept in
-// FB.sent, where a test can read them, and answer success.
+// FB.sent, where a test can read them, and answer success. The file's "progress" (of the friends who
+// play) is read by the game server's stand-in (stubs/GameServer/SocialCommands.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -124,10 +124,13 @@ namespace GameServer
                 // The first sign-in's reward ("dl"), paid by the client on the user's first flash vars only.
                 auth["dl"] = obj();
                 auth["dl"]["s"] = first;
+                addSocialData(r, auth);
                 vars["auth"] = auth;
             }
             return response(vars);
         }
+
+        partial void addSocialData(Request r, JsonData auth);
 
         /// <summary>Keeps the user's progress; answers with what changed on the server since ("ud").</summary>
         private JsonData syncProgress(Request r)
