@@ -16,6 +16,7 @@ namespace Kitchen
 		private readonly TMapNavigator _mapNavigator;
 		private readonly ISocialManager _socialManager;
 		private readonly IUIManager _uiManager;
+		private readonly ui.ITFriends _friends;
 		private IMainMenuModel _model;
 		private IMainMenuView _view;
 
@@ -26,11 +27,16 @@ namespace Kitchen
 
 		public ScrollMapDirection scrollDirection { set; get; }
 
-		public MainMenuPresenter(TMapNavigator mapNavigator, ISocialManager socialManager, IUIManager uiManager)
+		/// <summary>
+		/// The friends (one for the game) load who of the user's friends play once the user is
+		/// logged in; their progress places them on the map's floors.
+		/// </summary>
+		public MainMenuPresenter(TMapNavigator mapNavigator, ISocialManager socialManager, IUIManager uiManager, ui.ITFriends friends)
 		{
 			_mapNavigator = mapNavigator;
 			_socialManager = socialManager;
 			_uiManager = uiManager;
+			_friends = friends;
 		}
 
 		public void init(IWindowModel model, IWindowView view)
@@ -38,6 +44,7 @@ namespace Kitchen
 			_model = (IMainMenuModel) model;
 			_view = (IMainMenuView) view;
 			_mapNavigator.OnChanged += onNavigatorChanged;
+			_friends.OnChanged += onFriendsChanged;
 
 			if (_socialManager.isLoggedIn)
 				_view.hideFbLogInButton();
@@ -47,6 +54,13 @@ namespace Kitchen
 		public void destroy()
 		{
 			_mapNavigator.OnChanged -= onNavigatorChanged;
+			_friends.OnChanged -= onFriendsChanged;
+		}
+
+		private void onFriendsChanged(string field, object prev, object curr)
+		{
+			if (field == "friendsUpdated")
+				Game.instance.initFriendsProgress();
 		}
 
 		private void onNavigatorChanged(string field, object prev, object curr)

@@ -38,8 +38,8 @@ namespace PopupManagers
 		}
 
 		/// <summary>
-		/// Pushed in reverse order: the daily bonus shows first, then the first offer, the
-		/// tournament's results and the update's warning.
+		/// Pushed in reverse order: the birthday's greeting shows first, then the daily bonus, the
+		/// first offer, the tournament's results and the update's warning.
 		/// </summary>
 		private void fill()
 		{
@@ -68,6 +68,12 @@ namespace PopupManagers
 			if (_user.dailyBonusData != null && _user.dailyBonusData.IsObject)
 			{
 				_windows.Push(() => _uiManager.showWindow(typeof(TDailyBonusWindow), -1).setData(_user.dailyBonusData));
+			}
+			// "x" asks for the birthday's greeting: once.
+			if (_user.needShowBDWin != 0)
+			{
+				_user.needShowBDWin = 0;
+				_windows.Push(() => _uiManager.showWindow(typeof(THappyBirthdayWindow), -1));
 			}
 		}
 	}
