@@ -91,7 +91,8 @@ namespace GameServer
         {
             JsonData vars = JsonMapper.ToObject(_flashVarsTemplate);
             JsonData user = this.user(r.uid);
-            if (!user.ContainsKey("authKey"))
+            bool first = !user.ContainsKey("authKey");
+            if (first)
                 user["authKey"] = Guid.NewGuid().ToString("N");
             user["session"] = Guid.NewGuid().ToString("N");
             JsonData init = vars["init"];
@@ -112,15 +113,24 @@ namespace GameServer
             {
                 JsonData auth = JsonMapper.ToObject((string)user["progress"]);
                 auth["c"] = int.Parse((string)user["level"]);
-                // In the login answer's shape, which the client merges as it stands: the progress nests
-                // the gifts, tasks and items under their own key, the askers under "u".
-                foreach (string[] nest in new[] { new[] { "g", "g" }, new[] { "t", "t" }, new[] { "i", "i" }, new[] { "ur", "u" }, new[] { "pr", "u" } })
-                    if (auth.ContainsKey(nest[0]) && auth[nest[0]].IsObject && auth[nest[0]].ContainsKey(nest[1]))
-                        auth[nest[0]] = auth[nest[0]][nest[1]];
+                // In the login answer's shape, as the client merges it: some parts nest a level deeper in the progress.
+                auth["g"] = auth["g"]["g"];
+                auth["ct"] = auth["t"]["c"];
+                auth["t"] = auth["t"]["t"];
+                auth["oi"] = auth["i"]["e"];
+                auth["i"] = auth["i"]["i"];
+                auth["ur"] = auth["ur"]["u"];
+                auth["pr"] = auth["pr"]["u"];
+                // The first sign-in's reward ("dl"), paid by the client on the user's first flash vars only.
+                auth["dl"] = obj();
+                auth["dl"]["s"] = first;
+                addSocialData(r, auth);
                 vars["auth"] = auth;
             }
             return response(vars);
         }
+
+        partial void addSocialData(Request r, JsonData auth);
 
         /// <summary>Keeps the user's progress; answers with what changed on the server since ("ud").</summary>
         private JsonData syncProgress(Request r)
