@@ -56,10 +56,18 @@ namespace GameServer
             _commands["/mo/p"] = r => withBonusData(r, flashVars(r));
         }
 
+        /// <summary>The server's config files, read once.</summary>
+        private static readonly Dictionary<string, XmlDocument> _xml = new Dictionary<string, XmlDocument>();
+
         private static XmlDocument xml(string path)
         {
-            var doc = new XmlDocument();
-            doc.LoadXml(Resources.Load<TextAsset>(path).text);
+            XmlDocument doc;
+            if (!_xml.TryGetValue(path, out doc))
+            {
+                doc = new XmlDocument();
+                doc.LoadXml(Resources.Load<TextAsset>(path).text);
+                _xml[path] = doc;
+            }
             return doc;
         }
 
