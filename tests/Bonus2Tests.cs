@@ -203,7 +203,9 @@ namespace Kitchen.Tests
 
         /// <summary>
         /// A tournament the signed-in player scored in ends (the game server's record of it moves into
-        /// the past): the next sign-in brings its results once, and the start shows them.
+        /// the past): the next sign-in brings its results once, and the start shows them; the end
+        /// message's reward window claims the place's reward once, though that sign-in entered the
+        /// running tournament.
         /// </summary>
         [Fact]
         public void AnEndedTournamentsResultsComeWithTheNextSignInOnce()
@@ -213,6 +215,7 @@ namespace Kitchen.Tests
             JsonData state = JsonMapper.ToObject(File.ReadAllText(file));
             state["users"]["10001"]["tournament"]["end"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1;
             File.WriteAllText(file, state.ToJson());
+            int gold = 0;
 
             for (int start = 0; start < 2; start++)
             {
@@ -221,9 +224,19 @@ namespace Kitchen.Tests
                 signIn(game);
                 game.run("click StartScreenView(Clone).StartGame", "wait 2");
                 Assert.Equal(start == 0, isOpen<ResultTourneyWindow>(game));
-                if (start == 0)
-                    Assert.Matches("_placeText \"1\"\\s+_nameText \"Alex\"\\s+_scoreText \"25\"\\s+_rewardText \"50\"", game.screen());
+                if (start == 1)
+                    break;
+                Assert.Matches("_placeText \"1\"\\s+_nameText \"Alex\"\\s+_scoreText \"25\"\\s+_rewardText \"50\"", game.screen());
+                gold = LocalServer.instance.user.getGold() + 50;
+                game.run("click ResultTourneyView(Clone)/_closeButton", "click _upPanel.messagesPressed",
+                    "click _messagesItemPrefab(Clone)/_blueButton#0", "click GiftFromFriendsView(Clone).getPressed", "wait 1");
+                Assert.Contains("_goldCountText \"" + gold + "\"", game.screen());
             }
+            Assert.Equal(gold, LocalServer.instance.user.getGold());
+            string refused = null;
+            game.host.container.Resolve<Net.IServerFacade>().getTournamentReward(null, e => refused = e, "1");
+            game.run("wait 1");
+            Assert.Contains("403", refused);
         }
     }
 }

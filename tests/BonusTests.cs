@@ -255,10 +255,12 @@ namespace Kitchen.Tests
             Assert.Null(ui(game).findWindow(typeof(LotteryExchangeWindow)));
             Assert.NotNull(ui(game).findWindow(typeof(LotteryWindow)));
             // The ticket's coins animation ends (an animation event).
+            float before = Game.instance.user.bankFactor;
             game.run("click _cells4.onCellClick", "click _ticket.clearAnimation");
             string factor = Regex.Match(game.screen(), @"_cells4\n\s+rewardPurple\n\s+rewardTF ""([0-9.]+)""").Groups[1].Value;
             Assert.Contains("_rewardTf \"" + factor + "\"", game.screen());
-            Assert.Equal(float.Parse(factor) > 1 ? float.Parse(factor) : 0, Game.instance.user.bankFactor);
+            // A drawn factor of 1 leaves the factor from before the ticket.
+            Assert.Equal(float.Parse(factor) > 1 ? float.Parse(factor) : before, Game.instance.user.bankFactor);
             game.run("click LotteryWindowView(Clone).onTakeClick");
             Assert.Null(ui(game).findWindow(typeof(LotteryWindow)));
         }

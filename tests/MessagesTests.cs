@@ -1,4 +1,3 @@
-using advertising;
 using app;
 using Engine;
 using Engine.Net;
@@ -100,7 +99,11 @@ namespace Kitchen.Tests
             game.run("click ErrorPopupView(Clone).closePressed");
             Assert.Null(ui(game).findWindow(typeof(ErrorPopupWindow)));
 
-            game.host.container.Resolve<AdsViewController>().showDeferredRewardWindow();
+            // The bank's get-for-free (gems tab) shows the offer wall, whose close shows the popup.
+            game.run("wait 10", "click _upPanel.moneyBankPressed");
+            Assert.Contains("getForFreeBtn", game.screen());
+            game.run("click BankView(Clone).getForFreePressed");
+            Assert.Contains(game.log, l => l == "[AD] I got OfferwallOpenedEvent");
             Assert.NotNull(ui(game).findWindow(typeof(AdOfferWallClosePopupWindow)));
             game.run("click AdOfferWallClosePopupView(Clone).closePressed");
             Assert.Null(ui(game).findWindow(typeof(AdOfferWallClosePopupWindow)));

@@ -107,19 +107,26 @@ namespace Kitchen.Tests
             Assert.Equal(5, Game.instance.user.money);
         }
 
-        /// <summary>J19: after a login the friends who play stand on the map's floors by their levels.</summary>
+        /// <summary>
+        /// J19: after a login the friends who play stand on the map's floors by their levels, once
+        /// each after a log-out and log-in in the same session.
+        /// </summary>
         [Fact]
         public void FriendsWhoPlayStandOnTheMapByTheirLevels()
         {
             var game = loggedIn();
 
             Assert.Equal(new[] { "Maria", "Sam" }, Game.instance.user.appFriends.Select(f => f.firstname));
-            Assert.Equal("10002", Game.instance.friendsMapProgress["10"].Single().uid);
-            Assert.Equal("10003", Game.instance.friendsMapProgress["3"].Single().uid);
             // The floors' pointers show the levels (from 1): the user's, Sam's and Maria's.
             string screen = game.screen();
             Assert.Contains("pointers1 \"4\"", screen);
             Assert.Contains("pointers2 \"11\"", screen);
+            for (int login = 0; login < 2; login++)
+            {
+                Assert.Equal("10002", Game.instance.friendsMapProgress["10"].Single().uid);
+                Assert.Equal("10003", Game.instance.friendsMapProgress["3"].Single().uid);
+                logInAgain(game);
+            }
         }
 
         /// <summary>

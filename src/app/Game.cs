@@ -1849,8 +1849,7 @@ namespace app
         }
 
         /// <summary>
-        /// Friends are grouped by level as a string key. Calling this twice adds every friend a
-        /// second time.
+        /// Friends are grouped by level as a string key, afresh at each call.
         /// </summary>
         public void initFriendsProgress()
         {
@@ -1858,6 +1857,7 @@ namespace app
             {
                 return;
             }
+            friendsMapProgress.Clear();
             foreach (BaseUser baseUser in user.appFriends)
             {
                 List<BaseUser> mapFriendsCount;               

@@ -329,7 +329,8 @@ namespace GameServer
 
         /// <summary>
         /// The running tournament's players, which the asking user enters ("to", empty when none
-        /// runs); their ended tournament is kept until its results went out.
+        /// runs); their ended tournament is kept until its results went out, and its unclaimed
+        /// reward until it is claimed.
         /// </summary>
         private JsonData tournamentList(Request r)
         {
@@ -342,9 +343,12 @@ namespace GameServer
             JsonData user = this.user(r.uid), entered = value(user, "tournament");
             if (entered == null || entered.ContainsKey("reported"))
             {
+                JsonData reward = value(entered, "reward");
                 entered = user["tournament"] = obj();
                 entered["i"] = start;
                 entered["end"] = end;
+                if (reward != null)
+                    entered["reward"] = reward;
             }
             if ((int)entered["i"] == start)
                 answer["to"] = players(start);

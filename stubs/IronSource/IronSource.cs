@@ -1,8 +1,9 @@
 // Stands in for the ironSource ads SDK (IronSource.Agent, IronSourceEvents, IronSourceConfig,
 // IronSourceAdUnits, IronSourcePlacement, IronSourceError). Once initialized with the rewarded
 // video unit, a rewarded video is always available; showing it raises what a watched video raises:
-// opened, rewarded (each placement rewards one item named after it) and closed. The offer wall
-// is never available: showing it answers its show-failed event.
+// opened, rewarded (each placement rewards one item named after it) and closed. Once initialized
+// with the offer wall unit, the offer wall is available; showing it raises what an opened and then
+// closed offer wall raises. No offer can be completed here: asking for credits answers none.
 using System;
 using System.Collections.Generic;
 
@@ -15,7 +16,7 @@ public class IronSource
         get { return _agent; }
     }
 
-    private bool _rewardedVideo;
+    private bool _rewardedVideo, _offerwall;
 
     public static string unityVersion()
     {
@@ -38,6 +39,7 @@ public class IronSource
     public void init(string appKey, params string[] adUnits)
     {
         _rewardedVideo = Array.IndexOf(adUnits, IronSourceAdUnits.REWARDED_VIDEO) >= 0;
+        _offerwall = Array.IndexOf(adUnits, IronSourceAdUnits.OFFERWALL) >= 0;
     }
 
     public void onApplicationPause(bool isPaused)
@@ -70,12 +72,15 @@ public class IronSource
 
     public bool isOfferwallAvailable()
     {
-        return false;
+        return _offerwall;
     }
 
     public void showOfferwall()
     {
-        IronSourceEvents.offerwallShowFailed();
+        if (_offerwall)
+            IronSourceEvents.offerwallShown();
+        else
+            IronSourceEvents.offerwallShowFailed();
     }
 
     public void getOfferwallCredits()
@@ -116,6 +121,12 @@ public static class IronSourceEvents
     internal static void rewardedVideoShowFailed()
     {
         onRewardedVideoAdShowFailedEvent?.Invoke(noAds());
+    }
+
+    internal static void offerwallShown()
+    {
+        onOfferwallOpenedEvent?.Invoke();
+        onOfferwallClosedEvent?.Invoke();
     }
 
     internal static void offerwallShowFailed()
