@@ -112,8 +112,8 @@ public class DoorData : MonoBehaviour
   {
     if (idleAnimator == null) return;
 
-    idleAnimator.SetBool("idle", true);
-    idleAnimator.SetBool("open", false);
+    idleAnimator.SetBool("idle", false);
+    idleAnimator.SetBool("open", true);
   }
 
   public void showCursor()
