@@ -92,8 +92,8 @@ namespace Engine.Bindings
         {
             var value = BindingHelper.getData(sourceObject, desc.valuePropertyName[0]);
             var text = value as string;
-            // A null value throws here.
-            return text ?? value.ToString();
+            // A null value yields empty text.
+            return text ?? (value != null ? value.ToString() : string.Empty);
         }
 
         private static string createFormattedText(TextBindigDesc desc, ILocalization localization, object sourceObject)
