@@ -48,19 +48,20 @@ namespace Engine.Bindings {
 
         public void refresh()
         {
+            // Drops the previous subscription first so repeated refresh calls do not register
+            // OnChanged twice.
+            if(_isSubscribed)
+            {
+                _isSubscribed = false;
+                ((IObservable)_sourceObject).OnChanged -= OnChanged;
+            }
+
             findSourceObject();
             applyBinding();
 
             var incc = _sourceObject as IObservable;
             if(updateType == UpdateType.listenField && incc != null)
             {
-                // Drops the previous subscription first so repeated refresh calls do not register
-                // OnChanged twice.
-                if(_isSubscribed)
-                {
-                    _isSubscribed = false;
-                    incc.OnChanged -= OnChanged;
-                }
                 incc.OnChanged += OnChanged;
                 _isSubscribed = true;
             }
@@ -73,8 +74,7 @@ namespace Engine.Bindings {
 
             if(_isSubscribed)
             {
-                // Unsubscribes from the current source only; a source replaced by an earlier
-                // refresh keeps its handler.
+                // Unsubscribes from the current source; earlier sources were dropped by refresh.
                 var incc = (IObservable)_sourceObject;
                 incc.OnChanged -= OnChanged;
             }
