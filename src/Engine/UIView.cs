@@ -59,6 +59,7 @@ namespace Engine
 				maskImage.enabled = false;
 			}
 			
+			go.transform.SetParent(null, false);
 			Destroy(go);
 		}
 
