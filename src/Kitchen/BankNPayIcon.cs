@@ -66,15 +66,19 @@ namespace Kitchen
 				StopCoroutine(_hideTooltipCoroutine);
 				_hideTooltipCoroutine = null;
 			}
+			if (_languageSource != null)
+				_languageSource.OnChanged -= changeLanguage;
 			instance = null;
 		}
 
 		/// <summary>
-		/// Subscribes to language changes so both texts follow the active language; there is no
-		/// matching unsubscribe.
+		/// Subscribes to language changes so both texts follow the active language; any earlier
+		/// subscription is removed first, and the handler is removed on destroy.
 		/// </summary>
 		public void initialize(ILanguageSource langSource)
 		{
+			if (_languageSource != null)
+				_languageSource.OnChanged -= changeLanguage;
 			_languageSource = langSource;
 			_languageSource.OnChanged += changeLanguage;
 			gameObject.SetActive(true);
