@@ -43,6 +43,7 @@ namespace Kitchen
 		private Timer _timer;
 		private IBankWithOfferPresenter _presenter;
 		private double _multiplier = 1;
+		private bool _closing;
         /// <summary>
         /// Start runs after init has set the presenter, so initWindow and switchTabs can read
         /// _presenter.model.
@@ -50,6 +51,7 @@ namespace Kitchen
         private void Start()
         {
             initWindow();
+            if (_closing) return;
             switchTabs(_presenter.model.isGold);
         }
 
@@ -118,8 +120,8 @@ namespace Kitchen
 			// second later.
 			_timerTF.text = Game.instance.getText("CLIENTS_LEFT") + ": " + TOfferBuyAgain.instance.timerString;
 			_description.text = _presenter.model.isGold ? Game.instance.getText("BUY_AGAIN_GOLD").Replace("%COUNT%", _multiplier.ToString()) : Game.instance.getText("BUY_AGAIN_MONEY").Replace("%COUNT%", _multiplier.ToString());
-			// Gold positions are built first, then money; each call checks the offer data again
-			// and closes the window if a field is missing.
+			// Gold positions are built first, then money; the first call that finds a field
+			// missing closes the window and the remaining calls are skipped.
 			for(int i = 0; i < _POSITIONS_COUNT; i++)
 			{
 				initPosition(true, i);
@@ -128,6 +130,7 @@ namespace Kitchen
 			{
 				initPosition(false, i);
 			}
+			if(_closing) return;
 			
 			// The label only keeps updating while the shared offer is running; otherwise it keeps
 			// the text set above.
@@ -153,8 +156,10 @@ namespace Kitchen
 		/// array; the array needs at least _POSITIONS_COUNT entries.
 		/// </summary>
 		private void initPosition(bool gold, int i) {
+			if(_closing) return;
 			if(!JsonDataAdapter.hasOwnProperty(Game.instance.user.offerBuyAgain, "g") || !JsonDataAdapter.hasOwnProperty(Game.instance.user.offerBuyAgain, "m") || !JsonDataAdapter.hasOwnProperty(Game.instance.user.offerBuyAgain, "c"))
 			{
+				_closing = true;
 				closePressed();
 				return;
 			}
