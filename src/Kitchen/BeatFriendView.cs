@@ -66,7 +66,10 @@ namespace Kitchen
 
             WWW www = new WWW(iconUrl);
             yield return www;
-            image.texture = www.texture;
+            if (string.IsNullOrEmpty(www.error))
+            {
+                image.texture = www.texture;
+            }
             www.Dispose();
         }
 
