@@ -172,6 +172,7 @@ namespace Kitchen
 
         public void onAskFriends()
         {
+            closeWithoutOffers = true;
             close(false);
             if (app.Game.instance.user.appFriends != null && app.Game.instance.user.appFriends.Count > 0)
             {
@@ -192,7 +193,10 @@ namespace Kitchen
         private void isLoggedIn(bool success)
         {
             if (success)
+            {
+                closeWithoutOffers = true;
                 close(false);
+            }
         }
 
         public void buyUnlimitedPack(string purchseId)
