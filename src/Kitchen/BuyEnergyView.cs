@@ -144,8 +144,7 @@ namespace Kitchen
             string[] available = new string[] { "14", "15", "16", "17" };
             // Items keeps ids 14 to 17 whose status is not "0", in that order, then adds pack 13.
             // The unlimited buttons use items[0] and items[1], and the real-money button uses
-            // items[2], so exactly two of 14 to 17 must be active. Any other number sends the
-            // wrong product or fails on the index.
+            // the last entry, which is always pack 13.
             for (int i = 0; i < available.Length; i++)
             {
                 XmlNode item = _paymentsXml.paymentsXml().findChild(x => x.attrAsString("id") == available[i]);
@@ -255,9 +254,8 @@ namespace Kitchen
 
         public void buyForRealPressed()
         {
-            // Index 2 is pack 13 only if exactly two unlimited packs were added before it in
-            // Start.
-            _presenter.buyForRealPressed(items[2]);
+            // Pack 13 is always the last entry added in Start.
+            _presenter.buyForRealPressed(items[items.Count - 1]);
         }
 
         public void buyUnlimited1Pressed()
