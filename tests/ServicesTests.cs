@@ -102,6 +102,17 @@ namespace Kitchen.Tests
         }
 
         [Fact]
+        public void J25_AnAdsEnergyRewardNeverLowersEnergyAboveItsCap()
+        {
+            var game = TestGame.returning(r => { r["u"]["e"] = 60; r["u"]["et"] = Server.LocalServer.instance.unixTime; });
+            game.openDevConsole();
+            game.run("click DevConsoleView(Clone).showRestoreProductsAdPressed", "click ChiefRewardPopupView(Clone).closePressed");
+
+            Assert.Equal(60, app.Game.instance.user.energy);
+            Assert.Equal(60, Server.LocalServer.instance.user.getEnergy());
+        }
+
+        [Fact]
         public void J26_TheInstallReportReachesTheGameServerOnce()
         {
             var first = new TestGame();

@@ -135,8 +135,9 @@ namespace Kitchen {
 							// energy to 50, not 55. Energy from other rewards is not capped.
 							int tempCount = app.Game.instance.user.energy + count;
 							if (tempCount > 50) {
-								app.Game.instance.user.energy = 50;
-								LocalServer.instance.user.setEnergy(50);
+								int cappedEnergy = Math.Max(50, app.Game.instance.user.energy);
+								app.Game.instance.user.energy = cappedEnergy;
+								LocalServer.instance.user.setEnergy(cappedEnergy);
 							} else {
 								app.Game.instance.user.energy += count;
 								LocalServer.instance.user.addEnergy(count);
