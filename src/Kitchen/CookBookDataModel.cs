@@ -124,10 +124,10 @@ namespace Kitchen
         /// </summary>
         public CookBookTaskData updateTask(TMap map, int id, int userKeysCount, int userLevel) {
            CookBookTaskData currentTask;
-            // The cached array is only searched when it is empty, so this branch always yields
-            // null; otherwise fresh data is read from the game data.
-            if(_currentTasks != null && _currentTasks.Length.Equals(0)) {
-                currentTask = _currentTasks.FirstOrDefault(t => t.Id == id);
+            // The cached array is searched when it holds tasks; a task missing from it, or an
+            // empty cache, is read fresh from the game data.
+            if(_currentTasks != null && !_currentTasks.Length.Equals(0)) {
+                currentTask = _currentTasks.FirstOrDefault(t => t.Id == id) ?? _gameXml.getTaskData(id);
             } else {
                 currentTask = _gameXml.getTaskData(id);
             }
