@@ -196,6 +196,21 @@ namespace Kitchen.Tests
         }
 
         [Fact]
+        public void AReplayWonWithMoreStarsPaysTheirKeys()
+        {
+            var game = user(2);
+            play(game, 0);
+            int keys = Game.instance.user.starKeys;
+            for (int guest = 0; guest < 3; guest++)
+                cookCornAndServe(game);
+
+            chefAnimationsEnd(game);
+
+            // 33 gold is two stars of level 0, won before with one: one key.
+            Assert.Equal(keys + 1, Game.instance.user.starKeys);
+        }
+
+        [Fact]
         public void AWinPastTheFirstLevelsShowsTheFinishWindowWithItsCoins()
         {
             var game = user(9);

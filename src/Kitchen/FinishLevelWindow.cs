@@ -92,6 +92,7 @@ namespace Kitchen
 			}
 			else if (keysForStars > 0)
 			{
+				Game.instance.user.starKeys += keysForStars;
 				dictionary["bonusKeys"] = keysForStars;
 			}
 			dictionary["balanceMoney"] = Game.instance.user.money;
