@@ -119,9 +119,9 @@ namespace Kitchen
                     _lastElement = friend;
                 }
             }
-            else if (_lastElement != null && friend != _lastElement)
+            else
             {
-                _checkedCount--;
+                _checkedCount = getSelectedFriends().Count;
             }
             // The count never drops below zero.
             if (_checkedCount < 0)
