@@ -76,10 +76,10 @@ namespace Kitchen
 
 				descriptionText.text = _localization["LVL_GOALS_GUEST"] + possibleToLose + translateSufix;
 			}
-			else if (dish > 1)
+			else if (dish > 0)
 			{
-				// Suffix by count: 2 to 4 takes DISH_2 and 5 or more takes DISH_N; DISH_1 is never
-				// reached here.
+				// Suffix by count: 1 takes DISH_1, 2 to 4 takes DISH_2 and 5 or more takes
+				// DISH_N.
 				String translateSufix = dish > 1 ? _localization["LVL_GOALS_DISH_2"] : _localization["LVL_GOALS_DISH_1"];
 				translateSufix = dish > 4 ? _localization["LVL_GOALS_DISH_N"] : translateSufix;
 
