@@ -68,8 +68,8 @@ namespace Kitchen {
 			set
 			{
 				_currentFish = value;
-				// Only an exact match ends the run; overshooting needFish never sets needExchange.
-				if (_currentFish == needFish)
+				// Reaching or passing needFish ends the run and sets needExchange.
+				if (_currentFish >= needFish)
 				{
 					activated = false;
 					active = false;
