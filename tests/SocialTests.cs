@@ -155,6 +155,22 @@ namespace Kitchen.Tests
             Assert.DoesNotContain("Maria Baker", game.screen());
         }
 
+        /// <summary>J19: of two friends' helps, the second one taken leaves the first in the messages.</summary>
+        [Fact]
+        public void TheSecondHelpTakenLeavesTheFirstInTheMessages()
+        {
+            var game = loggedIn(edit: lowEnergy);
+            game.run("click _upPanel.buyEnergyPressed", "click BuyEnergyView(Clone).askEnergyPressed");
+            askAll(game);
+            logInAgain(game);
+            Assert.Contains("Sam Fry", game.screen());
+
+            game.run("click _messagesItemPrefab(Clone)/_blueButton#1", "click MessageWindowView(Clone).closePressed(0)", "wait 1", "click _upPanel.messagesPressed", "wait 1");
+
+            Assert.Contains("Maria Baker", game.screen());
+            Assert.DoesNotContain("Sam Fry", game.screen());
+        }
+
         /// <summary>J19: the unlock window asks the friends; their help fills the unlock's slots.</summary>
         [Fact]
         public void FriendsAskedForAnUnlockHelpAndTheirHelpFillsItsSlots()

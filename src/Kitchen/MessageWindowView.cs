@@ -255,7 +255,7 @@ namespace Kitchen
         }
 
         /// <summary>
-        /// Entries that are plain strings are matched to the first string entry, not by id. Object
+        /// Entries that are plain strings are matched when their value equals message.id. Object
         /// entries are matched when idName equals message.id. If nothing matches, a new empty
         /// JsonData is returned and nothing is removed from data.
         /// </summary>
@@ -266,8 +266,12 @@ namespace Kitchen
             {
                 if (temp.IsString)
                 {
-                    tParam = temp;
-                    break;
+                    if ((string)temp == message.id)
+                    {
+                        tParam = temp;
+                        break;
+                    }
+                    continue;
                 }
                 if (JsonDataAdapter.hasOwnProperty(temp, idName))
                 {
@@ -287,8 +291,8 @@ namespace Kitchen
             _user.updateMessages();
             if (updateList)
             {
-                updateMessages();
                 _messagesCount = _messages.Count;
+                updateMessages();
             }
             return tParam;
         }
@@ -519,8 +523,8 @@ namespace Kitchen
             _user.updateMessages();
             if (updateList)
             {
-                updateMessages();
                 _messagesCount = _messages.Count;
+                updateMessages();
             }
         }
 
