@@ -90,7 +90,7 @@ namespace Kitchen
     {
       if (place > 0)
       {
-        var previewHeight = RectTransformUtils.GetHeight(_myScrollRect.content.transform);
+        var previewHeight = RectTransformUtils.GetHeight(_itemPrefab.transform);
         var previewSpacing = _myScrollRect.content.GetComponent<VerticalLayoutGroup>().spacing;
         // Moves the content up by one row height plus spacing per row above the player.
         var newPos = (previewHeight + previewSpacing) * place;
