@@ -154,13 +154,13 @@ namespace Kitchen {
             // проверяем последние 3 предмета
             foreach (KeyValuePair<string, JsonData> pair in _allPosition) {
                 if (Convert.ToInt32(pair.Key) <= COUNT_ITEMS) {
-                    // With a 25% discount every reward is treated as an item; an item counts as
-                    // owned if held or if a higher-code item of the same type is held.
+                    // With a 25% discount every numeric reward key is treated as an item; an item
+                    // counts as owned if held or if a higher-code item of the same type is held.
                     if (_discount == 25) {// если скидка равна 25, то у меня только тех. предметы и деньги / здесь проверяем, нет ли у меня более улучшенных версий этих предметов(складывает тех и бустеров и обменков)
                         foreach (KeyValuePair<string, JsonData> pairs in _allPosition[pair.Key]) {
-                            MItem temp = Game.instance.user.items.find(Convert.ToInt32(pairs.Key));
-                            // find is assumed to succeed here; an unknown id would throw on
-                            // temp.count.
+                            if (!int.TryParse(pairs.Key, out int techId))
+                                continue;
+                            MItem temp = Game.instance.user.items.find(techId);
                             if (temp.count > 0) {
                                 _techCount++;
                                 continue;
