@@ -140,7 +140,7 @@ namespace Kitchen
         public void onInputName()
         {
             string searchString = _inputFieldSearch.inputField.text.ToLower();
-            if (searchString != _searchFieldEmpty && searchString != _savedText && searchString != string.Empty)
+            if (_inputFieldSearch.inputField.text != _searchFieldEmpty && searchString != _savedText && searchString != string.Empty)
             {
                 _onAppFriendItemsList.searchForNames(searchString);
                 _savedText = searchString;
