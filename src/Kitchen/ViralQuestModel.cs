@@ -96,7 +96,7 @@ namespace Kitchen
 
         /// <summary>
         /// Does nothing unless the result carries r.money; on any other reply the reward callback
-        /// is never called and the window stays open.
+        /// is called with false and the window stays open.
         /// </summary>
         void CompleteHandler(object result)
         {
@@ -132,6 +132,11 @@ namespace Kitchen
                 ui.TDownPanelView.instance.setViralButtonStatus(false);
                 // Closing with false reports "ok" to the window manager.
                 close(false);
+            }
+            else if (_rewardCallbackAction != null)
+            {
+                _rewardCallbackAction(false);
+                _rewardCallbackAction = null;
             }
         }
 
