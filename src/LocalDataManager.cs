@@ -296,15 +296,15 @@ public static class LocalDataManager
 
             if (!string.IsNullOrEmpty(parentId))
             {
-                // When the child is missing, the whole parent object is replaced by a new object
-                // holding only that child, so its other fields are lost.
+                // When the child is missing, it is added to the existing parent object, so its
+                // other fields are kept.
                 if (data["response"][parentId].hasOwnProperty(childId))
                 {
                     data["response"][parentId][childId] = responseObj;
                 }
                 else
                 {
-                    JsonData dataObj = new JsonData();
+                    JsonData dataObj = data["response"][parentId];
                     dataObj.SetJsonType(JsonType.Object);
                     dataObj[childId] = responseObj;
                     data["response"][parentId] = dataObj;
