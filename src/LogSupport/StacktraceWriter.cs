@@ -3,12 +3,12 @@ using System.Collections.Generic;
 namespace LogSupport
 {
     /// <summary>
-    /// Writes each distinct stack trace once and uses its index after that. The dictionary is
-    /// static and shared by every log file.
+    /// Writes each distinct stack trace once and uses its index after that. Each writer, and so
+    /// each log file, has its own dictionary.
     /// </summary>
     public class StacktraceWriter
     {
-        private static Dictionary<string, int> _stringsDictionary = new Dictionary<string, int>();
+        private readonly Dictionary<string, int> _stringsDictionary = new Dictionary<string, int>();
         private static int _maxDictionarySize = 2048;
         private readonly string _logPath;
         private readonly LogCodec _codec;
