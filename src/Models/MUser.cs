@@ -1303,8 +1303,9 @@ namespace Models {
             if(activeActionsListOffer != null){
                 var objOf =  activeActionsListOffer;
 
-                // Entries are appended to firstOffer each time, so repeated updates add the same
-                // offers again; the list is never cleared.
+                // firstOffer is cleared and refilled each time, so repeated updates do not add
+                // the same offers again.
+                firstOffer.Clear();
                 if(objOf.hasOwnProperty("1000")){
                     firstOffer.Add(objOf["1000"]);
                 }
