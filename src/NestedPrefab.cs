@@ -24,6 +24,7 @@ public class NestedPrefab : MonoBehaviour
         if (prefab == null) return;
         // The instance is parented under this object and then moved to its origin.
         instance = GameObject.Instantiate(prefab, base.transform);
+        if (!Application.isPlaying) instance.hideFlags = HideFlags.DontSave;
         instance.transform.localPosition = Vector3.zero;
 
         instanceUpdated();

@@ -52,6 +52,8 @@ namespace UnityEngine
         public static ApplicationSandboxType sandboxType { get; } = ApplicationSandboxType.NotSandboxed;
         public static bool genuine { get; } = true;
         public static bool genuineCheckAvailable { get; } = false;
+        /// <summary>The host runs the game, never the editor's edit mode.</summary>
+        public static bool isPlaying { get; } = true;
 
         /// <summary>Addresses the game asked to open, in order.</summary>
         public static readonly List<string> openedUrls = new List<string>();

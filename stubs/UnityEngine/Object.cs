@@ -13,6 +13,9 @@ namespace UnityEngine
         private string _name;
         internal bool _destroyed;
 
+        /// <summary>Kept only: nothing is saved with a scene here.</summary>
+        public HideFlags hideFlags { get; set; }
+
         public virtual string name
         {
             get { return _name; }
@@ -141,5 +144,11 @@ namespace UnityEngine
                 throw new ArgumentException("The Object you want to instantiate is null.");
             return Cloner.clone(original, parent);
         }
+    }
+
+    public enum HideFlags
+    {
+        None,
+        DontSave
     }
 }
