@@ -72,6 +72,12 @@ public class SecurityGuard : NestedPrefab
     _view.OnCloseAnimationComplete += OnCloseAnimationCompleteHandler;
     _view.OnClick += OnClickHandler;
     _view.unlockButton.onClick.AddListener(OnClickHandler);
+
+    if (_postData != null)
+    {
+      _postData.OnUpdated -= OnPostUpdateHandler;
+      _postData.OnUpdated += OnPostUpdateHandler;
+    }
   }
 
   void OnDisable()
