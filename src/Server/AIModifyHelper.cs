@@ -180,8 +180,7 @@ namespace Server
 			if (progressData.Count <= 0)
 				return progressData;
 
-			var keys = ((IDictionary)progressData).Keys;
-			foreach (string key in keys)
+			for (int key = 0; key < progressData.Count; key++)
 			{
 				if (JsonDataAdapter.hasOwnProperty(progressData[key], "end_time"))
 				{
