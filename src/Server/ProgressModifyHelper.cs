@@ -61,9 +61,9 @@ namespace Server
                             }
                             else if (uKey == "vq")
                             {
-                                // Passes progress "u" as the target, so for "p" the "vq" still
-                                // lands under "u".
-                                updateVQCopy(progressData["u"], aiData, key, uKey);
+                                // Passes the matching progress section as the target, so the
+                                // "vq" lands under the same key it came from.
+                                updateVQCopy(progressData[key], aiData, key, uKey);
                             }
                             else
                             {
@@ -146,7 +146,7 @@ namespace Server
 
         private static void updateVQCopy(JsonData localProgressData, JsonData aiData, string key, string iNkey)
         {
-            // Copies "vq" fields into the local "u" object. Level lists are extended locally
+            // Copies "vq" fields into the given local section. Level lists are extended locally
             // rather than taken from the server once they exist.
             if (!aiData[key][iNkey].IsArray)
             {
