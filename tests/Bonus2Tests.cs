@@ -169,6 +169,25 @@ namespace Kitchen.Tests
             Assert.True(isOpen<FinishLevelWindow>(game));
         }
 
+        /// <summary>A bonus level lost after a win of the same session pays neither its bonus nor keys.</summary>
+        [Fact]
+        public void ABonusLevelLostAfterAWinPaysNoBonus()
+        {
+            var game = returningUser(3, r => r["p"]["bm"] = JsonMapper.ToObject(BonusLevelOpen));
+            game.run("click bonusDoor/prefab(Clone).doorClicked", "wait 3", "click StartLevelView(Clone).playPressed", "wait 3");
+            kitchenLib.TKitchen.instance.CheatLevelWin();
+            game.run("click GirlView(Clone).OnEnterFrameHandler(happy_end)", "wait 3", "click FinishLevelView(Clone).closePressed", "wait 3");
+
+            game.run("click bonusDoor/prefab(Clone).doorClicked", "wait 3", "click StartLevelView(Clone).playPressed", "wait 3");
+            int gold = LocalServer.instance.user.getGold();
+            int keys = LocalServer.instance.user.getKeys();
+            game.run("wait 100");
+
+            Assert.True(isOpen<FailLevelWindow>(game));
+            Assert.Equal(gold, LocalServer.instance.user.getGold());
+            Assert.Equal(keys, LocalServer.instance.user.getKeys());
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]

@@ -74,7 +74,7 @@ namespace Server
 			}
 			else
 			{
-				setPassLevelStars(0);
+				LocalServer.instance.progress.setPassLevelStars(0);
 			}
 			
 			LitJson.JsonData bonusMap = getBonusMap ();
