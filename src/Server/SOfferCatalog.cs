@@ -126,7 +126,7 @@ namespace Server
 							{
 								promoOfferID = offerId;		
 							}
-							if (def == true && promoOfferID != -1)
+							if (def == true && promoOfferID == -1)
 							{
 								promoOfferID =  offerId;
 							}							
