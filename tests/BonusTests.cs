@@ -229,6 +229,27 @@ namespace Kitchen.Tests
             Assert.Equal(boosters + 1, Game.instance.user.items.find(30202).count);
         }
 
+        /// <summary>The level that opens chief 2's gift keeps chief 1's gift received: it is not paid again.</summary>
+        [Fact]
+        public void AReceivedChiefsGiftStaysReceivedWhenTheNextOpens()
+        {
+            var game = TestGame.returning(r =>
+            {
+                TestGame.atLevel(r, 6, 3);
+                r["p"]["b"] = 0;
+                r["u"]["ul"] = LitJson.JsonMapper.ToObject("[{\"1\":[1,1,1]}]");
+                r["p"]["ch"] = LitJson.JsonMapper.ToObject("[{\"i\":1,\"s\":1}]");
+            });
+            // Level 6 is the second door of map 1.
+            game.run("click _nextMapButton", "wait 2", "click doors1/prefab(Clone).doorClicked", "wait 8", "click StartLevelView(Clone).playPressed", "wait 3");
+            winWithTheDevConsole(game);
+            int gold = LocalServer.instance.user.getGold();
+
+            game.host.container.Resolve<Net.IServerFacade>().getChiefReward(null, null, 1);
+
+            Assert.Equal(gold, LocalServer.instance.user.getGold());
+        }
+
         [Fact]
         public void FishOfHappyGuestsCompleteTheLotteryForItsExchange()
         {

@@ -112,8 +112,15 @@ namespace Server {
 				int existKey = this._getPassedLevelKey(XmlDataAdapter.attrAsInt(levelData, "id"));
 				if ((existKey != -1))
 				{
-					// existKey is a level id but is used here as a list index. This relies on
-					// entry positions matching level ids.
+					// existKey is turned from a level id into the position of its entry.
+					for (int k = 0; (k < ourCollection.Count); k = (k + 1))
+					{
+						if (((int)(ourCollection[k]["i"]) == existKey))
+						{
+							existKey = k;
+							break;
+						}
+					}
 					int oldStars = (int)ourCollection[existKey]["s"];
 					int oldGold = (int)ourCollection[existKey]["g"];
 					ourCollection[existKey]["g"] = System.Math.Max(((int)(ourCollection[existKey]["g"])), gold);
@@ -122,8 +129,8 @@ namespace Server {
 					this.setMap(ourCollectionTemp);
 					// Advances the last level only when this level is the current frontier, so
 					// replaying older levels does not skip ahead.
-					if ((((oldStars != -1) 
-								&& (statusLevelPass == true)) 
+					if ((((oldStars == 0) 
+								&& (this.getPassLevelStars() > 0)) 
 								|| ((oldGold < XmlDataAdapter.attrAsInt(levelData, "star1")) 
 								&& (gold >= XmlDataAdapter.attrAsInt(levelData, "star1")))))
 					{
@@ -256,11 +263,11 @@ namespace Server {
 								return false;
 							}
 							mapData[i]["s"] = status;
-							// The stored list is rebuilt holding only the entry being updated, and
-							// earlier entries are not copied into it.
-							progressData.Add(this.makeNewHelpData(id, status));
+							// The stored list is rebuilt from every entry, with the matching one
+							// updated in place.
 							found = true;
 						}
+						progressData.Add(mapData[i]);
 					}
 					if ((found == false)) {
 						progressData.Add(this.makeNewHelpData(id, status));
