@@ -30,6 +30,12 @@ namespace Server
 
             var tasks = getTasks();
 
+            if (tasks == null)
+            {
+                tasks = new JsonData();
+                tasks.SetJsonType(JsonType.Object);
+            }
+
             if (tasks != null)
             {
                 //ItemGroup
@@ -75,7 +81,7 @@ namespace Server
                 }
             }
 
-            // Runs even when getTasks returned null, so null can be saved.
+            // Runs with a new task list when getTasks returned null.
             setTasks(tasks);
         }
 
