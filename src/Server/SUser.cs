@@ -280,6 +280,7 @@ namespace Server
 							needUpdateDB = true;
 							unset (ref aa, key);
 							unset (ref activeActions, key);
+							continue;
 						}
 					}
 					
