@@ -9,8 +9,8 @@ namespace Server
     public static class SUtils
     {
         /// <summary>
-        /// Removes entries by matching ids as plain substrings in the comma-split JSON text, so a
-        /// comma inside a value splits that value in two.
+        /// Removes entries by matching ids to the keys in the comma-split JSON text, so a comma
+        /// inside a value splits that value in two.
         /// </summary>
         public static void unset(LitJson.JsonData items, string[] itemsIds)
         {
@@ -24,9 +24,9 @@ namespace Server
             {
                 for (int j = 0; j < tmpList.Count; j++)
                 {
-                    if (tmpList[j].IndexOf(itemsIds[i]) != -1)
+                    if (tmpList[j].StartsWith("\"" + itemsIds[i] + "\":"))
                     {
-                        tmpList.RemoveAt(j);
+                        tmpList.RemoveAt(j--);
                     }
                 }
             }
@@ -44,8 +44,14 @@ namespace Server
 
             res = res.Replace(",}", "}");
 
-            // This only rebinds the local parameter, so the caller's object is left unchanged.
-            items = externalLib.Json.ToObject(res);
+            // Copy the remaining entries back into the caller's object.
+            LitJson.JsonData parsed = externalLib.Json.ToObject(res);
+            System.Collections.IDictionary target = (System.Collections.IDictionary)items;
+            target.Clear();
+            foreach (System.Collections.DictionaryEntry entry in (System.Collections.IDictionary)parsed)
+            {
+                target[entry.Key] = entry.Value;
+            }
         }
 
         public static void debugParams(URLRequest request, string commandId)
