@@ -59,8 +59,8 @@ namespace Server
                     _userDataWasUpdated = arg2 != null && arg2 is bool ? (bool)arg2 : false;
 
                     SYNC_TIME = int.Parse(_flashVars.getVar(FlashVars.SECONDS_TO_MARGE_PROGRESS, 30).ToString());
-                    // Throws when MERGE_AFTER_LVL_END is missing, because null.ToString() fails.
-                    _isLevelEndSyncEnabled = int.Parse(_flashVars.getVar(FlashVars.MERGE_AFTER_LVL_END, null).ToString()) == 1;
+                    // A missing MERGE_AFTER_LVL_END counts as disabled.
+                    _isLevelEndSyncEnabled = int.Parse(_flashVars.getVar(FlashVars.MERGE_AFTER_LVL_END, 0).ToString()) == 1;
                     if (SYNC_TIME < AppConstants.TIME__MINIMUM_TO_SYNC_PROGRESS)
                     {
                         SYNC_TIME = AppConstants.TIME__MINIMUM_TO_SYNC_PROGRESS;
