@@ -307,8 +307,8 @@ namespace Social
 				Debug.Log("inviteFriend :: " + result.RawResult);
 				
 				// The "INVITE" type makes the result also get reported to the server. The callback
-				// given to inviteFriend is never invoked.
-				processAppRequestResult(result, "INVITE", (rId, toIds) => {});
+				// given to inviteFriend receives whether a request id came back.
+				processAppRequestResult(result, "INVITE", (rId, toIds) => { if (callback != null) callback(!string.IsNullOrEmpty(rId)); });
 			});
 		}
 		
