@@ -54,7 +54,6 @@ public class TFloorView : MonoBehaviour, ISourceProvider
     {
         _floor = floor;
         _index = index;
-        _floor.stairsPos = getStairsPosition();
         _floor.floorHeight = _height;
         _floor.floorWidth = _width;
         _floor.doorActiveX = getActiveDoorPos();
@@ -65,6 +64,7 @@ public class TFloorView : MonoBehaviour, ISourceProvider
         // PLAYER_FLOOR_OFFSET.
         _position = new Vector2(0f, (_height * _index) + TPlayer.PLAYER_FLOOR_OFFSET);
         _floor.floorYPos = _position.y;
+        _floor.stairsPos = getStairsPosition();
 
         // Removing the handler first keeps a repeated connect from subscribing twice.
         _floor.OnChanged -= OnUpdate;
@@ -102,7 +102,7 @@ public class TFloorView : MonoBehaviour, ISourceProvider
 
     private void OnEscalatorClicked(bool isDown, PointerEventData eventData, object passedObject)
     {
-        // Fires on both press and release, because isDown is ignored.
+        // Escalator.OnClicked calls this only on release.
         _floor.OnClickEscalator(_floor.id, getStairsPosition());
     }
 
