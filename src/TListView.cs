@@ -77,9 +77,11 @@ public class TListView : MonoBehaviour
 
   public List<FriendListData> dataProvider {
     set {
-      // A null value empties the current list and keeps it; before the first real list there is no
-      // list to empty.
+      // A null value empties the current list and keeps it; before the first real list an empty
+      // list is made.
       if(value == null) {
+        if(_dataProvider == null)
+          _dataProvider = new List<FriendListData>();
         _dataProvider.Clear();
       } else {
         _dataProvider = value;
