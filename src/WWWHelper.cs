@@ -27,10 +27,10 @@ public static class WWWHelper
         {
             float time = Time.time;
 
-            // progress is never refreshed after the start, so any value other than the initial one
-            // keeps resetting the stall timer.
+            // progress is refreshed on each change, so only a real change resets the stall timer.
             if (progress != www.progress)
             {
+                progress = www.progress;
                 lastProgressUpdateTime = time;
             }
 
