@@ -153,7 +153,7 @@ namespace analytics
             string subject_request_id = getSavedOrCreateGuid(ID_KEY_subjectRequestId);
 
             // UTC time in RFC 3339 form, for example 2024-01-05T09:30:00Z.
-            string timeRFC3339 = System.DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'"); 
+            string timeRFC3339 = System.DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", System.Globalization.CultureInfo.InvariantCulture); 
 
             string identityType = "android_advertising_id";
 
