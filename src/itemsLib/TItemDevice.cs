@@ -195,7 +195,11 @@ namespace itemsLib
 
             oldItem = getDish(oldItem);
             if (item == null)
+            {
+                if (oldItem != null)
+                    this.recipiesXML = null;
                 return oldItem;
+            }
 
             // An ingredient already in the device is refused; the player gets the taken dish if
             // there was one, else their item back.
