@@ -71,10 +71,11 @@ namespace kitchenLib
             {
                 if (_onCurrentAnimFinished != null)
                 {
-                    _onCurrentAnimFinished(_currentAnimatorInfo.name);
-                    // The callback is cleared after firing, so it runs once per gotoAndStop, while
+                    var onFinished = _onCurrentAnimFinished;
+                    // The callback is cleared before firing, so it runs once per gotoAndStop, while
                     // the event fires on every end frame.
                     _onCurrentAnimFinished = null;
+                    onFinished(_currentAnimatorInfo.name);
                 }
                 OnCurrentAnimationComplete.Invoke();
             }
@@ -143,7 +144,7 @@ namespace kitchenLib
 
         private Transform findHand(bool left)
         {
-            if (!_handMarkers.ContainsKey(_currentAnimatorInfo))
+            if (_currentAnimatorInfo == null || !_handMarkers.ContainsKey(_currentAnimatorInfo))
             {
                 return null;
             }
