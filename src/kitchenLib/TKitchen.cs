@@ -288,10 +288,11 @@ namespace kitchenLib
 				
 				if (itemM.isDouble)
 				{
-					// Double appliances create two devices with slot index 1 and 2, but only the
-					// second is kept in item and added to _itemsList.
+					// Double appliances create two devices with slot index 1 and 2; the first is
+					// added to _itemsList here, the second is kept in item and added below.
 					var index = 0;
 					item = newTItemDevice(itemM.code, clip, pressItem, ++index);
+					_itemsList.Add(item);
                     item = newTItemDevice(itemM.code, clip, pressItem, ++index);
 				}
 				else
