@@ -214,8 +214,8 @@ namespace mapLib
         private void MoveGiftBoxToCenter()
         {
 			Vector3 from = giftBoxAnimator.transform.position;
-			// Depth 0 maps the screen centre onto the camera's near plane.
-			Vector3 to = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width/2f, Screen.height/2f, 0));
+			// The screen centre is mapped at the box's current distance from the camera.
+			Vector3 to = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width/2f, Screen.height/2f, Camera.main.WorldToScreenPoint(from).z));
 			Vector3 scaleFrom = giftBoxAnimator.transform.localScale;
 			// Scale and position tweens both last 0.8 s; only the move opens the box when it ends.
 			Vector3 scaleTo = scaleFrom * 4;

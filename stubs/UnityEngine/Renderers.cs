@@ -102,6 +102,13 @@ namespace UnityEngine
                 p.y + (position.y / Screen.height * 2f - 1f) * orthographicSize, p.z + position.z);
         }
 
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 p = transform.position;
+            return new Vector3(((position.x - p.x) / halfWidth + 1f) / 2f * Screen.width,
+                ((position.y - p.y) / orthographicSize + 1f) / 2f * Screen.height, position.z - p.z);
+        }
+
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             Vector3 p = transform.position;
