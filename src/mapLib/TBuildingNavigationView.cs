@@ -54,8 +54,10 @@ namespace mapLib
 
         private void OnEnable()
         {
-            // Subscribed on every enable and released only in OnDestroy, so disabling and enabling
-            // the object again adds a second handler.
+            // Subscribed on every enable. Any earlier subscription is removed first, so each handler
+            // is held once.
+            _buildingNavigator.OnChanged -= setAvatarsInfo;
+            SocialManager.OnLogout -= onLogout;
             _buildingNavigator.OnChanged += setAvatarsInfo;
             SocialManager.OnLogout += onLogout;
 
@@ -72,6 +74,7 @@ namespace mapLib
             {
                 if (avatars[i] != null)
                 {
+                    avatars[i].OnChanged -= onAvatarClick;
                     avatars[i].OnChanged += onAvatarClick;
                     avatars[i].gameObject.SetActive(false);
                 }
@@ -123,11 +126,12 @@ namespace mapLib
                 i++;
             }
 
+            var firstInit = touchFloorListener == null;
             touchFloorListener = touchZone.transform.GetComponent<ClickReciever>();
             touchFloorListener.objectToPass = this;
-            // Runs on every user-list update, so each update adds one more listener and a release
-            // calls onClick that many times.
-            touchFloorListener.onClick.AddListener(OnDownUpZoneHandler);
+            // Added only on the first user-list update, so a release calls onClick once.
+            if (firstInit)
+                touchFloorListener.onClick.AddListener(OnDownUpZoneHandler);
             var touchZoneRect = touchZone.transform.Find("icon").gameObject.transform.GetComponent<RectTransform>();
             // One floor band per floor. For example, a 1000-unit-high icon with 50 floors gives
             // bands 20 units high.
