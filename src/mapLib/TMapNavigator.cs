@@ -202,9 +202,8 @@ namespace mapLib
                 }
                 else
                 {
-                    // Uses > here but >= above. When globalFloor equals localFloor this keeps
-                    // globalFloor instead of 0.
-                    _goToFloor = globalFloor > localFloor ? globalFloor - localFloor : globalFloor;
+                    // Same offset rule as above. Without a local offset the global floor is kept.
+                    _goToFloor = localFloor != -1 && globalFloor >= localFloor ? globalFloor - localFloor : globalFloor;
                     initCurrentMap(mapId);
                 }
 
