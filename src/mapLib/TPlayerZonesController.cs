@@ -552,7 +552,7 @@ namespace mapLib
             // Checked again because teleportationPlayer may have set DOWN_ON_STAIR.
             if (_nextMoveType == NextMoveType.WAIT)
             {
-                if (doorX == _player.currentPosition.x)
+                if (doorX == _player.currentPosition.x && newFloorData.id == _player.currentFloorID)
                 {
 	                if (onMove != null && needOpenLevel)
 	                {
