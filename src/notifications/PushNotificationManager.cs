@@ -85,9 +85,9 @@ namespace notifications
       if (dailyReceiveTime > 0 && !this._socialManager.isLoggedIn)
       {
         int unixTimeStamp = this._time.unixTimeStamp();
-        // The timestamp difference is treated as milliseconds and converted to seconds. For
-        // example, a gap of 5000 gives 5 seconds.
-        int seconds = (int) TimeSpan.FromMilliseconds((double) (unixTimeStamp - dailyReceiveTime)).TotalSeconds;
+        // Both timestamps are in seconds, and the bonus can be taken again one day after the
+        // last one. For example, a gap of 5000 gives 81400 seconds.
+        int seconds = this.DAY_IN_SECONDS - (unixTimeStamp - dailyReceiveTime);
         this.send(this.getMessageById(10), 4, seconds);
       }
       // A delay of zero or less skips the sale reminder.
