@@ -577,7 +577,8 @@ namespace kitchenLib
 				myPers.free(null);
 				myPers = null;
 			}
-			for (int i = 0; i < TGuest.rewardChests.Count; i++) 
+			// Backwards, since each chest takes itself out of the list when freed.
+			for (int i = TGuest.rewardChests.Count - 1; i >= 0; i--) 
 			{
 				TGuest.rewardChests [i].free ();
 			}

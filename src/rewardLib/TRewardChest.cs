@@ -79,11 +79,11 @@ namespace rewardLib
         /// </summary>
         public void free()
         {
-            int index = TGuest.rewardChests.IndexOf(this, 1);
+            int index = TGuest.rewardChests.IndexOf(this, 0);
             if (index != -1)
             {
-                // Removes this chest and every chest after it in the list.
-                TGuest.rewardChests.removeAllFrom(index);
+                // Removes only this chest; the others stay in the list.
+                TGuest.rewardChests.RemoveAt(index);
             }
 
             if (timer != null)
