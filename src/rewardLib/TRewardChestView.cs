@@ -15,10 +15,11 @@ namespace rewardLib
                 case "open_end":
                     if (OnAnimationCompleteCallback != null)
                     {
-                        OnAnimationCompleteCallback();
-                        // Cleared after the call so the callback runs at most once per
+                        System.Action callback = OnAnimationCompleteCallback;
+                        // Cleared before the call so the callback runs at most once per
                         // gotoAndPlay.
                         OnAnimationCompleteCallback = null;
+                        callback();
                     }
                     break;
             }
