@@ -20,7 +20,7 @@ namespace shop
                 System.Xml.XmlNode xmlMap = xmlMaps.ChildNodes[i];
 
                 // Both bounds are inclusive.
-                if (userLevel >= xmlMap.attrAsInt("locationsfrom ") &&
+                if (userLevel >= xmlMap.attrAsInt("locationsfrom") &&
                     userLevel <= xmlMap.attrAsInt("locationsto"))
                 {
                     return xmlMap.attrAsInt("id");
