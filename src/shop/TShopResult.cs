@@ -403,6 +403,8 @@ namespace shop
                     {
                         Kitchen.NewTechnicsWindow.new_item.RemoveAt(i1);
                         TShopDevice.saveShowedNewItem.RemoveAt(i2);
+                        i1--;
+                        break;
                     }
                 }
             }
