@@ -237,7 +237,7 @@ namespace sound
                     // Finds the name registered for this clip. A busy slot is restarted only when
                     // it is already playing the same sound and that sound was not marked
                     // not-stoppable.
-                    var playingClipName = getPlayingSoundName(audioClip);
+                    var playingClipName = getPlayingSoundName(audioSource.clip);
                     if (_notStopableSounds.Contains(playingClipName) == false && playingClipName == soundName)
                     {
                         // The old repeat coroutine must be stopped first, or it would keep calling
@@ -287,10 +287,10 @@ namespace sound
             audioSource.volume = volume;
 
             // Only repeating sounds are tracked; the coroutine for one play finishes after its
-            // first yield. Add throws if the name is already tracked.
+            // first yield. A newer coroutine replaces any entry already tracked under the name.
             var coroutine = StartCoroutine(playSoundCertainTimes(repeatCount, audioSource));
             if (repeatCount > 1)
-                _repeatableCoroutines.Add(soundName, coroutine);
+                _repeatableCoroutines[soundName] = coroutine;
         }
 
         private AudioSource addSoundPlayer()
@@ -332,8 +332,8 @@ namespace sound
 
         public void StopAllSounds()
         {
-            // This also ends repeat coroutines, but _repeatableCoroutines keeps their entries, so
-            // a later repeat of the same name throws on Add.
+            // This also ends repeat coroutines, but _repeatableCoroutines keeps their entries until
+            // a later repeat of the same name replaces them.
             StopAllCoroutines();
             var count = _soundsPlayers.Count;
             for (var i = 0; i < count; i++)
