@@ -77,7 +77,7 @@ namespace tutorialLib
                 //если задан радиус маски
                 else if (isRadial)
                 {
-                    _tutorView.SetMask(clickType, true, position.Value, holeWidth, holeHeight, true);
+                    _tutorView.SetMask(clickType, true, position.Value, radiusMask * 2, radiusMask * 2, true);
                 }
                 
                 //показываем клик маски
