@@ -154,7 +154,7 @@ namespace tutorialLib
         /// </summary>
         public void FlipToolTip(bool left)
         {
-            var fixScale = left ? Vector2.one : Vector2.left + Vector2.up;
+            var fixScale = left ? Vector3.one : new Vector3(-1f, 1f, 1f);
 
             _toolTip.localScale = fixScale;
             TooltipText.rectTransform.localScale = fixScale;
