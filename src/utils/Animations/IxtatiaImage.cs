@@ -51,7 +51,7 @@ namespace utils.Animations
                 return;
             }
 
-            _matUI = material;
+            _matUI = base.material;
 
             // In a Canvas the renderer is hidden, and its flips become negative RectTransform
             // scale.
