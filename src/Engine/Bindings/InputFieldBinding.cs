@@ -15,8 +15,8 @@ namespace Engine.Bindings {
         protected override void applyBinding()
         {
             var obj = BindingHelper.getData(_sourceObject, valuePropertyName);
-            // A null property value throws here.
-            _component.text = obj.ToString();
+            // A null property value yields empty text.
+            _component.text = obj != null ? obj.ToString() : string.Empty;
         }
 
         protected override void initialized()
