@@ -134,8 +134,11 @@ public class GiftFriendItemView : MonoBehaviour
 		WWW www = new WWW (avatarUrl);
 		yield return www;
 
-		// The texture is applied without checking for a download error.
-		_friendSocialImage.texture = www.texture;
+		// A failed download keeps the default avatar.
+		if (string.IsNullOrEmpty(www.error))
+		{
+			_friendSocialImage.texture = www.texture;
+		}
 
 		www.Dispose();
 	}

@@ -106,7 +106,10 @@ public class OneSlotForFriendView : MonoBehaviour
 		}
 		WWW www = new WWW(url);
 		yield return www;
-		img.texture = www.texture;
+		if (string.IsNullOrEmpty(www.error))
+		{
+			img.texture = www.texture;
+		}
 		img.enabled = true;
 		www.Dispose();
     }

@@ -227,7 +227,10 @@ namespace Kitchen
 
             WWW www = new WWW(avatarUrl);
             yield return www;
-            _friendSocialImage.texture = www.texture;
+            if (string.IsNullOrEmpty(www.error))
+            {
+                _friendSocialImage.texture = www.texture;
+            }
             _friendSocialImage.enabled = true;
         }
 
