@@ -79,7 +79,7 @@ namespace LogSupport
         {
             // The name format must match the one parsed in isOlderThan, or old files are never
             // pruned. The 12-hour hour field gives the same name to times twelve hours apart.
-            _logFile = DateTime.UtcNow.ToString ("yyyy_MM_dd_hh_mm_ss") + ".log";
+            _logFile = DateTime.UtcNow.ToString ("yyyy_MM_dd_hh_mm_ss", CultureInfo.InvariantCulture) + ".log";
             _logPath = Path.Combine(getLogsFolder(), _logFile);
             _codec.init(_logPath);
         }
