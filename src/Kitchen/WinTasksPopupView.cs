@@ -139,7 +139,7 @@ namespace Kitchen
 			WinTaskItemView item = _container.Resolve<WinTaskItemView>();
 			GameObject obj = item.gameObject;
 			obj.transform.SetParent(tasksContent.transform);
-			obj.transform.localScale = Vector2.one;
+			obj.transform.localScale = Vector3.one;
 			WinTaskItemView itemView = obj.GetComponent<WinTaskItemView>();
 
 			itemView.setData(task, ItemIcon.getIcon(_library.createObject<Sprite>(task.pic)), _localization);
