@@ -2,6 +2,7 @@ namespace LogSupport
 {
     /// <summary>
     /// Storage format for one log file; callers pass the same full path to init, write and flush.
+    /// Every call names its log file, so one codec can serve several logs.
     /// </summary>
     public interface LogCodec
     {
