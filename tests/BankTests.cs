@@ -13,7 +13,7 @@ using Xunit;
 namespace Kitchen.Tests
 {
     /// <summary>
-    /// J8: the bank on the billing stand-in. The store answers unpaid unless a test pays; the
+    /// The bank on the billing stand-in. The store answers unpaid unless a test pays; the
     /// Android validator asks the game server's stand-in (REQUEST_URL + /mo/vp), which takes only
     /// receipts that the store issued as paid.
     /// </summary>

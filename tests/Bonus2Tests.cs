@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Kitchen.Tests
 {
-    /// <summary>J14 viral quest, J15 cookbook, J16 bonus levels, J17 tournament.</summary>
+    /// <summary>The viral quest, the cookbook, bonus levels and the tournament.</summary>
     public class Bonus2Tests
     {
         private const string QuestUnderWay = "{\"g\":true,\"w\":false,\"i\":{\"m\":3,\"h\":1},\"l\":{\"m\":15,\"h\":0},\"s\":0}";

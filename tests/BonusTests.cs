@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Kitchen.Tests
 {
-    /// <summary>J10 daily bonus, J11 chests and chief rewards, J12 fortune wheel, J13 lottery.</summary>
+    /// <summary>The daily bonus, chests and chief rewards, the fortune wheel and the lottery.</summary>
     public class BonusTests
     {
         private static IUIManager ui(TestGame game)

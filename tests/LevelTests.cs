@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Kitchen.Tests
 {
-    /// <summary>J3, J4, J5: a level started from the map, played in the kitchen, won or lost.</summary>
+    /// <summary>A level started from the map, played in the kitchen, won or lost.</summary>
     public class LevelTests
     {
         /// <summary>

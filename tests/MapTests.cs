@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Kitchen.Tests
 {
-    /// <summary>J2: the main menu's map: floors, levels, the guard's blockpost, the episode unlock.</summary>
+    /// <summary>The main menu's map: floors, levels, the guard's blockpost, the episode unlock.</summary>
     public class MapTests
     {
         /// <summary>

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Kitchen.Tests
 {
-    /// <summary>J22 message boxes, errors and popups; J23 the developer console.</summary>
+    /// <summary>Message boxes, errors and popups; the developer console.</summary>
     public class MessagesTests
     {
         private static IUIManager ui(TestGame game)

@@ -12,7 +12,7 @@ using Xunit;
 namespace Kitchen.Tests
 {
     /// <summary>
-    /// J9: the start-up popups, the offers their callers open, the offline server's offer
+    /// The start-up popups, the offers their callers open, the offline server's offer
     /// executers and action 1010. Offer times are moved through the saved data.
     /// </summary>
     public class OffersTests

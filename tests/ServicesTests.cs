@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Kitchen.Tests
 {
-    /// <summary>J24 logs, J25 ads, J26 analytics, J27 push notifications.</summary>
+    /// <summary>Logs, ads, analytics and push notifications.</summary>
     public class ServicesTests
     {
         private static string logOf(string dataPath, string folder)
@@ -21,7 +21,7 @@ namespace Kitchen.Tests
         }
 
         [Fact]
-        public void J24_TheGameWritesItsLogsAndSendsTheQueuedOneAtTheNextStart()
+        public void TheGameWritesItsLogsAndSendsTheQueuedOneAtTheNextStart()
         {
             // offline: the unreachable server's errors go into the log
             var first = new TestGame(serverReachable: false);
@@ -46,7 +46,7 @@ namespace Kitchen.Tests
         [Theory]
         [InlineData(typeof(LogCodecText))]
         [InlineData(typeof(LogCodecZ))]
-        public void J24_CodecsReadBackEveryLineAcrossFlushes(Type codecType)
+        public void CodecsReadBackEveryLineAcrossFlushes(Type codecType)
         {
             var codec = (LogCodec)Activator.CreateInstance(codecType);
             string file = Path.Combine(Path.GetTempPath(), "kitchen-codec-" + Guid.NewGuid().ToString("N"), "a.log");
@@ -72,7 +72,7 @@ namespace Kitchen.Tests
         }
 
         [Fact]
-        public void J24_ResourceChangesBecomeOneLogLine()
+        public void ResourceChangesBecomeOneLogLine()
         {
             var parser = new UserResourcesParser();
             Assert.Equal("add gold : 50", parser.parse(50, LocalDataManager.ResourseType.GOLD, LocalDataManager.OperationType.ADD));
@@ -83,7 +83,7 @@ namespace Kitchen.Tests
         }
 
         [Fact]
-        public void J25_TheDevConsolesRewardedVideosPayTheirRewards()
+        public void TheDevConsolesRewardedVideosPayTheirRewards()
         {
             var game = new TestGame();
             var ui = game.host.container.Resolve<IUIManager>();
@@ -102,7 +102,7 @@ namespace Kitchen.Tests
         }
 
         [Fact]
-        public void J25_AnAdsEnergyRewardNeverLowersEnergyAboveItsCap()
+        public void AnAdsEnergyRewardNeverLowersEnergyAboveItsCap()
         {
             var game = TestGame.returning(r => { r["u"]["e"] = 60; r["u"]["et"] = Server.LocalServer.instance.unixTime; });
             game.openDevConsole();
@@ -113,7 +113,7 @@ namespace Kitchen.Tests
         }
 
         [Fact]
-        public void J26_TheInstallReportReachesTheGameServerOnce()
+        public void TheInstallReportReachesTheGameServerOnce()
         {
             var first = new TestGame();
             string state = Path.Combine(first.dataPath, "gameserver.json");
@@ -127,7 +127,7 @@ namespace Kitchen.Tests
         }
 
         [Fact]
-        public void J26_AppsFlyerSendsItsOnceOnlyEventsOnce()
+        public void AppsFlyerSendsItsOnceOnlyEventsOnce()
         {
             new TestGame();
             AppsFlyer.events.Clear();
@@ -153,14 +153,14 @@ namespace Kitchen.Tests
         [InlineData(20002, "technic")]
         [InlineData(30201, "booster")]
         [InlineData(4, "ingredients")]
-        public void J26_BoughtItemsGetTheirStatisticsSubtype(int itemId, string subtype)
+        public void BoughtItemsGetTheirStatisticsSubtype(int itemId, string subtype)
         {
             var game = new TestGame();
             Assert.Equal(subtype, game.host.container.Resolve<stat.StatisticsManagerBriviRio>().checkItemSubtype(itemId));
         }
 
         [Fact]
-        public void J27_TheStartSchedulesTheComeBackReminders()
+        public void TheStartSchedulesTheComeBackReminders()
         {
             var game = new TestGame();
             var scheduled = NotificationController.scheduled;
@@ -174,7 +174,7 @@ namespace Kitchen.Tests
         }
 
         [Fact]
-        public void J27_AReturningUserWithADailyBonusTakenGetsItsReminder()
+        public void AReturningUserWithADailyBonusTakenGetsItsReminder()
         {
             var first = new TestGame();
             Assert.DoesNotContain(NotificationController.scheduled, n => n.id == 4);

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Kitchen.Tests
 {
-    /// <summary>J20 settings, languages and progress transfer; J21 the first-level tutorial.</summary>
+    /// <summary>Settings, languages and progress transfer; the first-level tutorial.</summary>
     public class SettingsTests
     {
         private const string CloseAgreement = "click AgreementPopupView(Clone).closePressed";

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Kitchen.Tests
 {
-    /// <summary>J6 the kitchen shop, J7 energy.</summary>
+    /// <summary>The kitchen shop and energy.</summary>
     public class ShopTests
     {
         private const string Pot = "pot_20001_20002_20003_20004_/clickReciever";

@@ -12,7 +12,7 @@ using Xunit;
 namespace Kitchen.Tests
 {
     /// <summary>
-    /// J18 and J19, Facebook sign-in and friends, with the game server's stand-in: the friends who
+    /// Facebook sign-in and friends, with the game server's stand-in: the friends who
     /// play (stubs/Facebook/facebook.json: Maria at level 10, Sam at level 3), what the user asks of
     /// them coming back as their help in the user data of the next login.
     /// </summary>
@@ -75,7 +75,7 @@ namespace Kitchen.Tests
         }
 
         /// <summary>
-        /// J18: the first connect shows its reward and pays it once; log out shows the notice; the
+        /// The first connect shows its reward and pays it once; log out shows the notice; the
         /// next login shows the connected notice, without a second reward.
         /// </summary>
         [Fact]
@@ -108,7 +108,7 @@ namespace Kitchen.Tests
         }
 
         /// <summary>
-        /// J19: after a login the friends who play stand on the map's floors by their levels, once
+        /// After a login the friends who play stand on the map's floors by their levels, once
         /// each after a log-out and log-in in the same session.
         /// </summary>
         [Fact]
@@ -130,7 +130,7 @@ namespace Kitchen.Tests
         }
 
         /// <summary>
-        /// J19: the energy window's ask opens the friends list; the friends asked help, and their help,
+        /// The energy window's ask opens the friends list; the friends asked help, and their help,
         /// in the messages after the next login, fills the energy.
         /// </summary>
         [Fact]
@@ -155,7 +155,7 @@ namespace Kitchen.Tests
             Assert.DoesNotContain("Maria Baker", game.screen());
         }
 
-        /// <summary>J19: of two friends' helps, the second one taken leaves the first in the messages.</summary>
+        /// <summary>Of two friends' helps, the second one taken leaves the first in the messages.</summary>
         [Fact]
         public void TheSecondHelpTakenLeavesTheFirstInTheMessages()
         {
@@ -171,7 +171,7 @@ namespace Kitchen.Tests
             Assert.DoesNotContain("Sam Fry", game.screen());
         }
 
-        /// <summary>J19: the unlock window asks the friends; their help fills the unlock's slots.</summary>
+        /// <summary>The unlock window asks the friends; their help fills the unlock's slots.</summary>
         [Fact]
         public void FriendsAskedForAnUnlockHelpAndTheirHelpFillsItsSlots()
         {
@@ -188,7 +188,7 @@ namespace Kitchen.Tests
         }
 
         /// <summary>
-        /// J19: a friend challenged from the level's start window gets a gift, and gives one back:
+        /// A friend challenged from the level's start window gets a gift, and gives one back:
         /// taken from the messages with one given in return.
         /// </summary>
         [Fact]
@@ -209,7 +209,7 @@ namespace Kitchen.Tests
             Assert.DoesNotContain("Get and give", game.screen());
         }
 
-        /// <summary>J19: the start window's invite goes to the friends who do not play, and the server hears of it.</summary>
+        /// <summary>The start window's invite goes to the friends who do not play, and the server hears of it.</summary>
         [Fact]
         public void InviteFromTheStartWindowGoesToTheFriendsWhoDoNotPlay()
         {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Kitchen.Tests
 {
-    /// <summary>J1: the start, from the host through login to the menu scene, online with the game server's stand-in.</summary>
+    /// <summary>The start, from the host through login to the menu scene, online with the game server's stand-in.</summary>
     public class StartTests
     {
         [Fact]
