@@ -116,16 +116,16 @@ namespace Kitchen {
 			// added, making six.
 			List<int> grids = new List<int>(new int[] {0, 1, 2, 3});
 
-			int num1 = random.Next(0, grids.Count - 1);
-			int num = grids[num1];
-			grids.RemoveAt(num1);
+			int firstGrid = random.Next(0, grids.Count - 1);
+			int firstDecoy = grids[firstGrid];
+			grids.RemoveAt(firstGrid);
 			
-			int num22 = random.Next(0, grids.Count - 1);
-			int num2 = grids[num22];
-			grids.RemoveAt(num22);
+			int secondGrid = random.Next(0, grids.Count - 1);
+			int secondDecoy = grids[secondGrid];
+			grids.RemoveAt(secondGrid);
 			
-			rewards.Add(rewards[num]);
-			rewards.Add(rewards[num2]);
+			rewards.Add(rewards[firstDecoy]);
+			rewards.Add(rewards[secondDecoy]);
 			
 			
 			// Two more copies of the factor bring the pool to eight, one for each cell other than
@@ -142,9 +142,9 @@ namespace Kitchen {
 				
 				// The upper bound is exclusive, so the last pool entry is never drawn until it is
 				// the only one.
-				int num3 = random.Next(0, rewards.Count - 1);
-				double fac = rewards[num3];
-				rewards.RemoveAt(num3);
+				int drawn = random.Next(0, rewards.Count - 1);
+				double fac = rewards[drawn];
+				rewards.RemoveAt(drawn);
 				
 				_cells[i].setFactor(fac, _factor);
 			}
