@@ -138,9 +138,9 @@ namespace notifications
     /// </summary>
     private void send(string message, int id, int time)
     {
-      UnityEngine.Debug.LogFormat("send | id={0}, time={1}, msg={2}", (object) id, (object) time, (object) message);
+      UnityEngine.Debug.LogFormat("send | id={0}, time={1}, msg={2}", id, time, message);
       string title = this.getTitle();
-      Color32 color = new Color32((byte) byte.MaxValue, (byte) byte.MaxValue, (byte) byte.MaxValue, (byte) byte.MaxValue);
+      Color32 color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
       NotificationController.SendNotification(id, (long) time * 1000, title, message, color, true, true, true, "app_icon", (string) null, "default", new NotificationController.Action[0]);
     }
 
@@ -156,37 +156,37 @@ namespace notifications
     /// </summary>
     private string getMessageById(int days)
     {
-      int num1 = UnityEngine.Random.Range(1, 3);
-      string str;
+      int variant = UnityEngine.Random.Range(1, 3);
+      string key;
       switch (days)
       {
         case 1:
-          str = string.Format("PUSH_ONE_DAY_LEFT_DESC_{0}", (object) num1);
+          key = string.Format("PUSH_ONE_DAY_LEFT_DESC_{0}", variant);
           break;
         case 3:
-          str = string.Format("PUSH_THREE_DAYS_LEFT_DESC_{0}", (object) num1);
+          key = string.Format("PUSH_THREE_DAYS_LEFT_DESC_{0}", variant);
           break;
         case 7:
-          str = string.Format("PUSH_SEVEN_DAYS_LEFT_DESC_{0}", (object) num1);
+          key = string.Format("PUSH_SEVEN_DAYS_LEFT_DESC_{0}", variant);
           break;
         case 10:
-          str = string.Format("PUSH_DAILYBONUS_DESC_{0}", (object) num1);
+          key = string.Format("PUSH_DAILYBONUS_DESC_{0}", variant);
           break;
         case 11:
-          str = string.Format("PUSH_FRIENDS_HELP_DESC_{0}", (object) num1);
+          key = string.Format("PUSH_FRIENDS_HELP_DESC_{0}", variant);
           break;
         case 12:
-          str = string.Format("PUSH_SALE_DESC_{0}", (object) num1);
+          key = string.Format("PUSH_SALE_DESC_{0}", variant);
           break;
         case 13:
-          str = string.Format("PUSH_PRODUCTS_RESTORED_DESC_{0}", (object) num1);
+          key = string.Format("PUSH_PRODUCTS_RESTORED_DESC_{0}", variant);
           break;
         default:
-          str = string.Empty;
+          key = string.Empty;
           break;
       }
       // An unknown code gives an empty key, which is still looked up in localization.
-      return this._localization != null ? this._localization[str] : string.Empty;
+      return this._localization != null ? this._localization[key] : string.Empty;
     }
   }
 }
