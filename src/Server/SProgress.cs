@@ -42,9 +42,8 @@ namespace Server {
 			object map = this.getMap();
 			if ((map != null)) {
 				System.Collections.Generic.List<JsonData> mapData = new System.Collections.Generic.List<JsonData>();
-				JsonData obj2 = new JsonData();
-				obj2 = (JsonData)externalLib.Json.ToObject(externalLib.Json.ToJson(map));
-				foreach (JsonData key in obj2) {
+				JsonData mapCopy = externalLib.Json.ToObject(externalLib.Json.ToJson(map));
+				foreach (JsonData key in mapCopy) {
 					mapData.Add(key);
 				}
 				for (int i = 0; (i < mapData.Count); i = (i + 1)) {
@@ -187,11 +186,11 @@ namespace Server {
 		public override JsonData getChestDataFromList(int id = -1) {
 			if ((id != -1)) {
 				object map = this.getChest();
-				LitJson.JsonData obj1 = new LitJson.JsonData();
+				LitJson.JsonData chestsCopy = new LitJson.JsonData();
 				System.Collections.Generic.List<JsonData> mapData = new System.Collections.Generic.List<JsonData>();
 				if ((map != null)) {
-					obj1 = externalLib.Json.ToObject(externalLib.Json.ToJson(map));
-					foreach (JsonData key in obj1) {
+					chestsCopy = externalLib.Json.ToObject(externalLib.Json.ToJson(map));
+					foreach (JsonData key in chestsCopy) {
 						mapData.Add(key);
 					}
 				}
