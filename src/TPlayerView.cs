@@ -156,16 +156,16 @@ public class TPlayerView : NestedPrefab
 	/// horizontal distance, so 300 units take 0.8 s and 150 units take 0.4 s. A zero x distance
 	/// gives a zero duration.
 	/// </summary>
-	private void useTween(Vector3 newPos, Action onCompleteCallbnack)
+	private void useTween(Vector3 newPos, Action onCompleteCallback)
 	{
 		Vector3 localPosition = instance.transform.localPosition;
-		float num = 0.8f;
+		float duration = 0.8f;
 		if (girlIdleAnimator != null && !girlIdleAnimator.enabled)
 		{
-			float num2 = Mathf.Abs(localPosition.x - newPos.x);
-			num = num2 * num / 300f;
+			float distance = Mathf.Abs(localPosition.x - newPos.x);
+			duration = distance * duration / 300f;
 		}
-		instance.Tween("TPlayerView", localPosition, newPos, num, TweenScaleFunctions.Linear, delegate(ITween<Vector3> t)
+		instance.Tween("TPlayerView", localPosition, newPos, duration, TweenScaleFunctions.Linear, delegate(ITween<Vector3> t)
 		{
 			// The instance may be destroyed while the tween runs, so each step checks for it
 			// first.
@@ -179,7 +179,7 @@ public class TPlayerView : NestedPrefab
 			// always running.
 			if (instance != null)
 			{
-				onCompleteCallbnack.Invoke();
+				onCompleteCallback.Invoke();
 			}
 		});
 	}
