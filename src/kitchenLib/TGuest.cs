@@ -161,8 +161,8 @@ namespace kitchenLib
                 guestOneHeartTimeout = XmlDataAdapter.attrAsFloat(this._xml, "timeout");
 			}
 			this.gotoAnimation(5, true);
-			GameObject gameObject = new GameObject("client");
-			this._clientContainer = gameObject.transform;
+			GameObject containerObject = new GameObject("client");
+			this._clientContainer = containerObject.transform;
 			UnityAdapter.addChild(this._clientContainer, this._clientClip.transform, false);
 			this.init(this._clientContainer, onPress);
 			this._clientClip.connect(this);
@@ -238,8 +238,8 @@ namespace kitchenLib
 			this.needResipies.hp_mc_gotoAndStop(5);
 			// The first guest after a counter reset comes in after 1 s. The others wait for their
 			// own "starttime" in seconds, turned into ms.
-			int num = (int)(1000f * ((this._id == 1) ? 1f : XmlDataAdapter.attrAsFloat(this._xml, "starttime")));
-			this.timer = _timersManager.createTimer(num);
+			int startDelay = (int)(1000f * ((this._id == 1) ? 1f : XmlDataAdapter.attrAsFloat(this._xml, "starttime")));
+			this.timer = _timersManager.createTimer(startDelay);
 			this.timer.onTimer += this.show;
 			if (!_pause)
 			{
@@ -262,21 +262,21 @@ namespace kitchenLib
 				this.neededDishId.Add(XmlDataAdapter.attrAsInt(this._specialGuest.guestXML, "id"));
 				return;
 			}
-			int num2 = XmlDataAdapter.attrAsInt(this._xml, "id");
-			this.neededDishId.Add(num2);
-			int item = XmlDataAdapter.attrAsInt(this._xml, "add");
-			if (item > 0)
+			int dishId = XmlDataAdapter.attrAsInt(this._xml, "id");
+			this.neededDishId.Add(dishId);
+			int extraDishId = XmlDataAdapter.attrAsInt(this._xml, "add");
+			if (extraDishId > 0)
 			{
-				this.neededDishId.Add(item);
+				this.neededDishId.Add(extraDishId);
 			}
 			// "multiple" N means N copies of the dish in total: one was added above and N-1 more
 			// are added here.
-			int num3 = XmlDataAdapter.attrAsInt(this._xml, "multiple");
-			if (num3 > 0)
+			int copyCount = XmlDataAdapter.attrAsInt(this._xml, "multiple");
+			if (copyCount > 0)
 			{
-				for (int i = 1; i < num3; i++)
+				for (int i = 1; i < copyCount; i++)
 				{
-					this.neededDishId.Add(num2);
+					this.neededDishId.Add(dishId);
 				}
 			}
 		}
@@ -302,8 +302,8 @@ namespace kitchenLib
 		
 		public static void clearPlacesMask()
 		{
-			int num = (TGuest.placesMask != null) ? TGuest.placesMask.Length : 0;
-			for (int i = 0; i < num; i++)
+			int seatCount = (TGuest.placesMask != null) ? TGuest.placesMask.Length : 0;
+			for (int i = 0; i < seatCount; i++)
 			{
 				TGuest.placesMask[i] = null;
 			}
@@ -332,17 +332,17 @@ namespace kitchenLib
 			}
 			if (TKitchen.instance != null && TKitchen.instance.myPers != null && !TKitchen.instance.trainingRecipe)
 			{
-				XmlElement xmlElement = TKitchen.instance.locXML["mans"];
+				XmlElement mansElement = TKitchen.instance.locXML["mans"];
 				// If the first man has pic -1, this switches on withoutOldJapanese, which makes
 				// later slot-0 spawns use the next man instead.
-				if (XmlDataAdapter.attrAsInt(XmlDataAdapter.getChildrenOfType(xmlElement, "man")[0], "pic") == -1)
+				if (XmlDataAdapter.attrAsInt(XmlDataAdapter.getChildrenOfType(mansElement, "man")[0], "pic") == -1)
 				{
 					TGuest.withoutOldJapanese = true;
 				}
 				TGuest.showGuestsList(this._kitchenView, TKitchen.instance.locXML["mans"], this._onPress, false, "TGuest.free", _container);
 			}
-			bool flag = e != null && e is bool && (bool)e;
-			if (!flag && this.reward != null)
+			bool keepReward = e != null && e is bool && (bool)e;
+			if (!keepReward && this.reward != null)
 			{
 				this.reward.free();
 			}
@@ -480,18 +480,18 @@ namespace kitchenLib
 			{
 				this.needResipies.multiple_text = "x" + XmlDataAdapter.attrAsString(this._xml, "multiple");
 			}
-			List<XmlNode> itemsOfType = Game.instance.gameXML.getItemsOfType("prod", true);
+			List<XmlNode> prodItems = Game.instance.gameXML.getItemsOfType("prod", true);
 			for (int i = 0; i < this.neededDishId.Count; i++)
 			{
 				// This throws if a needed id has no "prod" item. The Clone on the Find result
 				// needs a match.
-				XmlNode xmlNode = itemsOfType.Find((XmlNode x) => XmlDataAdapter.attrAsInt(x, "id") == this.neededDishId[i]).Clone();
-				this.itemXML.Add(xmlNode);
+				XmlNode dishXml = prodItems.Find((XmlNode x) => XmlDataAdapter.attrAsInt(x, "id") == this.neededDishId[i]).Clone();
+				this.itemXML.Add(dishXml);
 				if (this._specialGuest.isUnknown)
 				{
 					if (this._specialGuest.unknownShowFirst && !TGuest.showUnknownRecipe)
 					{
-						this.itemRecepies = ItemIcon.getIcon(this._library.createObject<Sprite>(XmlDataAdapter.attrAsString(xmlNode, "pic")));
+						this.itemRecepies = ItemIcon.getIcon(this._library.createObject<Sprite>(XmlDataAdapter.attrAsString(dishXml, "pic")));
 						TGuest.showUnknownRecipe = true;
 						this.unknownRecipeTimer = this._timersManager.createTimer(1000);
 						this.unknownRecipeTimer.onTimer += this.changeToUnknownRecipe;
@@ -508,20 +508,20 @@ namespace kitchenLib
 				}
 				if (this.neededDishId.Count > 1 && XmlDataAdapter.attrAsInt(this._xml, "add") > 0)
 				{
-					this.itemRecepies = ItemIcon.getIcon(this._library.createObject<Sprite>(XmlDataAdapter.attrAsString(xmlNode, "pic")));
+					this.itemRecepies = ItemIcon.getIcon(this._library.createObject<Sprite>(XmlDataAdapter.attrAsString(dishXml, "pic")));
 					this.needResipies.setItemImage(i, this.itemRecepies);
 				}
 				else
 				{
-					this.itemRecepies = ItemIcon.getIcon(this._library.createObject<Sprite>(XmlDataAdapter.attrAsString(xmlNode, "pic")));
+					this.itemRecepies = ItemIcon.getIcon(this._library.createObject<Sprite>(XmlDataAdapter.attrAsString(dishXml, "pic")));
 					this.needResipies.setItemImage(this.itemRecepies);
 					break;
 				}
-				this.itemRecepies.name = XmlDataAdapter.attrAsString(xmlNode, "id");
+				this.itemRecepies.name = XmlDataAdapter.attrAsString(dishXml, "id");
 			}
 			if (!this._specialGuest.isUnknown && this.neededDishId.Count > 0)
 			{
-				TKitchen.instance.currentFood = itemsOfType.Find((XmlNode x) => XmlDataAdapter.attrAsInt(x, "id") == this.neededDishId[0]).Clone();
+				TKitchen.instance.currentFood = prodItems.Find((XmlNode x) => XmlDataAdapter.attrAsInt(x, "id") == this.neededDishId[0]).Clone();
 				TKitchen.instance.clip.recipePanel.show();
 			}
 			// hpTime starts from the shared newGuestHP, so a guest can start with hearts already
@@ -573,14 +573,14 @@ namespace kitchenLib
 			this.recipeState = state;
 			for (int i = 0; i < 3; i++)
 			{
-				bool flag = state == i;
-				bool flag2 = TGuest.gloomMode && state == i;
+				bool stateVisible = state == i;
+				bool colorVisible = TGuest.gloomMode && state == i;
 				if (XmlDataAdapter.attrAsInt(this._xml, "pic") == 25)
 				{
-					flag2 = false;
+					colorVisible = false;
 				}
-				UnityAdapter.visible(this.needResipies.state[i], flag);
-				UnityAdapter.visible(this.needResipies.color[i], flag2);
+				UnityAdapter.visible(this.needResipies.state[i], stateVisible);
+				UnityAdapter.visible(this.needResipies.color[i], colorVisible);
 			}
 			if (state == 1)
 			{
@@ -644,8 +644,8 @@ namespace kitchenLib
 			}
 			this.gotoAnimation(5 - this.hpTime + 1, true);
 			// Gloom uses this guest's shorter timeout, which joiningIntoGloomMode sets.
-			int delay2 = (int)(1000f * (TGuest.gloomMode ? this.guestOneHeartTimeoutFast : this.guestOneHeartTimeout));
-			this.timer.setDelay(delay2);
+			int heartLossDelay = (int)(1000f * (TGuest.gloomMode ? this.guestOneHeartTimeoutFast : this.guestOneHeartTimeout));
+			this.timer.setDelay(heartLossDelay);
 			this.timer.onTimer += this.showHPTime;
 			this.timer.start();
 		}
@@ -662,12 +662,12 @@ namespace kitchenLib
 			{
 				for (int i = 0; i < TGuest.guestsNow.Count; i++)
 				{
-					TGuest tguest = TGuest.guestsNow[i];
-					if (tguest != null && tguest.activeClient && tguest != this)
+					TGuest otherGuest = TGuest.guestsNow[i];
+					if (otherGuest != null && otherGuest.activeClient && otherGuest != this)
 					{
-						if (!this.isMonster(tguest._id))
+						if (!this.isMonster(otherGuest._id))
 						{
-							tguest.hideWithMonster();
+							otherGuest.hideWithMonster();
 							this._specialGuest.isMonster = false;
 							break;
 						}
@@ -884,7 +884,7 @@ namespace kitchenLib
 				return;
 			}
 
-			int num = (XmlDataAdapter.attrAsInt(item.itemXML, "ingame") > 0) ? XmlDataAdapter.attrAsInt(item.itemXML, "ingame") : XmlDataAdapter.attrAsInt(item.itemXML, "gold");
+			int itemPrice = (XmlDataAdapter.attrAsInt(item.itemXML, "ingame") > 0) ? XmlDataAdapter.attrAsInt(item.itemXML, "ingame") : XmlDataAdapter.attrAsInt(item.itemXML, "gold");
 			// A served dish that matches a shown icon by id name dims that icon and the plus sign
 			// to 0.2 alpha. The icon name is set in showRecepies, and only for two-dish orders.
 			if (this.needResipies.itemHasImage(0) && this.needResipies.getItemName(0) == XmlDataAdapter.attrAsString(item.itemXML, "id"))
@@ -913,77 +913,77 @@ namespace kitchenLib
 			// back through item 10043. The whole bill is paid only on the last dish.
 			if (this.neededDishId.Count > 0 && !this._specialGuest.isUnknown)
 			{
-				this._payment += num;
+				this._payment += itemPrice;
 				this.heartsRecovery(this.newTItem(10043));
 				this.showNeedResipies();
 				return;
 			}
 			// Tips depend on the hearts left. hpTime counts lost hearts and can exceed 5 before
 			// the guest leaves, so the result is clamped at zero.
-			int num2 = 5 - this.hpTime;
-			if (num2 < 0)
+			int heartsLeft = 5 - this.hpTime;
+			if (heartsLeft < 0)
 			{
-				num2 = 0;
+				heartsLeft = 0;
 			}
-			int hpCount = TKitchen.instance.hpCount;
+			int previousHpCount = TKitchen.instance.hpCount;
 			// Hearts left are added to the kitchen-wide counter. hpMax is only called when the
 			// counter was at most max before this serve, so it fires once per fill, not on every
 			// later serve.
-			TKitchen.instance.hpCount += num2;
+			TKitchen.instance.hpCount += heartsLeft;
 			if (TKitchen.instance.hpCount >= TKitchen.instance.maxHpCount)
 			{
 				TKitchen.instance.hpCount = TKitchen.instance.maxHpCount;
-				if (hpCount <= TKitchen.instance.maxHpCount)
+				if (previousHpCount <= TKitchen.instance.maxHpCount)
 				{
 					TKitchen.instance.hpMax(this);
 				}
 			}
 			else if (XmlDataAdapter.attrAsInt(this._xml, "pic") == 6 && !this._specialGuest.isUnknown && !this._specialGuest.isMonster)
 			{
-				TKitchen.instance.hpMaxMagician(num2, this);
+				TKitchen.instance.hpMaxMagician(heartsLeft, this);
 			}
 			// In loved mode every guest pays as if all 5 hearts were kept. Special-tips guests
 			// then gain one heart, but never above 5.
-			num2 = (TKitchen.instance.lovedYou ? 5 : num2);
-			if (((XmlDataAdapter.attrAsFloat(this._xml, "specialTips") > 0f && !this._specialGuest.isMonster) || (this._specialGuest.isUnknown && XmlDataAdapter.attrAsFloat(this._specialGuest.guestXML, "specialTips") > 0f)) && num2 < 5)
+			heartsLeft = (TKitchen.instance.lovedYou ? 5 : heartsLeft);
+			if (((XmlDataAdapter.attrAsFloat(this._xml, "specialTips") > 0f && !this._specialGuest.isMonster) || (this._specialGuest.isUnknown && XmlDataAdapter.attrAsFloat(this._specialGuest.guestXML, "specialTips") > 0f)) && heartsLeft < 5)
 			{
-				num2++;
+				heartsLeft++;
 			}
 
-            // Integer division runs before the rounding: (num + _payment) * num2 * 5 / 100 is
-            // already truncated, so RoundToInt never changes it. Example: 30 gold with 3 hearts
-            // gives 30*3*5/100 = 450/100 = 4 tips; 10 gold with 1 heart gives 50/100 = 0.
-            int num3 = Mathf.RoundToInt((float)((num + this._payment) * num2 * 5 / 100));
+            // Integer division runs before the rounding: (itemPrice + _payment) * heartsLeft * 5 /
+            // 100 is already truncated, so RoundToInt never changes it. Example: 30 gold with 3
+            // hearts gives 30*3*5/100 = 450/100 = 4 tips; 10 gold with 1 heart gives 50/100 = 0.
+            int tips = Mathf.RoundToInt((float)((itemPrice + this._payment) * heartsLeft * 5 / 100));
             if (this._specialGuest.isUnknown)
             {
                 if (XmlDataAdapter.attrAsFloat(this._specialGuest.guestXML, "specialTips") > 0f)
                 {
-                    num3 = (int)((float)num3 * XmlDataAdapter.attrAsFloat(this._specialGuest.guestXML, "specialTips"));
+                    tips = (int)((float)tips * XmlDataAdapter.attrAsFloat(this._specialGuest.guestXML, "specialTips"));
                 }
                 if (item.itemId == XmlDataAdapter.attrAsInt(this._specialGuest.guestXML, "id"))
                 {
                     this.showBingo = true;
-                    num3 *= 5;
+                    tips *= 5;
                 }
             }
             else if (XmlDataAdapter.attrAsFloat(this._xml, "specialTips") > 0f && !this._specialGuest.isMonster)
                 {
-                    num3 = (int)(num3 * XmlDataAdapter.attrAsFloat(this._xml, "specialTips"));
+                    tips = (int)(tips * XmlDataAdapter.attrAsFloat(this._xml, "specialTips"));
                 }
 				else
 				{
-					int num4 = XmlDataAdapter.attrAsInt(this._xml, "pic");
-					if (num4 == 7)
+					int guestPic = XmlDataAdapter.attrAsInt(this._xml, "pic");
+					if (guestPic == 7)
 					{
-						num3 *= 5;
+						tips *= 5;
 					}
-					if (num4 == -1)
+					if (guestPic == -1)
 					{
-						num3 *= JAPANESE_TIPS_MULTIPLIER;
+						tips *= JAPANESE_TIPS_MULTIPLIER;
 					}
-					if (num4 == -1)
+					if (guestPic == -1)
 					{
-						num3 *= CHIEF_TIPS_MULTIPLIER;
+						tips *= CHIEF_TIPS_MULTIPLIER;
 					}
 				}
 
@@ -998,8 +998,8 @@ namespace kitchenLib
 					for (int j = 0; j < this._items.Count; j++)
 					{
 						XmlNode itemXml = this._items[j].itemXML;
-						int num5 = (int)(XmlDataAdapter.attrAsInt(itemXml, "gold") * LOVE_AND_SPECIAL_MULTIPLIER);
-						itemXml.Attributes["gold"].Value = num5.ToString();
+						int raisedGold = (int)(XmlDataAdapter.attrAsInt(itemXml, "gold") * LOVE_AND_SPECIAL_MULTIPLIER);
+						itemXml.Attributes["gold"].Value = raisedGold.ToString();
 					}
 				}
 			}
@@ -1013,7 +1013,7 @@ namespace kitchenLib
 			}
 			// The reward owns the items. free(true) tells free() not to free the reward, because
 			// the reward's own completion is what calls it.
-			this.reward = new TReward(this._items, num3, delegate(TReward.CompleteResult res)
+			this.reward = new TReward(this._items, tips, delegate(TReward.CompleteResult res)
 			{
 				this.free(true);
 			}, this._container, itemGraphic);
@@ -1021,13 +1021,13 @@ namespace kitchenLib
 			this.reward.movieClip.position = this._clientClip.bottomMarker.position;
 			// Its own Canvas with overrideSorting on the "Kitchen" layer draws the reward above
 			// the guests, and the GraphicRaycaster lets it take clicks.
-			Canvas target = this.reward.movieClip.gameObject.AddComponent<Canvas>();
-			target.overrideSorting = true;
-			target.sortingLayerName = "Kitchen";
-			target.sortingOrder = 1;
-			target.gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>();
+			Canvas rewardCanvas = this.reward.movieClip.gameObject.AddComponent<Canvas>();
+			rewardCanvas.overrideSorting = true;
+			rewardCanvas.sortingLayerName = "Kitchen";
+			rewardCanvas.sortingOrder = 1;
+			rewardCanvas.gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>();
 			this.checkTouristBonus();
-			if (num2 > 0)
+			if (heartsLeft > 0)
 			{
 				TAddAnimation.addAnimations(this._mwutils, "picHeartGuest", this._clientClip.transform, TKitchen.instance.clip.heart_progress_mc_heart, 5, TKitchen.instance.clip.UI, null);
 			}
@@ -1036,21 +1036,21 @@ namespace kitchenLib
 		
 		public static int showGuestsList(MainGameView kitchenView, XmlNode xml, Action<object> onClickGuest = null, bool addMaxClient = false, string value = "", DiContainer container = null)
 		{
-			int num = 0;
-			int num2 = 1;
+			int seatedCount = 0;
+			int spawnCount = 1;
 			if (TKitchen.instance == null)
 			{
-				return num;
+				return seatedCount;
 			}
-			List<XmlNode> childrenOfType = XmlDataAdapter.getChildrenOfType(Game.instance.gameXML["clientsSound"], "client");
+			List<XmlNode> clientSounds = XmlDataAdapter.getChildrenOfType(Game.instance.gameXML["clientsSound"], "client");
 			if (TTimeCounter.win == null || !TTimeCounter.win.finished)
 			{
 				if (XmlDataAdapter.attrAsInt(TKitchen.instance.loc.location.xml, "time") != 0 || TKitchen.instance.currentClient < TKitchen.instance.xmlClientCount)
 				{
 					// This counts the seats defined in the layout, starting from 1.
-					while (XmlDataAdapter.hasOwnProperty(TGuest.mansXML, "place" + (num2 + 1) + "X"))
+					while (XmlDataAdapter.hasOwnProperty(TGuest.mansXML, "place" + (spawnCount + 1) + "X"))
 					{
-						num2++;
+						spawnCount++;
 					}
 					// With a location "count", the first fill (or addMaxClient) spawns up to count
 					// guests and later refills spawn one. Without it, every free seat is filled.
@@ -1058,63 +1058,63 @@ namespace kitchenLib
 					{
 						if (TKitchen.instance.currentClient == 0 || addMaxClient)
 						{
-							num2 = Mathf.Min(num2, XmlDataAdapter.attrAsInt(xml, "count"));
+							spawnCount = Mathf.Min(spawnCount, XmlDataAdapter.attrAsInt(xml, "count"));
 						}
 						else
 						{
-							num2 = 1;
+							spawnCount = 1;
 						}
 					}
 					else
 					{
 						for (int i = 0; i < TGuest.placesMask.Length; i++)
 						{
-							TGuest tguest = TGuest.placesMask[i];
-							if (tguest != null)
+							TGuest seatedGuest = TGuest.placesMask[i];
+							if (seatedGuest != null)
 							{
-								num2--;
+								spawnCount--;
 							}
 						}
 					}
 					if (TKitchen.instance.askAdd3Clients)
 					{
-						num2 = 3;
+						spawnCount = 3;
 					}
-					for (int j = TKitchen.instance.currentClient; j < TKitchen.instance.currentClient + num2; j++)
+					for (int j = TKitchen.instance.currentClient; j < TKitchen.instance.currentClient + spawnCount; j++)
 					{
-						int num3 = j;
+						int manIndex = j;
 						// The client index wraps over the XML list so guests repeat in a cycle.
 						if (j >= TKitchen.instance.xmlClientCount)
 						{
-							num3 = j % TKitchen.instance.xmlClientCount;
+							manIndex = j % TKitchen.instance.xmlClientCount;
 						}
-						if (TKitchen.instance.stay && XmlDataAdapter.getChildrenOfType(xml, "man").Count <= num3)
+						if (TKitchen.instance.stay && XmlDataAdapter.getChildrenOfType(xml, "man").Count <= manIndex)
 						{
-							num3 = TKitchen.instance.xmlClientCount - j;
+							manIndex = TKitchen.instance.xmlClientCount - j;
 						}
 						if (XmlDataAdapter.getChildrenOfType(xml, "man").Count <= 3 && TKitchen.instance.askAdd3Clients)
 						{
-							num3 = 0;
+							manIndex = 0;
 						}
-						TGuest tguest2;
-						if (TGuest.withoutOldJapanese && num3 == 0)
+						TGuest newGuest;
+						if (TGuest.withoutOldJapanese && manIndex == 0)
 						{
-							tguest2 = container.Resolve<TGuest>();
-							tguest2.init(kitchenView, XmlDataAdapter.getChildrenOfType(xml, "man")[num3 + 1], onClickGuest, childrenOfType);
+							newGuest = container.Resolve<TGuest>();
+							newGuest.init(kitchenView, XmlDataAdapter.getChildrenOfType(xml, "man")[manIndex + 1], onClickGuest, clientSounds);
 						}
 						else
 						{
-							XmlNode xmlNode = TGuest.checkBlondesPosition(num3, container.Resolve<IRandom>());
-							xmlNode = (xmlNode ?? XmlDataAdapter.getChildrenOfType(xml, "man")[num3]);
-							tguest2 = container.Resolve<TGuest>();
-							tguest2.init(kitchenView, xmlNode, onClickGuest, childrenOfType);
+							XmlNode manXml = TGuest.checkBlondesPosition(manIndex, container.Resolve<IRandom>());
+							manXml = (manXml ?? XmlDataAdapter.getChildrenOfType(xml, "man")[manIndex]);
+							newGuest = container.Resolve<TGuest>();
+							newGuest.init(kitchenView, manXml, onClickGuest, clientSounds);
 						}
-						if (tguest2.movieClip != null && tguest2.movieClip.parent != null)
+						if (newGuest.movieClip != null && newGuest.movieClip.parent != null)
 						{
-							num++;
+							seatedCount++;
 						}
 					}
-					TKitchen.instance.currentClient += num2;
+					TKitchen.instance.currentClient += spawnCount;
 				}
 			}
 			// onComplete fires when no guests are left, or in stay mode once all allowed losses
@@ -1123,7 +1123,7 @@ namespace kitchenLib
 			{
 				TGuest.onComplete();
 			}
-			return num;
+			return seatedCount;
 		}
 		
 		public static void allGuestsPause(bool paused)
@@ -1132,8 +1132,8 @@ namespace kitchenLib
 			{
 				for (int i = 0; i < TGuest.guestsNow.Count; i++)
 				{
-					TGuest tguest = TGuest.guestsNow[i];
-					tguest.pause(paused);
+					TGuest guest = TGuest.guestsNow[i];
+					guest.pause(paused);
 				}
 			}
 		}
@@ -1191,17 +1191,17 @@ namespace kitchenLib
 			}
 			for (int j = 0; j < TGuest.placesMask.Length; j++)
 			{
-				TGuest tguest = TGuest.placesMask[j];
-				if (tguest != null)
+				TGuest guest = TGuest.placesMask[j];
+				if (guest != null)
 				{
-					tguest.resetMovieClipFilters();
+					guest.resetMovieClipFilters();
 				}
 			}
-			int[] array = this.neededDishId.ToArray();
-			for (int k = 0; k < array.Length; k++)
+			int[] dishIds = this.neededDishId.ToArray();
+			for (int k = 0; k < dishIds.Length; k++)
 			{
 				itemsLib.TItem item = this._container.Resolve<itemsLib.TItem>();
-				item.init(array[k], null, null, 0);
+				item.init(dishIds[k], null, null, 0);
 				this.serveGuest(item);
 				item.free(null);
 			}
@@ -1225,16 +1225,16 @@ namespace kitchenLib
 				isMonster = false,
 				guestXML = null
 			};
-			List<XmlNode> childrenOfType = XmlDataAdapter.getChildrenOfType(TKitchen.instance.locXML["mans"], "unknown");
-			List<XmlNode> childrenOfType2 = XmlDataAdapter.getChildrenOfType(TKitchen.instance.locXML["mans"], "monster");
+			List<XmlNode> unknownNodes = XmlDataAdapter.getChildrenOfType(TKitchen.instance.locXML["mans"], "unknown");
+			List<XmlNode> monsterNodes = XmlDataAdapter.getChildrenOfType(TKitchen.instance.locXML["mans"], "monster");
 			for (int i = 0; i < TKitchen.instance.unknownAt.Count; i++)
 			{
 				if (this._id == TKitchen.instance.unknownAt[i])
 				{
 					result.isUnknown = true;
 					result.unknownIndex = i;
-					result.guestXML = childrenOfType[i];
-					result.unknownShowFirst = (XmlDataAdapter.attrAsString(childrenOfType[i], "showFirst") == "true");
+					result.guestXML = unknownNodes[i];
+					result.unknownShowFirst = (XmlDataAdapter.attrAsString(unknownNodes[i], "showFirst") == "true");
 					return result;
 				}
 			}
@@ -1244,7 +1244,7 @@ namespace kitchenLib
 				{
 					result.isMonster = true;
 					result.monsterIndex = j;
-					result.guestXML = childrenOfType2[j];
+					result.guestXML = monsterNodes[j];
 					break;
 				}
 			}
@@ -1320,9 +1320,9 @@ namespace kitchenLib
 					{
 						time = duration;
 					}
-					float num = time / duration;
-					float obj = Mathf.Lerp(from, to, num);
-					progress(obj);
+					float fraction = time / duration;
+					float value = Mathf.Lerp(from, to, fraction);
+					progress(value);
 				}
 			}
 			if (completed != null)
@@ -1415,9 +1415,9 @@ namespace kitchenLib
 			{
 				// On timed locations the chest drops only after at least 30 s of the level have
 				// passed. Otherwise no chest drops.
-				int num = TTimeCounter.win.timeLeft / 1000;
-				int num2 = TTimeCounter.win.time - num;
-				if (num2 >= 30)
+				int secondsLeft = TTimeCounter.win.timeLeft / 1000;
+				int secondsPassed = TTimeCounter.win.time - secondsLeft;
+				if (secondsPassed >= 30)
 				{
 					this.rewardChest = new TRewardChest(XmlDataAdapter.attrAsInt(this._xml, "addtime"), scroll ? "gold" : "time", this._container);
                 }
@@ -1430,18 +1430,18 @@ namespace kitchenLib
 			{
 				if (TKitchen.instance.mansCount < XmlDataAdapter.attrAsInt(TKitchen.instance.locXML["mans"], "count"))
 				{
-					int num4 = 0;
+					int activeGuests = 0;
 					for (int i = 0; i < TGuest.placesMask.Length; i++)
 					{
-						TGuest tguest = TGuest.placesMask[i];
-						if (tguest != null && tguest.activeClient)
+						TGuest guest = TGuest.placesMask[i];
+						if (guest != null && guest.activeClient)
 						{
-							num4++;
+							activeGuests++;
 						}
 					}
 					// The chest for extra guests is held back when the remaining guests do not
 					// outnumber those already seated and active.
-					if (TKitchen.instance.mansCount <= num4)
+					if (TKitchen.instance.mansCount <= activeGuests)
 					{
 						return;
 					}
@@ -1490,8 +1490,8 @@ namespace kitchenLib
 			{
 				for (int i = 0; i < TGuest.placesMask.Length; i++)
 				{
-					TGuest tguest = TGuest.placesMask[i];
-					if (tguest != null && tguest != gloomMaker && XmlDataAdapter.attrAsInt(tguest._xml, "pic") == 25 && !tguest._specialGuest.isUnknown && !tguest._specialGuest.isMonster)
+					TGuest otherGuest = TGuest.placesMask[i];
+					if (otherGuest != null && otherGuest != gloomMaker && XmlDataAdapter.attrAsInt(otherGuest._xml, "pic") == 25 && !otherGuest._specialGuest.isUnknown && !otherGuest._specialGuest.isMonster)
 					{
 						TGuest.gloomMode = true;
 						return;
@@ -1500,27 +1500,27 @@ namespace kitchenLib
 			}
 			for (int j = 0; j < TGuest.placesMask.Length; j++)
 			{
-				TGuest tguest2 = TGuest.placesMask[j];
-				if (tguest2 != null && tguest2 != gloomMaker)
+				TGuest otherGuest = TGuest.placesMask[j];
+				if (otherGuest != null && otherGuest != gloomMaker)
 				{
 					// Only active guests showing their order are sped up or healed. Guests still
 					// arriving only get the first color overlay turned on.
-					if (tguest2.activeClient && tguest2.recipeState > 0)
+					if (otherGuest.activeClient && otherGuest.recipeState > 0)
 					{
 						if (TGuest.gloomMode)
 						{
-							this.joiningIntoGloomMode(tguest2);
+							this.joiningIntoGloomMode(otherGuest);
 						}
 						else
 						{
 							// Both branches use recovery dish 10043, so "satisfied" does not
 							// change the result here.
-							this.salvationFromGloomMode(tguest2, satisfied ? 10043 : 10043);
+							this.salvationFromGloomMode(otherGuest, satisfied ? 10043 : 10043);
 						}
 					}
 					else
 					{
-						UnityAdapter.visible(tguest2.needResipies.color[0], true);
+						UnityAdapter.visible(otherGuest.needResipies.color[0], true);
 					}
 				}
 			}
@@ -1550,9 +1550,9 @@ namespace kitchenLib
 		public void salvationFromGloomMode(TGuest guest, int recoveryDishId)
 		{
 			guest.guestOneHeartTimeoutFast = guest.guestOneHeartTimeout;
-			itemsLib.TItem titem = this._container.Resolve<itemsLib.TItem>();
-			titem.init(recoveryDishId, null, null, 0);
-			guest.heartsRecovery(titem);
+			itemsLib.TItem recoveryItem = this._container.Resolve<itemsLib.TItem>();
+			recoveryItem.init(recoveryDishId, null, null, 0);
+			guest.heartsRecovery(recoveryItem);
 			UnityAdapter.visible(guest.needResipies.color[0], false);
 			UnityAdapter.visible(guest.needResipies.color[1], false);
 			UnityAdapter.visible(guest.needResipies.color[2], false);
@@ -1570,67 +1570,67 @@ namespace kitchenLib
 			TGuest.gloomMode = false;
 			for (int i = 0; i < TGuest.placesMask.Length; i++)
 			{
-				TGuest tguest = TGuest.placesMask[i];
-				if (tguest != null && XmlDataAdapter.attrAsInt(tguest._xml, "pic") != 25 && tguest.activeClient && tguest.recipeState > 0)
+				TGuest guest = TGuest.placesMask[i];
+				if (guest != null && XmlDataAdapter.attrAsInt(guest._xml, "pic") != 25 && guest.activeClient && guest.recipeState > 0)
 				{
-					this.salvationFromGloomMode(tguest, 10043);
+					this.salvationFromGloomMode(guest, 10043);
 				}
 			}
 		}
 
 		private static XmlNode checkBlondesPosition(int currentIndex, IRandom random)
 		{
-			XmlElement xmlElement = TKitchen.instance.locXML["mans"];
-			List<XmlNode> childrenOfType = XmlDataAdapter.getChildrenOfType(xmlElement, "man");
+			XmlElement mansElement = TKitchen.instance.locXML["mans"];
+			List<XmlNode> manNodes = XmlDataAdapter.getChildrenOfType(mansElement, "man");
 			// The index wraps over the man list, so the client counter can run past the list
 			// length.
-			currentIndex %= childrenOfType.Count;
-			if (XmlDataAdapter.attrAsInt(childrenOfType[currentIndex], "pic") != 25)
+			currentIndex %= manNodes.Count;
+			if (XmlDataAdapter.attrAsInt(manNodes[currentIndex], "pic") != 25)
 			{
 				return null;
 			}
-			bool flag = false;
+			bool needsSwap = false;
 			if (TGuest.placesMask != null)
 			{
 				for (int i = 0; i < TGuest.placesMask.Length; i++)
 				{
-					TGuest tguest = TGuest.placesMask[i];
-					if (tguest != null && XmlDataAdapter.attrAsInt(tguest._xml, "pic") == 25 && !tguest._specialGuest.isUnknown && !tguest._specialGuest.isMonster)
+					TGuest guest = TGuest.placesMask[i];
+					if (guest != null && XmlDataAdapter.attrAsInt(guest._xml, "pic") == 25 && !guest._specialGuest.isUnknown && !guest._specialGuest.isMonster)
 					{
-						flag = true;
+						needsSwap = true;
 					}
 				}
 			}
 			// The specials lists hold 1-based guest ids, so index + 1 is compared against them.
 			if (TKitchen.instance.unknownAt.IndexOf(currentIndex + 1) >= 0)
 			{
-				flag = true;
+				needsSwap = true;
 			}
 			if (TKitchen.instance.monsterAt.IndexOf(currentIndex + 1) >= 0)
 			{
-				flag = true;
+				needsSwap = true;
 			}
 			// When a pic-25 guest is not allowed here, because another gloom guest is seated or
 			// this slot is a special, it swaps places in the location XML with the next non-25
 			// man. If none is found, it returns a copy with a random pic in 0..2. The swap changes
 			// the shared XML for later visits.
-			if (flag)
+			if (needsSwap)
 			{
-				XmlNode xmlNode = xmlElement.ChildNodes[currentIndex].Clone();
+				XmlNode blondeXml = mansElement.ChildNodes[currentIndex].Clone();
 				for (int j = currentIndex; j < TKitchen.instance.xmlClientCount; j++)
 				{
-					if (childrenOfType.Count > j && XmlDataAdapter.attrAsInt(childrenOfType[j], "pic") != 25)
+					if (manNodes.Count > j && XmlDataAdapter.attrAsInt(manNodes[j], "pic") != 25)
 					{
-						xmlElement.ReplaceChild(childrenOfType[j].Clone(), xmlElement.ChildNodes[currentIndex]);
-						xmlElement.ReplaceChild(xmlNode, xmlElement.ChildNodes[j]);
-						flag = false;
+						mansElement.ReplaceChild(manNodes[j].Clone(), mansElement.ChildNodes[currentIndex]);
+						mansElement.ReplaceChild(blondeXml, mansElement.ChildNodes[j]);
+						needsSwap = false;
 						break;
 					}
 				}
-				if (flag)
+				if (needsSwap)
 				{
-                    xmlNode.Attributes["pic"].Value = random.Range(0, 3).ToString();
-                    return xmlNode;
+                    blondeXml.Attributes["pic"].Value = random.Range(0, 3).ToString();
+                    return blondeXml;
 				}
 			}
 			return null;
@@ -1666,26 +1666,26 @@ namespace kitchenLib
 
         private void checkGuestsSound(string soundName)
         {
-            int id = XmlDataAdapter.attrAsInt(this._xml, "pic");
-            id = (this._specialGuest.isMonster ? 11 : id);
-            id = (this._specialGuest.isUnknown ? XmlDataAdapter.attrAsInt(this._specialGuest.guestXML, "pic") : id);
+            int picId = XmlDataAdapter.attrAsInt(this._xml, "pic");
+            picId = (this._specialGuest.isMonster ? 11 : picId);
+            picId = (this._specialGuest.isUnknown ? XmlDataAdapter.attrAsInt(this._specialGuest.guestXML, "pic") : picId);
             for (int i = 0; i < this._xmlClientSound.Count; i++)
             {
-                XmlNode xmlNode = this._xmlClientSound[i];
-                if (id != XmlDataAdapter.attrAsInt(xmlNode, "id"))
+                XmlNode soundXml = this._xmlClientSound[i];
+                if (picId != XmlDataAdapter.attrAsInt(soundXml, "id"))
                 {
                     continue;
                 }
-                string text = XmlDataAdapter.attrAsString(xmlNode, soundName);
-                _tSounds.PlaySound(text, 0, true, 1f);
+                string soundClipName = XmlDataAdapter.attrAsString(soundXml, soundName);
+                _tSounds.PlaySound(soundClipName, 0, true, 1f);
             }
         }
 
         public itemsLib.TItem newTItem(int itemId)
         {
-            itemsLib.TItem titem = this._container.Resolve<itemsLib.TItem>();
-            titem.init(itemId, null, null, 0);
-            return titem;
+            itemsLib.TItem item = this._container.Resolve<itemsLib.TItem>();
+            item.init(itemId, null, null, 0);
+            return item;
         }
     }
 }
