@@ -134,8 +134,8 @@ namespace Kitchen {
 							// Ad-reward energy is capped at 50. For example, 45 plus 10 sets
 							// energy to 50, not 55. Energy from other rewards is not capped.
 							int tempCount = app.Game.instance.user.energy + count;
-							if (tempCount > 50) {
-								int cappedEnergy = Math.Max(50, app.Game.instance.user.energy);
+							if (tempCount > ServerConfig.MAX_ENERGY) {
+								int cappedEnergy = Math.Max(ServerConfig.MAX_ENERGY, app.Game.instance.user.energy);
 								app.Game.instance.user.energy = cappedEnergy;
 								LocalServer.instance.user.setEnergy(cappedEnergy);
 							} else {
