@@ -34,7 +34,7 @@ namespace Server
         /// Two overloads exist. A call with no argument reaches the parameterless one, not this one
         /// with a default value.
         /// </summary>
-        void setPassLevelStars (int a);
+        void setPassLevelStars (int stars);
 
         void setLastLevel(int levelId);
 

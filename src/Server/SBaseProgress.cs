@@ -224,7 +224,7 @@ namespace Server {
             return;
         }
 
-        public virtual void setPassLevelStars(int levelId) {
+        public virtual void setPassLevelStars(int stars) {
             return;
         }
 

@@ -26,8 +26,8 @@ namespace Server {
 																										}), "level");
 		}
 		
-		public override void setPassLevelStars(int a) {
-			this._starsOnLevel = a;
+		public override void setPassLevelStars(int stars) {
+			this._starsOnLevel = stars;
 		}
 		
 		public override int getPassLevelStars() {
