@@ -22,89 +22,89 @@ namespace Kitchen
 		/// </summary>
 		public static void calculateBonus(TLocation loc, int stars, bool firstGame, int keysForStars, int gold)
 		{
-			Dictionary<string, object> dictionary = new Dictionary<string, object>();
-			dictionary.Add("levelId", loc.id);
-			dictionary.Add("stars", stars);
-			dictionary.Add("bonusMoney", 0);
-			dictionary.Add("bonusGold", 0);
-			dictionary.Add("bonusKeys", 0);
-			dictionary.Add("bonusEnergy", 0);
-			dictionary.Add("bonusItems", new List<string>());
+			Dictionary<string, object> bonusStat = new Dictionary<string, object>();
+			bonusStat.Add("levelId", loc.id);
+			bonusStat.Add("stars", stars);
+			bonusStat.Add("bonusMoney", 0);
+			bonusStat.Add("bonusGold", 0);
+			bonusStat.Add("bonusKeys", 0);
+			bonusStat.Add("bonusEnergy", 0);
+			bonusStat.Add("bonusItems", new List<string>());
 			// A regular level pays its XML bonus only on the first game, a bonus level pays on
 			// every run; either way at least one star is required.
 			if ((firstGame || loc.isBonusLevel) && stars >= 1)
 			{
 				// Bonus levels keep one bonus node per star count, so 2 stars reads "bonus2";
 				// regular levels use a single "bonus" node.
-				XmlElement xmlElement = ((!loc.isBonusLevel) ? loc.location.xml["bonus"] : loc.location.xml["bonus" + stars]);
-				List<MItem> list = new List<MItem>();
+				XmlElement bonusNode = ((!loc.isBonusLevel) ? loc.location.xml["bonus"] : loc.location.xml["bonus" + stars]);
+				List<MItem> bonusItems = new List<MItem>();
 				// This assumes every child of the bonus node is an element; a comment or text node
 				// would fail the cast.
-				foreach (XmlElement xmlElement2 in xmlElement.ChildNodes)
+				foreach (XmlElement itemNode in bonusNode.ChildNodes)
 				{
 					// A technic item the user already owns is skipped, so replaying never
 					// duplicates it and it is not listed in bonusItems.
-					MItem item = Game.instance.user.items.getItem(xmlElement2.attrAsInt("id", false));
+					MItem item = Game.instance.user.items.getItem(itemNode.attrAsInt("id", false));
 					if (item != null && item.isTechnic && item.count > 0)
 					{
 						continue;
 					}
-					MItem mItem = new MItem(xmlElement2.attrAsInt("id", false), Game.instance.gameXML, null)
+					MItem bonusItem = new MItem(itemNode.attrAsInt("id", false), Game.instance.gameXML, null)
 					{
-						count = xmlElement2.attrAsInt("count", false)
+						count = itemNode.attrAsInt("count", false)
 					};
 					// A missing or non-positive count still grants one item.
-					if (mItem.count <= 0)
+					if (bonusItem.count <= 0)
 					{
-						mItem.count = 1;
+						bonusItem.count = 1;
 					}
-					list.Add(mItem);
-					(dictionary["bonusItems"] as List<string>).Add(mItem.code.ToString());
+					bonusItems.Add(bonusItem);
+					(bonusStat["bonusItems"] as List<string>).Add(bonusItem.code.ToString());
 				}
-				Game.instance.user.items.add(list);
+				Game.instance.user.items.add(bonusItems);
 				// Energy is only recorded for analytics here; the user's energy balance is not
 				// changed in this method.
-				if (xmlElement.attrAsInt("energy", false) > 0)
+				if (bonusNode.attrAsInt("energy", false) > 0)
 				{
-					int num = xmlElement.attrAsInt("energy", false);
-					dictionary["bonusEnergy"] = num;
+					int bonusEnergy = bonusNode.attrAsInt("energy", false);
+					bonusStat["bonusEnergy"] = bonusEnergy;
 				}
-				if (xmlElement.attrAsInt("money", false) > 0)
+				if (bonusNode.attrAsInt("money", false) > 0)
 				{
-					int num2 = xmlElement.attrAsInt("money", false);
-					Game.instance.user.money += num2;
-					dictionary["bonusMoney"] = num2;
+					int bonusMoney = bonusNode.attrAsInt("money", false);
+					Game.instance.user.money += bonusMoney;
+					bonusStat["bonusMoney"] = bonusMoney;
 				}
-				if (xmlElement.attrAsInt("gold", false) > 0)
+				if (bonusNode.attrAsInt("gold", false) > 0)
 				{
-					int num3 = xmlElement.attrAsInt("gold", false);
-					Game.instance.user.gold += num3;
-					dictionary["bonusGold"] = num3;
+					int bonusGold = bonusNode.attrAsInt("gold", false);
+					Game.instance.user.gold += bonusGold;
+					bonusStat["bonusGold"] = bonusGold;
 				}
 				// Star keys add the caller's keysForStars to the XML keys, e.g. 2 for stars plus 1
 				// from XML grants 3.
-				if (xmlElement.attrAsInt("keys", false) > 0 || keysForStars > 0)
+				if (bonusNode.attrAsInt("keys", false) > 0 || keysForStars > 0)
 				{
-					int num4 = keysForStars + xmlElement.attrAsInt("keys", false);
-					Game.instance.user.starKeys += num4;
-					dictionary["bonusKeys"] = num4;
+					int bonusKeys = keysForStars + bonusNode.attrAsInt("keys", false);
+					Game.instance.user.starKeys += bonusKeys;
+					bonusStat["bonusKeys"] = bonusKeys;
 				}
 			}
 			else if (keysForStars > 0)
 			{
 				Game.instance.user.starKeys += keysForStars;
-				dictionary["bonusKeys"] = keysForStars;
+				bonusStat["bonusKeys"] = keysForStars;
 			}
-			dictionary["balanceMoney"] = Game.instance.user.money;
-			dictionary["balanceGold"] = Game.instance.user.gold;
-			dictionary["balanceKeys"] = Game.instance.user.starKeys;
-			dictionary["balanceEnergy"] = Game.instance.user.energy;
-			// The item list is flattened to a comma-separated string so the dictionary holds only
+			bonusStat["balanceMoney"] = Game.instance.user.money;
+			bonusStat["balanceGold"] = Game.instance.user.gold;
+			bonusStat["balanceKeys"] = Game.instance.user.starKeys;
+			bonusStat["balanceEnergy"] = Game.instance.user.energy;
+			// The item list is flattened to a comma-separated string so bonusStat holds only
 			// scalar values for analytics.
-			dictionary["bonusItems"] = string.Join(",", (dictionary["bonusItems"] as List<string>).ToArray());
-			dictionary["isBonus"] = ((!loc.isBonusLevel) ? 0 : 1);
+			bonusStat["bonusItems"] = string.Join(",", (bonusStat["bonusItems"] as List<string>).ToArray());
+			bonusStat["isBonus"] = ((!loc.isBonusLevel) ? 0 : 1);
 			// Zero stars counts as a failed level for analytics.
-			FinishLevelWindow.initStatisticsBriviRio(stars > 0, dictionary, gold, loc);
+			FinishLevelWindow.initStatisticsBriviRio(stars > 0, bonusStat, gold, loc);
 		}
 
 		/// <summary>
@@ -114,59 +114,59 @@ namespace Kitchen
 		/// </summary>
 		public static void initStatisticsBriviRio(bool isComplete, Dictionary<string, object> stat, int tips, TLocation loc)
 		{
-			Dictionary<string, int> dictionary = new Dictionary<string, int>();
-			dictionary["gold"] = 0;
-			dictionary["money"] = 0;
-			dictionary["keys"] = 0;
-			dictionary["energy"] = 0;
-			object obj2;
-			if (stat.TryGetValue("bonusGold", out obj2))
+			Dictionary<string, int> earned = new Dictionary<string, int>();
+			earned["gold"] = 0;
+			earned["money"] = 0;
+			earned["keys"] = 0;
+			earned["energy"] = 0;
+			object bonusValue;
+			if (stat.TryGetValue("bonusGold", out bonusValue))
 			{
-				string text = stat["bonusGold"].ToString();
+				string bonusGoldText = stat["bonusGold"].ToString();
 				// The tips check cannot change the result: when the parsed bonus is zero, the
 				// value stored is still zero.
-				if (int.Parse(text) > 0 || tips > 0)
+				if (int.Parse(bonusGoldText) > 0 || tips > 0)
 				{
-					dictionary["gold"] = int.Parse(text);
+					earned["gold"] = int.Parse(bonusGoldText);
 				}
 			}
-			if (stat.TryGetValue("bonusMoney", out obj2))
+			if (stat.TryGetValue("bonusMoney", out bonusValue))
 			{
-				string text2 = stat["bonusMoney"].ToString();
-				if (int.Parse(text2) > 0)
+				string bonusMoneyText = stat["bonusMoney"].ToString();
+				if (int.Parse(bonusMoneyText) > 0)
 				{
-					dictionary["money"] = int.Parse(text2);
+					earned["money"] = int.Parse(bonusMoneyText);
 				}
 			}
-			if (stat.TryGetValue("bonusEnergy", out obj2))
+			if (stat.TryGetValue("bonusEnergy", out bonusValue))
 			{
-				string text3 = stat["bonusEnergy"].ToString();
-				if (int.Parse(text3) > 0)
+				string bonusEnergyText = stat["bonusEnergy"].ToString();
+				if (int.Parse(bonusEnergyText) > 0)
 				{
-					dictionary["energy"] = int.Parse(text3);
+					earned["energy"] = int.Parse(bonusEnergyText);
 				}
 			}
-			if (stat.TryGetValue("bonusKeys", out obj2))
+			if (stat.TryGetValue("bonusKeys", out bonusValue))
 			{
-				string text4 = stat["bonusKeys"].ToString();
-				if (int.Parse(text4) > 0)
+				string bonusKeysText = stat["bonusKeys"].ToString();
+				if (int.Parse(bonusKeysText) > 0)
 				{
-					dictionary["keys"] = int.Parse(text4);
+					earned["keys"] = int.Parse(bonusKeysText);
 				}
 			}
 			// Balances after the bonus has been granted.
-			Dictionary<string, int> dictionary2 = new Dictionary<string, int>();
-			dictionary2.Add("gold", Game.instance.user.gold);
-			dictionary2.Add("money", Game.instance.user.money);
-			dictionary2.Add("keys", Game.instance.user.starKeys);
-			dictionary2.Add("energy", Game.instance.user.energy);
-			Dictionary<string, int> dictionary3 = new Dictionary<string, int>();
-			dictionary3["gold"] = 0;
+			Dictionary<string, int> balances = new Dictionary<string, int>();
+			balances.Add("gold", Game.instance.user.gold);
+			balances.Add("money", Game.instance.user.money);
+			balances.Add("keys", Game.instance.user.starKeys);
+			balances.Add("energy", Game.instance.user.energy);
+			Dictionary<string, int> spent = new Dictionary<string, int>();
+			spent["gold"] = 0;
 			// Only money spent during the level is reported as spent; the other currencies always
 			// report 0.
-			dictionary3["money"] = Game.instance.user.spentMoneyByLevel;
-			dictionary3["keys"] = 0;
-			dictionary3["energy"] = 0;
+			spent["money"] = Game.instance.user.spentMoneyByLevel;
+			spent["keys"] = 0;
+			spent["energy"] = 0;
 			// Zero-amount Purchased accruals are sent for each currency even when nothing was
 			// bought.
 			DevToDev.Analytics.CurrencyAccrual(0, "gold", DevToDev.AccrualType.Purchased);
@@ -179,44 +179,44 @@ namespace Kitchen
 				{
 					// The reported level is the user's level plus one, and the progression event
 					// id is the location id plus one, so events are 1-based.
-					DevToDev.Analytics.LevelUp(Game.instance.user.level + 1, dictionary2);
+					DevToDev.Analytics.LevelUp(Game.instance.user.level + 1, balances);
 					DevToDev.LocationEventParams progressionEventParams = new DevToDev.LocationEventParams();
 					progressionEventParams.SetSuccessfulCompletion(true);
-					progressionEventParams.SetEarned(dictionary);
-					progressionEventParams.SetSpent(dictionary3);
+					progressionEventParams.SetEarned(earned);
+					progressionEventParams.SetSpent(spent);
 					Debug.LogFormat("[d2d] EndProgressionEvent = {0}", new object[] { loc.id + 1 });
 					DevToDev.Analytics.EndProgressionEvent((loc.id + 1).ToString(), progressionEventParams);
-					DevToDev.Analytics.CurrencyAccrual(dictionary["gold"], "gold", DevToDev.AccrualType.Earned);
-					DevToDev.Analytics.CurrencyAccrual(dictionary["money"], "money", DevToDev.AccrualType.Earned);
-					DevToDev.Analytics.CurrencyAccrual(dictionary["keys"], "keys", DevToDev.AccrualType.Earned);
-					DevToDev.Analytics.CurrencyAccrual(dictionary["energy"], "energy", DevToDev.AccrualType.Earned);
+					DevToDev.Analytics.CurrencyAccrual(earned["gold"], "gold", DevToDev.AccrualType.Earned);
+					DevToDev.Analytics.CurrencyAccrual(earned["money"], "money", DevToDev.AccrualType.Earned);
+					DevToDev.Analytics.CurrencyAccrual(earned["keys"], "keys", DevToDev.AccrualType.Earned);
+					DevToDev.Analytics.CurrencyAccrual(earned["energy"], "energy", DevToDev.AccrualType.Earned);
 				}
 				else
 				{
-					DevToDev.CustomEventParams customEventParams = new DevToDev.CustomEventParams();
+					DevToDev.CustomEventParams bonusLevelEventParams = new DevToDev.CustomEventParams();
 					// Bonus levels send a custom event instead of a progression event; the stars
 					// come from tips through the location's gold thresholds.
-					customEventParams.AddParam("Bonus_level_id", loc.id + 1);
-					customEventParams.AddParam("Stars_earned", loc.location.getStarsByGold(tips));
-					analytics.DevToDevController.instance.customEvent("Bonus_level", customEventParams);
+					bonusLevelEventParams.AddParam("Bonus_level_id", loc.id + 1);
+					bonusLevelEventParams.AddParam("Stars_earned", loc.location.getStarsByGold(tips));
+					analytics.DevToDevController.instance.customEvent("Bonus_level", bonusLevelEventParams);
 				}
 			}
 			else if (!loc.isBonusLevel)
 			{
-				DevToDev.CustomEventParams customEventParams2 = new DevToDev.CustomEventParams();
-				customEventParams2.AddParam("LevelType_id", loc.id + 1);
-				customEventParams2.AddParam("Coins_earned_fail", tips);
-				global::analytics.DevToDevController.instance.customEvent("LevelType", customEventParams2);
-				DevToDev.LocationEventParams progressionEventParams2 = new DevToDev.LocationEventParams();
-				progressionEventParams2.SetSuccessfulCompletion(false);
-				progressionEventParams2.SetEarned(dictionary);
-				progressionEventParams2.SetSpent(dictionary3);
-				DevToDev.Analytics.EndProgressionEvent((loc.id + 1).ToString(), progressionEventParams2);
+				DevToDev.CustomEventParams failEventParams = new DevToDev.CustomEventParams();
+				failEventParams.AddParam("LevelType_id", loc.id + 1);
+				failEventParams.AddParam("Coins_earned_fail", tips);
+				global::analytics.DevToDevController.instance.customEvent("LevelType", failEventParams);
+				DevToDev.LocationEventParams failProgressionEventParams = new DevToDev.LocationEventParams();
+				failProgressionEventParams.SetSuccessfulCompletion(false);
+				failProgressionEventParams.SetEarned(earned);
+				failProgressionEventParams.SetSpent(spent);
+				DevToDev.Analytics.EndProgressionEvent((loc.id + 1).ToString(), failProgressionEventParams);
 				Debug.LogFormat("[d2d] EndProgressionEvent = {0}", new object[] { loc.id + 1 });
-				DevToDev.Analytics.CurrencyAccrual(dictionary["gold"], "gold", DevToDev.AccrualType.Earned);
-				DevToDev.Analytics.CurrencyAccrual(dictionary["money"], "money", DevToDev.AccrualType.Earned);
-				DevToDev.Analytics.CurrencyAccrual(dictionary["keys"], "keys", DevToDev.AccrualType.Earned);
-				DevToDev.Analytics.CurrencyAccrual(dictionary["energy"], "energy", DevToDev.AccrualType.Earned);
+				DevToDev.Analytics.CurrencyAccrual(earned["gold"], "gold", DevToDev.AccrualType.Earned);
+				DevToDev.Analytics.CurrencyAccrual(earned["money"], "money", DevToDev.AccrualType.Earned);
+				DevToDev.Analytics.CurrencyAccrual(earned["keys"], "keys", DevToDev.AccrualType.Earned);
+				DevToDev.Analytics.CurrencyAccrual(earned["energy"], "energy", DevToDev.AccrualType.Earned);
 			}
 			// Cleared on every call so the next level starts counting spent money from zero.
 			Game.instance.user.spentMoneyByLevel = 0;
