@@ -236,8 +236,8 @@ namespace Kitchen
 			{
 				if (MonetizedAdsController.instance.isLimited("level_complete"))
 				{
-					string text = mwUtils.SecToTime(MonetizedAdsController.instance.GetTimeLeft("level_complete"), false, this._localization);
-					this._availiabilityIconText.text = text;
+					string timeLeftText = mwUtils.SecToTime(MonetizedAdsController.instance.GetTimeLeft("level_complete"), false, this._localization);
+					this._availiabilityIconText.text = timeLeftText;
 					if (this._adAvailable)
 					{
 						this.updateAd();
@@ -253,9 +253,9 @@ namespace Kitchen
 
 		private void updateAd()
 		{
-			bool flag = MonetizedAdsController.instance.isLimited("level_complete");
+			bool isLimited = MonetizedAdsController.instance.isLimited("level_complete");
 			this._adAvailable = MonetizedAdsController.instance.isAvailable("level_complete", false);
-			Debug.LogFormat("[AD] FinishLevelView isLimited = {0}, _adAvailable = {1}", new object[] { flag, this._adAvailable });
+			Debug.LogFormat("[AD] FinishLevelView isLimited = {0}, _adAvailable = {1}", new object[] { isLimited, this._adAvailable });
 			if (this._adAvailable)
 			{
 				XmlNode adReward = this._advertismentXmlWrapper.getAdReward("level_complete");
@@ -263,11 +263,11 @@ namespace Kitchen
 				this.adEarnQty = ((adReward == null) ? 1 : adReward.attrAsInt("gold", false));
 				// While the ad is rate-limited the button stays visible, dimmed to half alpha, and
 				// does not respond to clicks.
-				this._showAdVideoButton.GetComponentInChildren<Button>().enabled = !flag;
-				this._showAdVideoButton.gameObject.GetComponent<CanvasGroup>().alpha = ((!flag) ? 1f : 0.5f);
+				this._showAdVideoButton.GetComponentInChildren<Button>().enabled = !isLimited;
+				this._showAdVideoButton.gameObject.GetComponent<CanvasGroup>().alpha = ((!isLimited) ? 1f : 0.5f);
 			}
-			this._availiabilityIconText.gameObject.SetActive(this._adAvailable && flag);
-			this._availiabilityIconTitle.gameObject.SetActive(this._adAvailable && flag);
+			this._availiabilityIconText.gameObject.SetActive(this._adAvailable && isLimited);
+			this._availiabilityIconTitle.gameObject.SetActive(this._adAvailable && isLimited);
 			this._showAdVideoButton.gameObject.SetActive(this._adAvailable);
 		}
 
@@ -322,9 +322,9 @@ namespace Kitchen
 				return;
 			}
 			// Each step is one item width, clamped so the content cannot pass the right limit.
-			float num = Mathf.Min(this._rewardItemWidth, Mathf.FloorToInt(this._rewardRect.anchoredPosition.x) - this._rewardPanelRightMaxPos);
-			float num2 = this._rewardsScrollContent.transform.localPosition.x - num;
-			this.TweenScroll(this._rewardsScrollContent, num2, false);
+			float step = Mathf.Min(this._rewardItemWidth, Mathf.FloorToInt(this._rewardRect.anchoredPosition.x) - this._rewardPanelRightMaxPos);
+			float targetX = this._rewardsScrollContent.transform.localPosition.x - step;
+			this.TweenScroll(this._rewardsScrollContent, targetX, false);
 			// The button stays disabled until the visibility check sees the content off the limit
 			// again, which blocks overlapping tweens.
 			this.RewardScrollRightBtn.enabled = false;
@@ -336,9 +336,9 @@ namespace Kitchen
 			{
 				return;
 			}
-			float num = Mathf.Min(this._rewardItemWidth, this._rewardPanelLeftMaxPos - Mathf.FloorToInt(this._rewardRect.anchoredPosition.x));
-			float num2 = this._rewardsScrollContent.transform.localPosition.x + num;
-			this.TweenScroll(this._rewardsScrollContent, num2, false);
+			float step = Mathf.Min(this._rewardItemWidth, this._rewardPanelLeftMaxPos - Mathf.FloorToInt(this._rewardRect.anchoredPosition.x));
+			float targetX = this._rewardsScrollContent.transform.localPosition.x + step;
+			this.TweenScroll(this._rewardsScrollContent, targetX, false);
 			this.RewardScrollLeftBtn.enabled = false;
 		}
 
@@ -358,31 +358,31 @@ namespace Kitchen
 		/// </summary>
 		private void CheckButtonsForVisibility(float contentPos, float min, float max, Button btnMax, Button btnMin)
 		{
-			bool enabled = btnMax.enabled;
-			bool enabled2 = btnMin.enabled;
+			bool btnMaxEnabled = btnMax.enabled;
+			bool btnMinEnabled = btnMin.enabled;
 			if (contentPos >= min)
 			{
-				if (enabled)
+				if (btnMaxEnabled)
 				{
 					btnMax.enabled = false;
 					btnMax.image.color = this._disableColor;
 				}
 			}
-			else if (!enabled)
+			else if (!btnMaxEnabled)
 			{
 				btnMax.enabled = true;
 				btnMax.image.color = this._enableColor;
 			}
 			if (contentPos <= max)
 			{
-				if (enabled2)
+				if (btnMinEnabled)
 				{
 					btnMin.enabled = false;
 					btnMin.image.color = this._disableColor;
 				}
 				return;
 			}
-			if (!enabled2)
+			if (!btnMinEnabled)
 			{
 				btnMin.enabled = true;
 				btnMin.image.color = this._enableColor;
@@ -425,8 +425,8 @@ namespace Kitchen
 			{
 				return;
 			}
-			float num = this._friendsScrollContent.transform.localPosition.y - this._friendItemHeight;
-			this.TweenScroll(this._friendsScrollContent, num, true);
+			float targetY = this._friendsScrollContent.transform.localPosition.y - this._friendItemHeight;
+			this.TweenScroll(this._friendsScrollContent, targetY, true);
 			this._friendTopScrollButton.enabled = false;
 		}
 
@@ -436,8 +436,8 @@ namespace Kitchen
 			{
 				return;
 			}
-			float num = this._friendsScrollContent.transform.localPosition.y + this._friendItemHeight;
-			this.TweenScroll(this._friendsScrollContent, num, true);
+			float targetY = this._friendsScrollContent.transform.localPosition.y + this._friendItemHeight;
+			this.TweenScroll(this._friendsScrollContent, targetY, true);
 			this._friendDownScrollButton.enabled = false;
 		}
 
@@ -451,13 +451,13 @@ namespace Kitchen
 
 		private void TweenScroll(GameObject scrollContent, float offsetValue, bool isVertical = true)
 		{
-			Vector2 vector = scrollContent.transform.localPosition;
-			Vector2 vector2 = new Vector2(vector.x, offsetValue);
+			Vector2 startPos = scrollContent.transform.localPosition;
+			Vector2 endPos = new Vector2(startPos.x, offsetValue);
 			if (!isVertical)
 			{
-				vector2 = new Vector2(offsetValue, vector.y);
+				endPos = new Vector2(offsetValue, startPos.y);
 			}
-			scrollContent.Tween("MoveScroll", vector, vector2, 0.4f, TweenScaleFunctions.QuadraticEaseOut, delegate(ITween<Vector2> t)
+			scrollContent.Tween("MoveScroll", startPos, endPos, 0.4f, TweenScaleFunctions.QuadraticEaseOut, delegate(ITween<Vector2> t)
 			{
 				scrollContent.transform.localPosition = t.CurrentValue;
 			}, null);
@@ -492,21 +492,21 @@ namespace Kitchen
 			int count = data.Count;
 			for (int i = 0; i < count; i++)
 			{
-				GameObject gameObject = this._container.Resolve<FriendItemView>().gameObject;
-				gameObject.transform.SetParent(this._friendsScrollContent.transform);
-				gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-				FriendItemView component = gameObject.GetComponent<FriendItemView>();
-				component.setData(data[i]);
-				component.orderText.text = (i + 1).ToString();
-				component.OnClick = new Action<string>(this.challengeFriend);
+				GameObject friendItem = this._container.Resolve<FriendItemView>().gameObject;
+				friendItem.transform.SetParent(this._friendsScrollContent.transform);
+				friendItem.transform.localScale = new Vector3(1f, 1f, 1f);
+				FriendItemView friendItemView = friendItem.GetComponent<FriendItemView>();
+				friendItemView.setData(data[i]);
+				friendItemView.orderText.text = (i + 1).ToString();
+				friendItemView.OnClick = new Action<string>(this.challengeFriend);
 				// The row height plus the layout spacing is measured once, from the first row;
 				// every row is assumed to be the same height.
 				if (this._friendItemHeight == 0f)
 				{
-					RectTransform component2 = gameObject.GetComponent<RectTransform>();
-					this._friendItemHeight = component2.rect.height + this._friendsScrollContent.GetComponent<VerticalLayoutGroup>().spacing;
+					RectTransform itemRect = friendItem.GetComponent<RectTransform>();
+					this._friendItemHeight = itemRect.rect.height + this._friendsScrollContent.GetComponent<VerticalLayoutGroup>().spacing;
 				}
-				this._friendItems.Add(gameObject);
+				this._friendItems.Add(friendItem);
 			}
 		}
 
@@ -580,14 +580,14 @@ namespace Kitchen
 				// Each pool step spawns one instance of each of the three particle prefabs.
 				for (int j = 0; j < 3; j++)
 				{
-					string text = "particle" + j;
-					ParticleCompleteTrigger particleCompleteTrigger = this._container.ResolveId<ParticleCompleteTrigger>(text);
+					string particleId = "particle" + j;
+					ParticleCompleteTrigger particle = this._container.ResolveId<ParticleCompleteTrigger>(particleId);
 					// When a particle finishes, it is moved to a new random spot and replayed, so
 					// the effect loops until the view is destroyed.
-					particleCompleteTrigger.OnPlayComplete += this.updateParticleSystem;
-					particleCompleteTrigger.transform.SetParent(this._particlesParent);
-					particleCompleteTrigger.transform.localScale = Vector3.one;
-					this._particles.Add(particleCompleteTrigger);
+					particle.OnPlayComplete += this.updateParticleSystem;
+					particle.transform.SetParent(this._particlesParent);
+					particle.transform.localScale = Vector3.one;
+					this._particles.Add(particle);
 				}
 			}
 			base.StartCoroutine(this.RunParticlesSystem());
