@@ -585,13 +585,13 @@ namespace kitchenLib
 			TGuest.rewardChests.Clear ();
 			TGuest.gloomMode = false;
 			TGuest.showUnknownRecipe = false;
-			int num = (TGuest.placesMask == null) ? 0 : TGuest.placesMask.Length;
-			for (int j = 0; j < num; j++)
+			int placesCount = (TGuest.placesMask == null) ? 0 : TGuest.placesMask.Length;
+			for (int j = 0; j < placesCount; j++)
 			{
-				TGuest tGuest = TGuest.placesMask[j];
-				if (tGuest != null)
+				TGuest guest = TGuest.placesMask[j];
+				if (guest != null)
 				{
-					tGuest.free(null);
+					guest.free(null);
 					TGuest.placesMask[j] = null;
 				}
 			}
@@ -617,22 +617,22 @@ namespace kitchenLib
         private void startLevel()
         {
             _statisticData = new StatisticData();
-            List<string> a = new List<string>();
+            List<string> itemIds = new List<string>();
             // listBonuses and listPremium must not be null here, unlike initBoosters and
             // devtodevAnalyticsSend, which tolerate null.
             for (int j = 0; j < this.listBonuses.Length; j++)
             {
-                a.Add(XmlDataAdapter.attrAsString(this.listBonuses[j], "id"));
+                itemIds.Add(XmlDataAdapter.attrAsString(this.listBonuses[j], "id"));
                 this._statisticData.b.Add(XmlDataAdapter.attrAsInt(this.listBonuses[j], "id", false));
             }
             for (int j = 0; j < this.listPremium.Length; j++)
             {
-                a.Add(XmlDataAdapter.attrAsString(this.listPremium[j], "id"));
+                itemIds.Add(XmlDataAdapter.attrAsString(this.listPremium[j], "id"));
                 this._statisticData.i.Add(XmlDataAdapter.attrAsInt(this.listPremium[j], "id", false));
             }
 
             var gameGUID = _statisticsManagerBriviRio.getGameGUID();
-            _serverFacade.levelStart(showStartAnimations, errorStarlLevel, this.loc.id.ToString(), string.Join(",", a.ToArray()), this.loc.isBonusLevel, gameGUID);
+            _serverFacade.levelStart(showStartAnimations, errorStarlLevel, this.loc.id.ToString(), string.Join(",", itemIds.ToArray()), this.loc.isBonusLevel, gameGUID);
         }
 
         private void errorStarlLevel(string error)
@@ -678,40 +678,40 @@ namespace kitchenLib
         /// </summary>
         private void showStartAnimations(object responseData = null)
         {
-            JsonData a = (JsonData)responseData;
+            JsonData response = (JsonData)responseData;
             StatisticsManagerBriviRio.BuyStat stat;
             if (this.loc.isBonusLevel)
             {
-                int info = XmlDataAdapter.attrAsInt(this.loc.location.xml, "money", false);
-                if (info != 0)
+                int price = XmlDataAdapter.attrAsInt(this.loc.location.xml, "money", false);
+                if (price != 0)
                 {
-                    this._user.money -= info;
-                    stat = new StatisticsManagerBriviRio.BuyStat { currency = "soft", type = "money", amount = info };
+                    this._user.money -= price;
+                    stat = new StatisticsManagerBriviRio.BuyStat { currency = "soft", type = "money", amount = price };
                 }
                 else
                 {
-                    info = XmlDataAdapter.attrAsInt(this.loc.location.xml, "gold", false);
-                    if (info != 0)
+                    price = XmlDataAdapter.attrAsInt(this.loc.location.xml, "gold", false);
+                    if (price != 0)
                     {
-                        this._user.gold -= info;
-                        stat = new StatisticsManagerBriviRio.BuyStat { currency = "soft", type = "gold", amount = info };
+                        this._user.gold -= price;
+                        stat = new StatisticsManagerBriviRio.BuyStat { currency = "soft", type = "gold", amount = price };
                     }
                     else
                     {
                         // The keys price is charged even when it is zero, so a bonus level without
                         // any price records a zero-key spend.
-                        info = XmlDataAdapter.attrAsInt(this.loc.location.xml, "keys", false);
-                        this._user.starKeys -= info;
-                        stat = new StatisticsManagerBriviRio.BuyStat { currency = "unlock", type = "keys", amount = info };
+                        price = XmlDataAdapter.attrAsInt(this.loc.location.xml, "keys", false);
+                        this._user.starKeys -= price;
+                        stat = new StatisticsManagerBriviRio.BuyStat { currency = "unlock", type = "keys", amount = price };
                     }
                 }
             }
             else
             {
-                this._user.update(a);
+                this._user.update(response);
                 // Reads the energy value reported by the server; fewer than 10 is reported as the
                 // noProducts event.
-                if ((int)a["u"]["e"] < 10)
+                if ((int)response["u"]["e"] < 10)
                 {
                     GoogleAnalytics.sendGa("gameProcess", "noProducts", string.Empty, 0);
                 }
@@ -755,7 +755,7 @@ namespace kitchenLib
                 if (this.loc.isBonusLevel)
                 {
 					this._statisticsManagerBriviRio.addTagPlace = "lobby";
-                    StatisticsManagerBriviRio.BuyStat stat2 = new StatisticsManagerBriviRio.BuyStat
+                    StatisticsManagerBriviRio.BuyStat bonusLevelStat = new StatisticsManagerBriviRio.BuyStat
                     {
                         currency = "bonus",
                         type = "bonus_level",
@@ -763,7 +763,7 @@ namespace kitchenLib
                     };
                     this._statisticsManagerBriviRio.addBuyingStatistics(stat, new StatisticsManagerBriviRio.BuyStat[]
                     {
-                        stat2
+                        bonusLevelStat
                     }, false);
                 }
             }
@@ -862,23 +862,23 @@ namespace kitchenLib
             {
                 this._levelComplete = (this._levelComplete && this.essentialDishCount >= this.essentialDishNeed);
             }
-            bool flag = XmlDataAdapter.attrAsInt(this.loc.location.xml, "time", false) > 0;
+            bool isTimedLevel = XmlDataAdapter.attrAsInt(this.loc.location.xml, "time", false) > 0;
             // A failed timed level offers extra time once, and only when no time booster was
             // bought; the window's answer resumes play instead of finishing here.
-            if (!this._levelComplete && !this._askAddTime && this.addTime <= 0 && flag)
+            if (!this._levelComplete && !this._askAddTime && this.addTime <= 0 && isTimedLevel)
             {
                 this._askAddTime = true;
                 this.currentFood = null;
-                Window window = _uiManager.showWindow(typeof(TContinuationWindow), -1, null);
-                ((ITContinuationModel)window.model).setData(true);
+                Window addTimeWindow = _uiManager.showWindow(typeof(TContinuationWindow), -1, null);
+                ((ITContinuationModel)addTimeWindow.model).setData(true);
                 return;
             }
             // A failed untimed level offers three extra guests once, unless stay is set.
-            if (!this._levelComplete && !this.askAdd3Clients && !flag && !this.stay)
+            if (!this._levelComplete && !this.askAdd3Clients && !isTimedLevel && !this.stay)
             {
                 this.askAdd3Clients = true;
-                Window window2 = _uiManager.showWindow(typeof(TContinuationWindow), -1, null);
-                ((ITContinuationModel)window2.model).setData(false);
+                Window addClientsWindow = _uiManager.showWindow(typeof(TContinuationWindow), -1, null);
+                ((ITContinuationModel)addClientsWindow.model).setData(false);
 				return;
             }
 
@@ -947,29 +947,29 @@ namespace kitchenLib
 		}
 
 		/// <summary>
-		/// Forces a three-star win; xmlElement and the empty item list have no effect on the
+		/// Forces a three-star win; bonusNode and the empty item list have no effect on the
 		/// result.
 		/// </summary>
 		public void CheatLevelWin()
 		{
 			gold = loc.location.goldForStar3;
 
-			XmlElement xmlElement = null; 
+			XmlElement bonusNode = null; 
 
 			if (loc.isBonusLevel)
 			{
-				XmlNode xmlNode = XmlDataAdapter.findChild(Server.LocalServer.instance.gameXML["bonusLevels"], delegate(XmlNode x)
+				XmlNode bonusLevelNode = XmlDataAdapter.findChild(Server.LocalServer.instance.gameXML["bonusLevels"], delegate(XmlNode x)
 				{
 					return XmlDataAdapter.attrAsInt(x, "id", false) == this.loc.id;
 				});
 
-				xmlElement = xmlNode["bonus3"];
+				bonusNode = bonusLevelNode["bonus3"];
 			}
 			else
-				xmlElement = loc.location.xml["bonus"];
+				bonusNode = loc.location.xml["bonus"];
 
-			List<MItem> list = new List<MItem>();
-			app.Game.instance.user.items.add(list);
+			List<MItem> items = new List<MItem>();
+			app.Game.instance.user.items.add(items);
 
 			if (essentialDishId > 0)
 				essentialDishCount = essentialDishNeed;
@@ -1058,18 +1058,18 @@ namespace kitchenLib
 		/// </summary>
 		Dictionary<string, int> addKeys()
 		{
-			Dictionary<string, int> temp = new Dictionary<string, int> ();
+			Dictionary<string, int> starKeys = new Dictionary<string, int> ();
 
 			if (_oldCountGold == 0){
-				temp["30900"] = loc.location.getStarsByGold (gold);
+				starKeys["30900"] = loc.location.getStarsByGold (gold);
 				_keysForStars = loc.location.getStarsByGold (gold);
 			}		
 			else if (loc.location.getStarsByGold (gold) - _oldCountGold > 0){
-				temp["30900"] = loc.location.getStarsByGold (gold) - _oldCountGold;
+				starKeys["30900"] = loc.location.getStarsByGold (gold) - _oldCountGold;
 				_keysForStars = loc.location.getStarsByGold (gold) - _oldCountGold;
 			}
 			
-			return temp;
+			return starKeys;
 		}
 
 		/// <summary>
@@ -1123,9 +1123,9 @@ namespace kitchenLib
 				return;
 			
 			TInteractiveObject item = (TInteractiveObject)e;
-			var tGuest = item as TGuest;
-			if (tGuest != null)
-				tGuest.showNeedResipies ();
+			var guest = item as TGuest;
+			if (guest != null)
+				guest.showNeedResipies ();
 			
 			// Movement requests are ignored once the character is done.
 			if (myPers.complete == false)
@@ -1176,41 +1176,41 @@ namespace kitchenLib
 		/// </summary>
 		private void initBoosters()
 		{
-			int num = (this.listBonuses == null) ? 0 : this.listBonuses.Length;
-			for (int i = 0; i < num; i++)
+			int bonusCount = (this.listBonuses == null) ? 0 : this.listBonuses.Length;
+			for (int i = 0; i < bonusCount; i++)
 			{
-				System.Xml.XmlNode xmlNode = this.listBonuses[i];
-				if (XmlDataAdapter.hasOwnProperty(xmlNode, "dishBurnFactor"))
+				System.Xml.XmlNode bonus = this.listBonuses[i];
+				if (XmlDataAdapter.hasOwnProperty(bonus, "dishBurnFactor"))
 				{
-					this.dishBurnFactor = (float)XmlDataAdapter.attrAsInt(xmlNode, "dishBurnFactor", false);
+					this.dishBurnFactor = (float)XmlDataAdapter.attrAsInt(bonus, "dishBurnFactor", false);
 				}
-				if (XmlDataAdapter.hasOwnProperty(xmlNode, "time"))
+				if (XmlDataAdapter.hasOwnProperty(bonus, "time"))
 				{
-					this.addTime = XmlDataAdapter.attrAsInt(xmlNode, "time", false);
+					this.addTime = XmlDataAdapter.attrAsInt(bonus, "time", false);
 				}
-				if (XmlDataAdapter.hasOwnProperty(xmlNode, "cookingFactor"))
+				if (XmlDataAdapter.hasOwnProperty(bonus, "cookingFactor"))
 				{
-					this.cookingFactor = XmlDataAdapter.attrAsFloat(xmlNode, "cookingFactor");
+					this.cookingFactor = XmlDataAdapter.attrAsFloat(bonus, "cookingFactor");
 				}
 			}
 		}
 
 		private void devtodevAnalyticsSend()
 		{
-			System.Collections.Generic.List<string> tmpItemList = new System.Collections.Generic.List<string>();
+			System.Collections.Generic.List<string> itemIds = new System.Collections.Generic.List<string>();
 
 			if (listPremium != null)
 				for (int i = 0; i < listPremium.Length; i++)
-					tmpItemList.Add(XmlDataAdapter.attrAsString(this.listPremium[i], "id"));
+					itemIds.Add(XmlDataAdapter.attrAsString(this.listPremium[i], "id"));
 
 			if (listBonuses != null)
 				for (int i = 0; i < listBonuses.Length; i++)
-					tmpItemList.Add(XmlDataAdapter.attrAsString(this.listBonuses[i], "id"));
+					itemIds.Add(XmlDataAdapter.attrAsString(this.listBonuses[i], "id"));
 					
-			if (tmpItemList.Count > 0)
+			if (itemIds.Count > 0)
 			{
 				CustomEventParams eventData = new CustomEventParams();
-                eventData.AddParam("Item_id", string.Join(",", tmpItemList.ToArray()));
+                eventData.AddParam("Item_id", string.Join(",", itemIds.ToArray()));
                 eventData.AddParam("Level_number", this.loc.id + 1);
                 DevToDevController.instance.customEvent ("Item_select", eventData);
 			}
@@ -1222,10 +1222,10 @@ namespace kitchenLib
 		/// </summary>
 		private void googleAnalyticsSend()
 		{
-			for (int num2 = 0; num2 < this.listBonuses.Length; num2++)
+			for (int i = 0; i < this.listBonuses.Length; i++)
 			{
-				System.Xml.XmlNode xmlNode2 = this.listBonuses[num2];
-				if (XmlDataAdapter.attrAsInt(xmlNode2, "id", false) == 30206)
+				System.Xml.XmlNode bonus = this.listBonuses[i];
+				if (XmlDataAdapter.attrAsInt(bonus, "id", false) == 30206)
 				{
 					this.patientGuestsMode = true;
 				}
@@ -1254,9 +1254,9 @@ namespace kitchenLib
 			{
 				if (this._paused != value)
 				{
-					bool paused = this._paused;
+					bool oldValue = this._paused;
 					this._paused = value;
-					OnChanged.safeCall(field_paused, paused, this._paused);
+					OnChanged.safeCall(field_paused, oldValue, this._paused);
 				}
 				this.setPause();
 			}
@@ -1275,11 +1275,11 @@ namespace kitchenLib
 			{
 				for (int i = 0; i < this._itemsList.Count; i++)
 				{
-					TItem tItem = this._itemsList[i];
-					TItemDevice tItemDevice = tItem as TItemDevice;
-					if (tItemDevice != null)
+					TItem item = this._itemsList[i];
+					TItemDevice device = item as TItemDevice;
+					if (device != null)
 					{
-						tItemDevice.pause(this._paused);
+						device.pause(this._paused);
 					}
 				}
 			}
@@ -1303,9 +1303,9 @@ namespace kitchenLib
 			}
 			set
 			{
-				bool trainingButtonMcVisible = this._trainingButtonMcVisible;
+				bool oldValue = this._trainingButtonMcVisible;
 				this._trainingButtonMcVisible = value;
-				this.OnChanged.safeCall(TKitchen.field_trainingButtonMcVisible, trainingButtonMcVisible, this._trainingButtonMcVisible);
+				this.OnChanged.safeCall(TKitchen.field_trainingButtonMcVisible, oldValue, this._trainingButtonMcVisible);
 			}
 		}
 		public bool trainingTextVisible
@@ -1316,9 +1316,9 @@ namespace kitchenLib
 			}
 			set
 			{
-				bool trainingTextVisible = this._trainingTextVisible;
+				bool oldValue = this._trainingTextVisible;
 				this._trainingTextVisible = value;
-				this.OnChanged.safeCall(TKitchen.field_trainingTextVisible, trainingTextVisible, this._trainingTextVisible);
+				this.OnChanged.safeCall(TKitchen.field_trainingTextVisible, oldValue, this._trainingTextVisible);
 			}
 		}
 		public bool kitchenUIBackShopButtonVisible
@@ -1329,9 +1329,9 @@ namespace kitchenLib
 			}
 			set
 			{
-				bool kitchenUIBackShopButtonVisible = this._kitchenUIBackShopButtonVisible;
+				bool oldValue = this._kitchenUIBackShopButtonVisible;
 				this._kitchenUIBackShopButtonVisible = value;
-				this.OnChanged.safeCall(TKitchen.field_kitchenUIBackShopButtonVisible, kitchenUIBackShopButtonVisible, this._kitchenUIBackShopButtonVisible);
+				this.OnChanged.safeCall(TKitchen.field_kitchenUIBackShopButtonVisible, oldValue, this._kitchenUIBackShopButtonVisible);
 			}
 		}
 
@@ -1341,18 +1341,18 @@ namespace kitchenLib
             {
                 return;
             }
-			System.Collections.Generic.Dictionary<string, object> dictionary = new System.Collections.Generic.Dictionary<string, object>();
-			dictionary.Add("levelId", locationId);
+			System.Collections.Generic.Dictionary<string, object> useItemStat = new System.Collections.Generic.Dictionary<string, object>();
+			useItemStat.Add("levelId", locationId);
 			if (boosters.Length != 0)
 			{
-				dictionary.Add("boosters", boosters);
+				useItemStat.Add("boosters", boosters);
 			}
 			if (items.Length != 0)
 			{
-				dictionary.Add("ingredients", items);
+				useItemStat.Add("ingredients", items);
 			}
-			dictionary.Add("isBonus", this.loc.isBonusLevel ? 1 : 0);
-			app.Game.instance.addStatistics("useItem", dictionary, false);
+			useItemStat.Add("isBonus", this.loc.isBonusLevel ? 1 : 0);
+			app.Game.instance.addStatistics("useItem", useItemStat, false);
 		}
 
 		/// <summary>
@@ -1364,31 +1364,31 @@ namespace kitchenLib
 			{
 				return;
 			}
-			string text = string.Empty;
+			string joinedIds = string.Empty;
 			if (boosters.Length != 0)
 			{
-				text = boosters;
+				joinedIds = boosters;
 			}
 			if (items.Length != 0)
 			{
-				text = ((text.Length != 0) ? (text + "," + items) : items);
+				joinedIds = ((joinedIds.Length != 0) ? (joinedIds + "," + items) : items);
 			}
-			string[] array = text.Split(new char[]
+			string[] ids = joinedIds.Split(new char[]
 			{
 				','
 			});
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < ids.Length; i++)
 			{
 				StatisticsManagerBriviRio.BuyStat stat = new StatisticsManagerBriviRio.BuyStat
 				{
 					currency = "booster",
-					type = "booster_" + array[i],
+					type = "booster_" + ids[i],
 					amount = 1
 				};
-				string text2 = this._statisticsManagerBriviRio.checkItemSubtype(int.Parse(array[i]));
-				if (text2 != null)
+				string subtype = this._statisticsManagerBriviRio.checkItemSubtype(int.Parse(ids[i]));
+				if (subtype != null)
 				{
-					stat.subtype = text2;
+					stat.subtype = subtype;
 				}
 				this._statisticsManagerBriviRio.addExpendedItem(stat);
 			}
@@ -1480,9 +1480,9 @@ namespace kitchenLib
 			{
 				// The lost-guest limit is raised by three; guests are seated only when the old
 				// limit was not already reached.
-				bool flag = this.visitorsLost >= this.possibleToLose;
+				bool limitReached = this.visitorsLost >= this.possibleToLose;
 				this.possibleToLose += 3;
-				if (!flag)
+				if (!limitReached)
 				{
 					TGuest.showGuestsList(this.clip, locXML["mans"], pressItem, true, "TKitchen.additoonalClients second", _container);
 				}
@@ -1534,20 +1534,20 @@ namespace kitchenLib
 		{
 			this.lovedYou = false;
 			this.hpCount = 0;
-            int num = (TGuest.placesMask == null) ? 0 : TGuest.placesMask.Length;
+            int placesCount = (TGuest.placesMask == null) ? 0 : TGuest.placesMask.Length;
 
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < placesCount; i++)
 			{
-				TGuest tGuest = TGuest.placesMask[i];
-				if (tGuest != null && tGuest.activeClient)
+				TGuest guest = TGuest.placesMask[i];
+				if (guest != null && guest.activeClient)
 				{
-					if (tGuest.getRecipeState > 0)
+					if (guest.getRecipeState > 0)
 					{
-						tGuest.resetLovedMode();
+						guest.resetLovedMode();
 					}
 					else
 					{
-						tGuest.showRecepies (TimerEvent.TIMER);
+						guest.showRecepies (TimerEvent.TIMER);
 					}
 				}
 			}
@@ -1591,16 +1591,16 @@ namespace kitchenLib
 			lovedYou = false;
 			for (int i = 0; i < TGuest.placesMask.Length; i++)
 			{
-				TGuest tGuest = TGuest.placesMask [i];
-				if (tGuest != null && tGuest.activeClient)
+				TGuest guest = TGuest.placesMask [i];
+				if (guest != null && guest.activeClient)
 				{
-					if (tGuest.getRecipeState > 0)
+					if (guest.getRecipeState > 0)
 					{
-						tGuest.resetMagicianHearts();
+						guest.resetMagicianHearts();
 					}
 					else
 					{
-						tGuest.showRecepies (TimerEvent.TIMER);
+						guest.showRecepies (TimerEvent.TIMER);
 					}
 				}
 			}
