@@ -1,56 +1,19 @@
 using Engine.Net;
 using System;
-using System.Collections.Generic;
 using UnityEngine;
-using System.Linq;
 
 namespace Server
 {
     public static class SUtils
     {
         /// <summary>
-        /// Removes entries by matching ids to the keys in the comma-split JSON text, so a comma
-        /// inside a value splits that value in two.
+        /// Removes the entries with the given ids from the caller's object.
         /// </summary>
         public static void unset(LitJson.JsonData items, string[] itemsIds)
         {
-            string buffer = items.ToJson();
-            string resultString = buffer.Substring(1, buffer.Length - 2);
-
-            string[] resultArray = resultString.Split(',');
-            List<string> tmpList = resultArray.ToList();
-
             for (int i = 0; i < itemsIds.Length; i++)
             {
-                for (int j = 0; j < tmpList.Count; j++)
-                {
-                    if (tmpList[j].StartsWith("\"" + itemsIds[i] + "\":"))
-                    {
-                        tmpList.RemoveAt(j--);
-                    }
-                }
-            }
-
-            resultArray = tmpList.ToArray();
-
-            string res = "{";
-
-            for (int i = 0; i < resultArray.Length; i++)
-            {
-                res += resultArray[i] + ",";
-            }
-
-            res += "}";
-
-            res = res.Replace(",}", "}");
-
-            // Copy the remaining entries back into the caller's object.
-            LitJson.JsonData parsed = externalLib.Json.ToObject(res);
-            System.Collections.IDictionary target = (System.Collections.IDictionary)items;
-            target.Clear();
-            foreach (System.Collections.DictionaryEntry entry in (System.Collections.IDictionary)parsed)
-            {
-                target[entry.Key] = entry.Value;
+                utils.JsonDataAdapter.removeProperty(items, itemsIds[i]);
             }
         }
 
