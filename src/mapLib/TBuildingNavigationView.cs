@@ -126,12 +126,11 @@ namespace mapLib
                 i++;
             }
 
-            var firstInit = touchFloorListener == null;
             touchFloorListener = touchZone.transform.GetComponent<ClickReciever>();
             touchFloorListener.objectToPass = this;
-            // Added only on the first user-list update, so a release calls onClick once.
-            if (firstInit)
-                touchFloorListener.onClick.AddListener(OnDownUpZoneHandler);
+            // Any earlier listener is removed first, so a release calls onClick once.
+            touchFloorListener.onClick.RemoveListener(OnDownUpZoneHandler);
+            touchFloorListener.onClick.AddListener(OnDownUpZoneHandler);
             var touchZoneRect = touchZone.transform.Find("icon").gameObject.transform.GetComponent<RectTransform>();
             // One floor band per floor. For example, a 1000-unit-high icon with 50 floors gives
             // bands 20 units high.
