@@ -209,6 +209,19 @@ namespace Kitchen.Tests
             Assert.DoesNotContain("Get and give", game.screen());
         }
 
+        /// <summary>A lost level's window lists the friends who scored on that level, with their scores there.</summary>
+        [Fact]
+        public void ALostLevelListsTheFriendsWhoScoredOnIt()
+        {
+            var game = loggedIn(4, r => r["i"]["20021"] = JsonMapper.ToObject("{\"c\":1}"));
+            game.run("click doors4/prefab(Clone).doorClicked", "wait 8", "click StartLevelView(Clone).playPressed", "wait 3", "wait 100", "wait 12");
+
+            Assert.NotNull(window<FailLevelWindow>(game));
+            // Maria's 60 on level 4; not the user's 100 of level 0.
+            Assert.Contains("earnCountText \"60\"", game.screen());
+            Assert.DoesNotContain("earnCountText \"100\"", game.screen());
+        }
+
         /// <summary>The start window's invite goes to the friends who do not play, and the server hears of it.</summary>
         [Fact]
         public void InviteFromTheStartWindowGoesToTheFriendsWhoDoNotPlay()

@@ -115,8 +115,8 @@ namespace Kitchen {
         public void setLevelData(StartKitchenData startKitchenData, KitchenResult kitchenRes){
             _startKitchenData = startKitchenData;
             _kitchenResult = kitchenRes;
-            level = level;
-            location = location;
+            level = _startKitchenData.location.id;
+            location = _startKitchenData.map.id;
 
             goldForStar1 = _startKitchenData.location.location.goldForStar1.ToString();
             goldForStar2 = _startKitchenData.location.location.goldForStar2.ToString();
