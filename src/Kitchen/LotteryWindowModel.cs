@@ -6,6 +6,7 @@ namespace Kitchen
     public class LotteryWindowModel : ILotteryWindowModel
     {
         private Engine.IUIManager _uiManager;
+        [Zenject.Inject]
         private IServerFacade _serverFacade;
 
         public LotteryWindowModel(Engine.IUIManager uiManager)
@@ -36,8 +37,7 @@ namespace Kitchen
         #region ILotteryWindowModel implementation
 
         /// <summary>
-        /// Opens the store before closing this window, passing the injected-style server facade
-        /// field, which this class never assigns.
+        /// Opens the store before closing this window.
         /// </summary>
         public void onTake()
         {
