@@ -287,6 +287,7 @@ namespace mapLib
 
         void show(int page)
         {
+            _currentPage = page;
             WindowModelHelper.safeCall(app.Game.instance.OnChanged, "MAP_NAVIGATOR_SHOW_PAGE", page, null);
         }
 
