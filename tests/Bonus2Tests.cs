@@ -94,6 +94,18 @@ namespace Kitchen.Tests
             Assert.Equal(errors + 1, game.log.Count(l => l.Contains("HTTP_SERVICE_ERROR: 403")));
         }
 
+        /// <summary>A quest of the progress merged into the server's user block keeps its own fields, not the user's.</summary>
+        [Fact]
+        public void AQuestMergedIntoTheServersUserBlockKeepsItsOwnFields()
+        {
+            string merged = AIModifyHelper.modify(JsonMapper.ToObject("{\"u\":{\"g\":500,\"vq\":{\"g\":1,\"s\":1}}}"),
+                "{\"response\":{\"u\":{\"g\":500,\"vq\":{\"s\":0}}}}");
+
+            JsonData quest = JsonMapper.ToObject(merged)["response"]["u"]["vq"];
+            Assert.Equal(1, (int)quest["g"]);
+            Assert.Equal(1, (int)quest["s"]);
+        }
+
         [Fact]
         public void CookBookShowsTheMapsDishesAndTasksOnceBeforeTheCurrentLevel()
         {

@@ -313,12 +313,11 @@ namespace Server
 		}
 
 		/// <summary>
-		/// Same as updateVQCopy but writes into response[key][iNkey], and the fields are read from
-		/// progress[key] rather than progress[key][iNkey].
+		/// Same as updateVQCopy but writes into response[key][iNkey].
 		/// </summary>
 		private static void updateVQ(JsonData progressJsonData, JsonData responseData, string key, string iNkey)
 		{
-			if (!progressJsonData[key].IsArray)
+			if (!progressJsonData[key][iNkey].IsArray)
 			{
 				// set key if not created
 				if (!JsonDataAdapter.hasOwnProperty(responseData, key)
@@ -328,30 +327,30 @@ namespace Server
 					responseData[key][iNkey].SetJsonType(JsonType.Object);
 				}
 
-				if (JsonDataAdapter.hasOwnProperty(progressJsonData[key], "g"))
+				if (JsonDataAdapter.hasOwnProperty(progressJsonData[key][iNkey], "g"))
 				{
-					responseData[key][iNkey]["g"] = progressJsonData[key]["g"];
+					responseData[key][iNkey]["g"] = progressJsonData[key][iNkey]["g"];
 				}
-				if (JsonDataAdapter.hasOwnProperty(progressJsonData[key], "w"))
+				if (JsonDataAdapter.hasOwnProperty(progressJsonData[key][iNkey], "w"))
 				{
-					responseData[key][iNkey]["w"] = progressJsonData[key]["w"];
+					responseData[key][iNkey]["w"] = progressJsonData[key][iNkey]["w"];
 				}
-				if (JsonDataAdapter.hasOwnProperty(progressJsonData[key], "st"))
+				if (JsonDataAdapter.hasOwnProperty(progressJsonData[key][iNkey], "st"))
 				{
-					responseData[key][iNkey]["st"] = progressJsonData[key]["st"];
+					responseData[key][iNkey]["st"] = progressJsonData[key][iNkey]["st"];
 				}
-				if (JsonDataAdapter.hasOwnProperty(progressJsonData[key], "s"))
+				if (JsonDataAdapter.hasOwnProperty(progressJsonData[key][iNkey], "s"))
 				{
-					responseData[key][iNkey]["s"] = progressJsonData[key]["s"];
+					responseData[key][iNkey]["s"] = progressJsonData[key][iNkey]["s"];
 				}
 
-				if (JsonDataAdapter.hasOwnProperty(progressJsonData[key], "i"))
+				if (JsonDataAdapter.hasOwnProperty(progressJsonData[key][iNkey], "i"))
 				{
 					// This check reads responseData[key][iNkey]["i"] directly, so that path must
 					// already exist in the response.
 					if (JsonDataAdapter.hasOwnProperty(responseData[key][iNkey]["i"], "h"))
 					{
-						responseData[key][iNkey]["i"]["h"] = progressJsonData[key]["i"];
+						responseData[key][iNkey]["i"]["h"] = progressJsonData[key][iNkey]["i"];
 					}
 					else
 					{
@@ -360,15 +359,15 @@ namespace Server
 						{
 							responseData[key][iNkey]["i"]["m"] = 3;
 						}
-						responseData[key][iNkey]["i"]["h"] = progressJsonData[key]["i"];
+						responseData[key][iNkey]["i"]["h"] = progressJsonData[key][iNkey]["i"];
 					}
 				}
 
-				if (JsonDataAdapter.hasOwnProperty(progressJsonData[key], "l"))
+				if (JsonDataAdapter.hasOwnProperty(progressJsonData[key][iNkey], "l"))
 				{
 					if (JsonDataAdapter.hasOwnProperty(responseData[key][iNkey]["l"], "h"))
 					{
-						var p = JsonDataAdapter.toArray(progressJsonData[key]["l"]);
+						var p = JsonDataAdapter.toArray(progressJsonData[key][iNkey]["l"]);
 						responseData[key][iNkey]["l"]["h"] = (int)p.Length;
 					}
 					else
