@@ -1361,8 +1361,8 @@ namespace app
         }
 
         /// <summary>
-        /// A null result is treated as cancel. Yielding the window object does not wait for it to
-        /// close, so popupResult may still be null when checked.
+        /// A null result is treated as cancel. Yielding the window waits until it is closed, and the
+        /// window's result is set by then.
         /// </summary>
         private IEnumerator processWin(ShowWinWnd winData)
         {
